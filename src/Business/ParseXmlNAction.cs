@@ -1,0 +1,881 @@
+using System;
+using System.Linq;
+using System.Text;
+using PelbeTo.Utility.XmlSchema;
+using PelbeTo.Utility;
+using System.Reflection;
+using GiftCardTransaction.Entities;
+using GiftCardTransaction.TransactionEntities.Request_Response;
+
+namespace GiftCardTransaction.Business
+{
+    public partial class ParseXmlNAction
+    {
+        private static object FillData1(string Request, int functionCode)
+        {
+            string _methodName = MethodBase.GetCurrentMethod().Name;
+            StringBuilder sbMethodParameter = new StringBuilder();
+            sbMethodParameter.Append("Request length : ");
+            sbMethodParameter.Append(string.IsNullOrEmpty(Request) ? 0 : Request.Length);
+            sbMethodParameter.Append(Environment.NewLine);
+            sbMethodParameter.Append("functionCode : ");
+            sbMethodParameter.Append(functionCode);
+            sbMethodParameter.Append(Environment.NewLine);
+            GenericHandler.CreateFunctionStartTrace(_methodName, sbMethodParameter.ToString());
+
+            object returnObject = null;
+
+            try
+            {
+                if (Request.Contains(ParadigmStaticValue.splitand))
+                {
+                    string regexExpression = GenericHandler.GetResourceValue("Regex_RequestResponseTag");
+                    string[] dataFromXml = GenericHandler.SplitTagOnSeperator(Request, ParadigmStaticValue.splitand, regexExpression);
+
+                    switch (functionCode)
+                    {
+                        case 700:
+                            TransactionRequest objTransactionRequest = new TransactionRequest();
+                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0] as string))
+                            {
+                                string functionCodeParameter = Convert.ToString(dataFromXml[0]).Trim();
+                                objTransactionRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+
+                            }
+                            else
+                                objTransactionRequest.FunctionCode = 0;
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                string userIdParameter = Convert.ToString(dataFromXml[1]).Trim();
+                                string userid = userIdParameter.Length > 4 ? userIdParameter.Substring(4).Trim() : string.Empty;
+                                if (userid.All(Char.IsDigit))
+                                {
+                                    objTransactionRequest.UserID = userIdParameter.Length > 4 ? Convert.ToInt32(userid) : 0;
+                                }
+                                else
+                                {
+                                    using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
+                                    {
+                                        GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userid.ToLower())).FirstOrDefault();
+                                        objTransactionRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                objTransactionRequest.UserID = 0;
+                            }
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
+                            {
+                                string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
+                                objTransactionRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                            }
+                            else
+                                objTransactionRequest.TransactionAmount = Convert.ToDouble(0);
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
+                            {
+                                string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
+                                objTransactionRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionRequest.Track2Data = string.Empty;
+
+                            WriteLog("Track2Data =" + (string.IsNullOrEmpty(objTransactionRequest.Track2Data) ? string.Empty : "****"));
+
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objTransactionRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionRequest.MID = string.Empty;
+                            if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
+                            {
+                                string paraTID = Convert.ToString(dataFromXml[5]).Trim();
+                                objTransactionRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionRequest.TID = string.Empty;
+
+                            if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
+                            {
+                                string paraGiftLoadRequestType = Convert.ToString(dataFromXml[6]).Trim();
+                                objTransactionRequest.GiftLoadRequestType = paraGiftLoadRequestType.Length > 4 ? paraGiftLoadRequestType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionRequest.GiftLoadRequestType = string.Empty;
+                            if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
+                            {
+                                string paraMerchantType = Convert.ToString(dataFromXml[7]).Trim();
+                                objTransactionRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionRequest.MerchantType = string.Empty;
+
+                            if (objTransactionRequest.MerchantType.Trim().ToLower().Equals("banktech") || objTransactionRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objTransactionRequest.IsBanktechMerchant = true;
+                            else
+                                objTransactionRequest.IsBanktechMerchant = false;
+                            if (dataFromXml.Length > 8 && dataFromXml[8].Trim().Length > 4)
+                            {
+                                string paraEncryptedPin = Convert.ToString(dataFromXml[8]).Trim();
+                                objTransactionRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objTransactionRequest.EncryptedPIN = string.Empty;
+                            }
+
+                            WriteLog("EncryptedPIN " + (string.IsNullOrEmpty(objTransactionRequest.EncryptedPIN) ? string.Empty : "****"));
+
+                            if (dataFromXml.Length > 9 && !string.IsNullOrEmpty(dataFromXml[9]))
+                            {
+                                string paraOrderId = Convert.ToString(dataFromXml[9]).Trim();
+                                objTransactionRequest.OrderId = paraOrderId.Length > 4 ? paraOrderId.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionRequest.OrderId = string.Empty;
+
+                            WriteLog("OrderID " + objTransactionRequest.OrderId);
+
+                            if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
+                            {
+                                string paraDeviceType = Convert.ToString(dataFromXml[10]).Trim();
+                                objTransactionRequest.DeviceType = paraDeviceType.Length > 4 ? paraDeviceType.Substring(4).Trim() : "VeriFone";
+                            }
+                            else
+                            {
+                                objTransactionRequest.DeviceType = "VeriFone";
+                            }
+                            WriteLog("DeviceType " + objTransactionRequest.DeviceType);
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                if (dataFromXml.Length > 11 && !string.IsNullOrEmpty(dataFromXml[11]))
+                                {
+                                    string paraEmployeeId = Convert.ToString(dataFromXml[11]).Trim();
+                                    string employeeId = paraEmployeeId.Length > 4 ? paraEmployeeId.Substring(4).Trim() : string.Empty;
+
+                                    if (employeeId.All(Char.IsDigit))
+                                    {
+                                        objTransactionRequest.EmployeeId = paraEmployeeId.Length > 4 ? Convert.ToInt32(employeeId) : 0;
+                                    }
+                                    else
+                                    {
+                                        objTransactionRequest.EmployeeId = 0;
+                                    }
+                                }
+                                else
+                                    objTransactionRequest.EmployeeId = 0;
+                            }
+                            else
+                                objTransactionRequest.EmployeeId = 0;
+
+                            WriteLog("EmployeeID " + objTransactionRequest.EmployeeId);
+
+                            if (!string.IsNullOrEmpty(objTransactionRequest.MID) && !string.IsNullOrEmpty(objTransactionRequest.TID))
+                            {
+                                using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
+                                {
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objTransactionRequest.MID && x.CreditTerminalID == objTransactionRequest.TID).FirstOrDefault();
+                                    if (!Object.Equals(UserResponse, null))
+                                    {
+                                        objTransactionRequest.UserID = UserResponse.UserId;
+                                    }
+                                    else
+                                    {
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objTransactionRequest.MID && x.DebitTerminalID == objTransactionRequest.TID).FirstOrDefault();
+                                        if (!Object.Equals(UserResponse, null))
+                                        {
+                                            objTransactionRequest.UserID = UserResponse.UserId;
+                                        }
+                                        if (UserResponse == null)
+                                        {
+                                            objTransactionRequest.UserID = objTransactionRequest.UserID;
+                                        }
+                                    }
+                                }
+                            }
+                            returnObject = objTransactionRequest;
+                            break;
+
+                        case 701:
+                            TransactionRequest objGiftReloadRequest = new TransactionRequest();
+                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
+                            {
+                                string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
+                                objGiftReloadRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                            }
+                            else
+                                objGiftReloadRequest.FunctionCode = 0;
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
+                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                if (userIdParameter.All(Char.IsDigit))
+                                {
+                                    objGiftReloadRequest.UserID = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                }
+                                else
+                                {
+                                    using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
+                                    {
+                                        GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
+                                        objGiftReloadRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                objGiftReloadRequest.UserID = 0;
+                            }
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
+                            {
+                                string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
+                                objGiftReloadRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                            }
+                            else
+                                objGiftReloadRequest.TransactionAmount = Convert.ToDouble(0);
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
+                            {
+                                string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
+                                objGiftReloadRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftReloadRequest.Track2Data = string.Empty;
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objGiftReloadRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftReloadRequest.MID = string.Empty;
+                            if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
+                            {
+                                string paraTID = Convert.ToString(dataFromXml[5]).Trim();
+                                objGiftReloadRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftReloadRequest.TID = string.Empty;
+                            if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
+                            {
+                                string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
+                                objGiftReloadRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftReloadRequest.MerchantType = string.Empty;
+                            if (objGiftReloadRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGiftReloadRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objGiftReloadRequest.IsBanktechMerchant = true;
+                            else
+                                objGiftReloadRequest.IsBanktechMerchant = false;
+                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > 4)
+                            {
+                                string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
+                                objGiftReloadRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objGiftReloadRequest.EncryptedPIN = string.Empty;
+                            }
+                            if (!string.IsNullOrEmpty(objGiftReloadRequest.MID) && !string.IsNullOrEmpty(objGiftReloadRequest.TID))
+                            {
+                                using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
+                                {
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGiftReloadRequest.MID && x.CreditTerminalID == objGiftReloadRequest.TID).FirstOrDefault();
+                                    if (!Object.Equals(UserResponse, null))
+                                    {
+                                        objGiftReloadRequest.UserID = UserResponse.UserId;
+                                    }
+                                    else
+                                    {
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGiftReloadRequest.MID && x.DebitTerminalID == objGiftReloadRequest.TID).FirstOrDefault();
+                                        if (!Object.Equals(UserResponse, null))
+                                        {
+                                            objGiftReloadRequest.UserID = UserResponse.UserId;
+                                        }
+                                        if (UserResponse == null)
+                                        {
+                                            objGiftReloadRequest.UserID = objGiftReloadRequest.UserID;
+                                        }
+                                    }
+                                }
+                            }
+                            returnObject = objGiftReloadRequest;
+                            break;
+                        case 702:
+                            TransactionRequest objGiftSaleRequest = new TransactionRequest();
+                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
+                            {
+                                string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
+                                objGiftSaleRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                            }
+                            else
+                                objGiftSaleRequest.FunctionCode = 0;
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
+                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                if (userIdParameter.All(Char.IsDigit))
+                                {
+                                    objGiftSaleRequest.UserID = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                }
+                                else
+                                {
+                                    using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
+                                    {
+                                        GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
+                                        objGiftSaleRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.UserID = 0;
+                            }
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
+                            {
+                                string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
+                                objGiftSaleRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                            }
+                            else
+                                objGiftSaleRequest.TransactionAmount = Convert.ToDouble(0);
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
+                            {
+                                string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
+                                objGiftSaleRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftSaleRequest.Track2Data = string.Empty;
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objGiftSaleRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftSaleRequest.MID = string.Empty;
+
+                            if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
+                            {
+                                string paraTID = Convert.ToString(dataFromXml[5]).Trim();
+                                objGiftSaleRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftSaleRequest.TID = string.Empty;
+                            if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
+                            {
+                                string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
+                                objGiftSaleRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftSaleRequest.MerchantType = string.Empty;
+
+                            if (objGiftSaleRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGiftSaleRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objGiftSaleRequest.IsBanktechMerchant = true;
+                            else
+                                objGiftSaleRequest.IsBanktechMerchant = false;
+                            if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
+                            {
+                                string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
+                                objGiftSaleRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.EncryptedPIN = string.Empty;
+                            }
+                            if (dataFromXml.Length > 8 && !string.IsNullOrEmpty(dataFromXml[8]))
+                            {
+                                string paraAllowServiceTax = Convert.ToString(dataFromXml[8]).Trim();
+                                objGiftSaleRequest.AllowServiceTax = (paraAllowServiceTax.Length > 4 ? paraAllowServiceTax.Substring(4).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.AllowServiceTax = false;
+                            }
+                            if (dataFromXml.Length > 9 && !string.IsNullOrEmpty(dataFromXml[9]))
+                            {
+                                string paraServiceTax = Convert.ToString(dataFromXml[9]).Trim();
+                                objGiftSaleRequest.ServiceTax = paraServiceTax.Length > 4 ? Convert.ToDecimal(paraServiceTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.ServiceTax = Convert.ToDecimal(0);
+                            }
+                            if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
+                            {
+                                string paraTaxesEnabled = Convert.ToString(dataFromXml[10]).Trim();
+                                objGiftSaleRequest.IsTaxesEnabled = (paraTaxesEnabled.Length > 4 ? paraTaxesEnabled.Substring(4).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.IsTaxesEnabled = false;
+                            }
+                            if (dataFromXml.Length > 11 && !string.IsNullOrEmpty(dataFromXml[11]))
+                            {
+                                string paraMunicipalTax = Convert.ToString(dataFromXml[11]).Trim();
+                                objGiftSaleRequest.MunicipalTax = paraMunicipalTax.Length > 4 ? Convert.ToDecimal(paraMunicipalTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.MunicipalTax = Convert.ToDecimal(0);
+                            }
+                            if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
+                            {
+                                string paraStateTax = Convert.ToString(dataFromXml[12]).Trim();
+                                objGiftSaleRequest.StateTax = paraStateTax.Length > 4 ? Convert.ToDecimal(paraStateTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.StateTax = Convert.ToDecimal(0);
+                            }
+                            if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
+                            {
+                                string paraManualTaxType = Convert.ToString(dataFromXml[13]).Trim();
+                                objGiftSaleRequest.ManualTaxType = paraManualTaxType.Length > 4 ? paraManualTaxType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.ManualTaxType = string.Empty;
+                            }
+                            if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
+                            {
+                                string paraIsTip = Convert.ToString(dataFromXml[14]).Trim();
+                                objGiftSaleRequest.IsTip = (paraIsTip.Length > 4 ? paraIsTip.Substring(4).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
+                            }
+                            else
+                                objGiftSaleRequest.IsTip = false;
+                            if (dataFromXml.Length > 15 && !string.IsNullOrEmpty(dataFromXml[15]))
+                            {
+                                string paraTipAmount = Convert.ToString(dataFromXml[15]).Trim();
+                                objGiftSaleRequest.TipAmount = paraTipAmount.Length > 4 ? Convert.ToDecimal(paraTipAmount.Substring(4).Trim()) : Convert.ToDecimal(0);
+                            }
+                            else
+                                objGiftSaleRequest.TipAmount = Convert.ToDecimal(0);
+                            if (dataFromXml.Length > 16 && !string.IsNullOrEmpty(dataFromXml[16]))
+                            {
+                                string paraServerId = Convert.ToString(dataFromXml[16]).Trim();
+                                objGiftSaleRequest.ServerId = paraServerId.Length > 4 ? Convert.ToInt32(paraServerId.Substring(4).Trim()) : Convert.ToInt32(0);
+                            }
+                            else
+                                objGiftSaleRequest.ServerId = Convert.ToInt32(0);
+                            if (dataFromXml.Length > 17 && !string.IsNullOrEmpty(dataFromXml[17]))
+                            {
+                                string paraReducedStateTax = Convert.ToString(dataFromXml[17]).Trim();
+                                objGiftSaleRequest.ReducedStateTax = paraReducedStateTax.Length > 4 ? Convert.ToDecimal(paraReducedStateTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                            }
+                            else
+                                objGiftSaleRequest.ReducedStateTax = Convert.ToDecimal(0);
+                            if (dataFromXml.Length > 18 && !string.IsNullOrEmpty(dataFromXml[18]))
+                            {
+                                string paraFoodTransactionAmount = Convert.ToString(dataFromXml[18]).Trim();
+                                objGiftSaleRequest.FoodTransactionAmount = paraFoodTransactionAmount.Length > 4 ? Convert.ToDecimal(paraFoodTransactionAmount.Substring(4).Trim()) : Convert.ToDecimal(0);
+                            }
+                            else
+                                objGiftSaleRequest.FoodTransactionAmount = Convert.ToDecimal(0);
+                            if (dataFromXml.Length > 19 && !string.IsNullOrEmpty(dataFromXml[19]))
+                            {
+                                string paraIsTipPartialAdjusted = Convert.ToString(dataFromXml[19]).Trim();
+                                objGiftSaleRequest.IsTipPartialAdjusted = (paraIsTipPartialAdjusted.Length > 4 ? (paraIsTipPartialAdjusted.Substring(4).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                            }
+                            else
+                                objGiftSaleRequest.IsTipPartialAdjusted = false;
+                            if (dataFromXml.Length > 20 && !string.IsNullOrEmpty(dataFromXml[20]))
+                            {
+                                string paraIsVeriFoneRequest = Convert.ToString(dataFromXml[20]).Trim();
+                                objGiftSaleRequest.IsVeriFoneRequest = (paraIsVeriFoneRequest.Length > 4 ? (paraIsVeriFoneRequest.Substring(4).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                            }
+                            else
+                                objGiftSaleRequest.IsVeriFoneRequest = false;
+
+                            if (dataFromXml.Length > 21 && !string.IsNullOrEmpty(dataFromXml[21]))
+                            {
+                                string paraInvoiceNumber = Convert.ToString(dataFromXml[21]).Trim();
+                                objGiftSaleRequest.InvoiceNumber = paraInvoiceNumber.Length > 4 ? paraInvoiceNumber.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objGiftSaleRequest.InvoiceNumber = string.Empty;
+                            }
+                            objGiftSaleRequest.IsSplitGiftCard = false;
+                            if (dataFromXml.Length > 23 && !string.IsNullOrEmpty(dataFromXml[23]))
+                            {
+                                objGiftSaleRequest.IsVeriFone = true;
+                                string paraDeviceType = Convert.ToString(dataFromXml[23]).Trim();
+                                objGiftSaleRequest.DeviceType = paraDeviceType.Length > 4 ? paraDeviceType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftSaleRequest.DeviceType = "VeriFone";
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                if (dataFromXml.Length > 24 && !string.IsNullOrEmpty(dataFromXml[24]))
+                                {
+                                    string paraEmployeeId = Convert.ToString(dataFromXml[24]).Trim();
+                                    string employeeId = paraEmployeeId.Length > 4 ? paraEmployeeId.Substring(4).Trim() : string.Empty;
+                                    if (employeeId.All(Char.IsDigit))
+                                    {
+                                        objGiftSaleRequest.EmployeeId = paraEmployeeId.Length > 4 ? Convert.ToInt32(employeeId) : 0;
+                                    }
+                                    else
+                                    {
+                                        objGiftSaleRequest.EmployeeId = 0;
+                                    }
+                                }
+                                else
+                                    objGiftSaleRequest.EmployeeId = 0;
+                            }
+                            else
+                                objGiftSaleRequest.EmployeeId = 0;
+
+                            WriteLog("EmployeeID " + objGiftSaleRequest.EmployeeId);
+
+                            if (!string.IsNullOrEmpty(objGiftSaleRequest.MID) && !string.IsNullOrEmpty(objGiftSaleRequest.TID))
+                            {
+                                using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
+                                {
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGiftSaleRequest.MID && x.CreditTerminalID == objGiftSaleRequest.TID).FirstOrDefault();
+                                    if (!Object.Equals(UserResponse, null))
+                                    {
+                                        objGiftSaleRequest.UserID = UserResponse.UserId;
+                                    }
+                                    else
+                                    {
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGiftSaleRequest.MID && x.DebitTerminalID == objGiftSaleRequest.TID).FirstOrDefault();
+                                        if (!Object.Equals(UserResponse, null))
+                                        {
+                                            objGiftSaleRequest.UserID = UserResponse.UserId;
+                                        }
+                                        if (UserResponse == null)
+                                        {
+                                            objGiftSaleRequest.UserID = objGiftSaleRequest.UserID;
+                                        }
+                                    }
+                                }
+                            }
+
+
+                            returnObject = objGiftSaleRequest;
+                            break;
+
+                        case 703:
+                            TransactionDetails objGetTransactionRequest = new TransactionDetails();
+                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
+                            {
+                                string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
+                                objGetTransactionRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                            }
+                            else
+                                objGetTransactionRequest.FunctionCode = 0;
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
+                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                if (userIdParameter.All(Char.IsDigit))
+                                {
+                                    objGetTransactionRequest.UserId = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                }
+                                else
+                                {
+                                    using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
+                                    {
+                                        GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
+                                        objGetTransactionRequest.UserId = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                objGetTransactionRequest.UserId = 0;
+                            }
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]) && Convert.ToString(dataFromXml[2]).Length > 4)
+                                objGetTransactionRequest.StartDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[2]).Trim().Substring(4).Trim());
+                            else
+                                objGetTransactionRequest.StartDateTime = null;
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]) && Convert.ToString(dataFromXml[3]).Length > 4)
+                                objGetTransactionRequest.EndDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[3]).Trim().Substring(4).Trim());
+                            else
+                                objGetTransactionRequest.EndDateTime = null;
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objGetTransactionRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGetTransactionRequest.MID = string.Empty;
+                            if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
+                            {
+                                string paraTID = Convert.ToString(dataFromXml[5]).Trim();
+                                objGetTransactionRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGetTransactionRequest.TID = string.Empty;
+                            if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
+                            {
+                                string paraRowCount = Convert.ToString(dataFromXml[6]).Trim();
+                                objGetTransactionRequest.RowCount = paraRowCount.Length > 4 ? paraRowCount.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGetTransactionRequest.RowCount = string.Empty;
+                            if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
+                            {
+                                string paraPacketCount = Convert.ToString(dataFromXml[7]).Trim();
+                                objGetTransactionRequest.PacketCount = paraPacketCount.Length > 4 ? paraPacketCount.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGetTransactionRequest.PacketCount = string.Empty;
+                            if (dataFromXml.Length > 8 && !string.IsNullOrEmpty(dataFromXml[8]))
+                            {
+                                string paraMerchantType = Convert.ToString(dataFromXml[8]).Trim();
+                                objGetTransactionRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGetTransactionRequest.MerchantType = string.Empty;
+                            if (objGetTransactionRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGetTransactionRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objGetTransactionRequest.IsBanktechMerchant = true;
+                            else
+                                objGetTransactionRequest.IsBanktechMerchant = false;
+                            if (!string.IsNullOrEmpty(objGetTransactionRequest.MID) && !string.IsNullOrEmpty(objGetTransactionRequest.TID))
+                            {
+                                using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
+                                {
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGetTransactionRequest.MID && x.CreditTerminalID == objGetTransactionRequest.TID).FirstOrDefault();
+                                    if (!Object.Equals(UserResponse, null))
+                                    {
+                                        objGetTransactionRequest.UserId = UserResponse.UserId;
+                                    }
+                                    else
+                                    {
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGetTransactionRequest.MID && x.DebitTerminalID == objGetTransactionRequest.TID).FirstOrDefault();
+                                        if (!Object.Equals(UserResponse, null))
+                                        {
+                                            objGetTransactionRequest.UserId = UserResponse.UserId;
+                                        }
+                                        if (UserResponse == null)
+                                        {
+                                            objGetTransactionRequest.UserId = objGetTransactionRequest.UserId;
+                                        }
+                                    }
+                                }
+                            }
+                            returnObject = objGetTransactionRequest;
+                            break;
+
+                        case 705:
+                            TransactionRequest objTransactionVoidRequest = new TransactionRequest();
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
+                            {
+                                string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
+                                objTransactionVoidRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionVoidRequest.Track2Data = string.Empty;
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objTransactionVoidRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionVoidRequest.MID = string.Empty;
+                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > 4)
+                            {
+                                string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
+                                objTransactionVoidRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objTransactionVoidRequest.EncryptedPIN = string.Empty;
+                            }
+                            if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
+                            {
+                                string paraPurchaseAmount = Convert.ToString(dataFromXml[12]).Trim();
+                                objTransactionVoidRequest.PurchaseAmount = paraPurchaseAmount.Length > 4 ? Convert.ToDouble(paraPurchaseAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                            }
+                            else
+                                objTransactionVoidRequest.PurchaseAmount = Convert.ToDouble(0);
+                            if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
+                            {
+                                string paraDBAName = Convert.ToString(dataFromXml[13]).Trim();
+                                objTransactionVoidRequest.DBAName = paraDBAName.Length > 4 ? paraDBAName.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionVoidRequest.DBAName = string.Empty;
+                            if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
+                            {
+                                string paraGiftCardNumber = Convert.ToString(dataFromXml[14]).Trim();
+                                objTransactionVoidRequest.GiftCardNumber = paraGiftCardNumber.Length > 4 ? paraGiftCardNumber.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionVoidRequest.GiftCardNumber = string.Empty;
+                            returnObject = objTransactionVoidRequest;
+                            break;
+
+                        case 706:
+                            TransactionRequest objTransactionReturnRequest = new TransactionRequest();
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
+                            {
+                                string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
+                                objTransactionReturnRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionReturnRequest.Track2Data = string.Empty;
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objTransactionReturnRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionReturnRequest.MID = string.Empty;
+                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > 4)
+                            {
+                                string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
+                                objTransactionReturnRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+
+                            }
+                            else
+                            {
+                                objTransactionReturnRequest.EncryptedPIN = string.Empty;
+                            }
+                            if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
+                            {
+                                string paraDeviceType = Convert.ToString(dataFromXml[10]).Trim();
+                                objTransactionReturnRequest.DeviceType = paraDeviceType.Length > 4 ? paraDeviceType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionReturnRequest.DeviceType = string.Empty;
+                            if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
+                            {
+                                string paraPurchaseAmount = Convert.ToString(dataFromXml[12]).Trim();
+                                objTransactionReturnRequest.PurchaseAmount = paraPurchaseAmount.Length > 4 ? Convert.ToDouble(paraPurchaseAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                            }
+                            else
+                                objTransactionReturnRequest.PurchaseAmount = Convert.ToDouble(0);
+                            if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
+                            {
+                                string paraDBAName = Convert.ToString(dataFromXml[13]).Trim();
+                                objTransactionReturnRequest.DBAName = paraDBAName.Length > 4 ? paraDBAName.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionReturnRequest.DBAName = string.Empty;
+                            if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
+                            {
+                                string paraGiftCardNumber = Convert.ToString(dataFromXml[14]).Trim();
+                                objTransactionReturnRequest.GiftCardNumber = paraGiftCardNumber.Length > 4 ? paraGiftCardNumber.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objTransactionReturnRequest.GiftCardNumber = string.Empty;
+                            returnObject = objTransactionReturnRequest;
+                            break;
+                        case 704:
+                            TransactionRequest objGiftActivationRequest = new TransactionRequest();
+                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
+                            {
+                                string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
+                                objGiftActivationRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                            }
+                            else
+                                objGiftActivationRequest.FunctionCode = 0;
+                            if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
+                            {
+                                string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
+                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                if (userIdParameter.All(Char.IsDigit))
+                                {
+                                    objGiftActivationRequest.UserID = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                }
+                                else
+                                {
+                                    using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
+                                    {
+                                        GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
+                                        objGiftActivationRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                objGiftActivationRequest.UserID = 0;
+                            }
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
+                            {
+                                string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
+                                objGiftActivationRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                            }
+                            else
+                                objGiftActivationRequest.TransactionAmount = Convert.ToDouble(0);
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
+                            {
+                                string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
+                                objGiftActivationRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftActivationRequest.Track2Data = string.Empty;
+                            if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
+                            {
+                                string paraMID = Convert.ToString(dataFromXml[4]).Trim();
+                                objGiftActivationRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftActivationRequest.MID = string.Empty;
+                            if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
+                            {
+                                string paraTID = Convert.ToString(dataFromXml[5]).Trim();
+                                objGiftActivationRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftActivationRequest.TID = string.Empty;
+                            if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
+                            {
+                                string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
+                                objGiftActivationRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                                objGiftActivationRequest.MerchantType = string.Empty;
+                            if (objGiftActivationRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGiftActivationRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objGiftActivationRequest.IsBanktechMerchant = true;
+                            else
+                                objGiftActivationRequest.IsBanktechMerchant = false;
+                            if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
+                            {
+                                string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
+                                objGiftActivationRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                            }
+                            else
+                            {
+                                objGiftActivationRequest.EncryptedPIN = string.Empty;
+                            }
+                            if (!string.IsNullOrEmpty(objGiftActivationRequest.MID) && !string.IsNullOrEmpty(objGiftActivationRequest.TID))
+                            {
+                                using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
+                                {
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGiftActivationRequest.MID && x.CreditTerminalID == objGiftActivationRequest.TID).FirstOrDefault();
+                                    if (!Object.Equals(UserResponse, null))
+                                    {
+                                        objGiftActivationRequest.UserID = UserResponse.UserId;
+                                    }
+                                    else
+                                    {
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGiftActivationRequest.MID && x.DebitTerminalID == objGiftActivationRequest.TID).FirstOrDefault();
+                                        if (!Object.Equals(UserResponse, null))
+                                        {
+                                            objGiftActivationRequest.UserID = UserResponse.UserId;
+                                        }
+                                        if (UserResponse == null)
+                                        {
+                                            objGiftActivationRequest.UserID = objGiftActivationRequest.UserID;
+                                        }
+                                    }
+                                }
+                            }
+                            returnObject = objGiftActivationRequest;
+                            break;
+                        default: throw new Exception(GenericHandler.GetResourceValue(GiftCardResource.InvalidFunctionCode));
+                    }
+                }
+                GenericHandler.CreateFunctionEndTrace(_methodName);
+            }
+            catch
+            {
+                throw;
+            }
+
+            return returnObject;
+        }
+    }
+}

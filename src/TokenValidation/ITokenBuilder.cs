@@ -1,0 +1,11 @@
+using GiftCardTransaction.TransactionEntities.Request_Response;
+using PelbeTo.Utility;
+
+
+namespace GiftCardTransaction.Interfaces
+{
+    interface ITokenBuilder
+    {
+        GiftCardTokenResponse Build(GiftCardUserCredentials creds);
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Configuration;
+using System.Reflection;
+using System.Web.Script.Serialization;
+using System.Web;
+using System.Text;
+using System.Security.Cryptography;
+using System.IO;
+using System.Web.Mail;
+using System.Data;
+using WCFParadigmGateway.Utility;
+using System.Net.Security;
+
+using GiftCardTransaction.Interfaces;
+using GiftCardTransaction.Model;
+using GiftCardTransaction.Utility;
+using GiftCardTransaction.TransactionEntities.Request_Response;
+using PelbeTo.Utility;
+
+
+namespace GiftCardTransaction.Business
+{
+    public class TokenBuilder : ITokenBuilder
+    {
+        internal static string key = "{TOKEN-KEY-PLACEHOLDER}";
+
+        private static bool IsLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTraceEnabled"]);
+        private static string LogDirectory = ConfigurationManager.AppSettings["GiftCardLogDirectory"];
+
+        public GiftCardTokenResponse Build(GiftCardUserCredentials tokenRequest)
+        {
+            var response = new GiftCardTokenResponse();
+            var encryptToken = EncryptionManager.Encrypt(Guid.NewGuid() + key);
+
+            if (DAL.DLTransaction.IsValidUser(tokenRequest, encryptToken))
+            {
+                var tokenRequestLog = new GiftCardUserCredentials();
+                tokenRequestLog = tokenRequest;
+                tokenRequestLog.Password = string.Empty;
+
+                string methodName = MethodBase.GetCurrentMethod().Name;
+                WriteLog("start function " + methodName);
+                WriteLog("Request : " + new JavaScriptSerializer().Serialize(tokenRequestLog));
+                response.Token = encryptToken;
+                response.StatusCode = "00";
+                response.TokenStatus = "Active";
+                response.ErrorMessage = "None";
+
+                WriteLog("Response " + new JavaScriptSerializer().Serialize(new GiftCardTokenResponse { StatusCode = response.StatusCode, TokenStatus = response.TokenStatus, ErrorMessage = response.ErrorMessage }));
+                WriteLog("End function " + methodName);
+                return response;
+            }
+            else
+            {
+                response.ErrorMessage = "Invalid credential provided! Please provide valid credential.";
+                WriteLog("Response " + new JavaScriptSerializer().Serialize(response));
+                return response;
+            }
+        }
+
+        public static void WriteLog(string message)
+        {
+            if (IsLogEnabled)
+            {
+                if (!Directory.Exists(LogDirectory))
+                {
+                    Directory.CreateDirectory(LogDirectory);
+                }
+
+                StreamWriter streamWriter = new StreamWriter(LogDirectory + "\\" + DateTime.Now.ToString("MM-dd-yyyy") + ".log", true);
+                streamWriter.WriteLine("[" + DateTime.Now.ToString() + "] \n " + message);
+                streamWriter.Flush();
+                streamWriter.Close();
+            }
+        }
+
+        public bool IsValidAPIKey(string headersAPIKey, string headerAPISecret, string configAPIKey, string configAPI_Secret)
+        {
+            bool result = false;
+
+            string apiKey = getDecodedBase64String(headersAPIKey);
+            string apiSecert = getDecodedBase64String(headerAPISecret);
+
+            if (apiKey == configAPIKey && apiSecert == configAPI_Secret)
+            {
+                result = true;
+            }
+
+            return result;
+        }
+
+        public string getDecodedBase64String(string strEncodedBase64String)
+        {
+            byte[] data = System.Convert.FromBase64String(strEncodedBase64String);
+            return System.Text.Encoding.UTF8.GetString(data);
+        }
+    }
+}

@@ -47,9 +47,9 @@ namespace GiftCardTransaction.Business
                                                     objTransactionRequest.ISPFAC = false;
                                                 }
                                             }
-                                            WriteLog("Execute usp_AddBanktechMerchantInsertIntoGiftCardUser " + objTransactionRequest.MID);
-                                            context.usp_AddBanktechMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
-                                            WriteLog("Executed usp_AddBanktechMerchantInsertIntoGiftCardUser ");
+                                            WriteLog("Execute usp_AddBelviriaMerchantInsertIntoGiftCardUser " + objTransactionRequest.MID);
+                                            context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
+                                            WriteLog("Executed usp_AddBelviriaMerchantInsertIntoGiftCardUser ");
                                             GiftCardTransaction.Model.UserDetailsModel objModel = new GiftCardTransaction.Model.UserDetailsModel();
                                             objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                             var userlanguageData = userRecord != null ? context.usp_UserLoginByEmailId(userRecord.EmailId)?.FirstOrDefault() : null;
@@ -181,7 +181,7 @@ namespace GiftCardTransaction.Business
                                                     objTransactionRequest.ISPFAC = false;
                                                 }
                                             }
-                                            context.usp_AddBanktechMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
+                                            context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
                                             GiftCardTransaction.Model.UserDetailsModel objModel = new GiftCardTransaction.Model.UserDetailsModel();
                                             objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                             var userlanguageData = userRecord != null ? context.usp_UserLoginByEmailId(userRecord.EmailId)?.FirstOrDefault() : null;
@@ -344,7 +344,7 @@ namespace GiftCardTransaction.Business
                                                         objTransactionRequest.ISPFAC = false;
                                                     }
                                                 }
-                                                Context.usp_AddBanktechMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, false);
+                                                Context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, false);
                                                 GiftCardTransaction.Model.UserDetailsModel objModel = new GiftCardTransaction.Model.UserDetailsModel();
                                                 objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                                 if (object.Equals(objModel, null))
@@ -607,7 +607,7 @@ namespace GiftCardTransaction.Business
                                                     objTransactionRequest.ISPFAC = false;
                                                 }
                                             }
-                                            Context.usp_AddBanktechMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
+                                            Context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
                                             GiftCardTransaction.Model.UserDetailsModel objModel = new GiftCardTransaction.Model.UserDetailsModel();
                                             objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                             if (object.Equals(objModel, null))
@@ -841,7 +841,7 @@ namespace GiftCardTransaction.Business
                                                     objTransactionRequest.ISPFAC = false;
                                                 }
                                             }
-                                            Context.usp_AddBanktechMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
+                                            Context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
                                             GiftCardTransaction.Model.UserDetailsModel objModel = new GiftCardTransaction.Model.UserDetailsModel();
                                             objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserId, objTransactionRequest.ISPFAC);
                                             if (object.Equals(objModel, null))

@@ -42,7 +42,7 @@ namespace GiftCardTransaction.Business
                             {
                                 IsBanktech = true;
                             }
-                            giftCard.usp_AddBanktechMerchantInsertIntoGiftCardUser(Request.MerchantID, false);
+                            giftCard.usp_AddBelviriaMerchantInsertIntoGiftCardUser(Request.MerchantID, false);
                             UserDetailsModel userDetailsModel = new UserDetailsModel();                        
                             #region Check for Valid UserID
                             if (checkUserExist(IsBanktech, Request.MerchantID, Request.MerchantType, Request.UserID, user.IsPFACId) == null)

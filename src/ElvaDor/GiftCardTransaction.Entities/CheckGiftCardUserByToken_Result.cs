@@ -1,0 +1,8 @@
+namespace GiftCardTransaction.Entities
+{
+    using System;
+    
+    public partial class CheckGiftCardUserByToken_Result
+    {
+    }
+}

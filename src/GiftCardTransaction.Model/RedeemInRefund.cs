@@ -1,0 +1,11 @@
+namespace GiftCardTransaction.Model
+{
+    public class RedeemInRefund
+    {
+        public double? Amount { get; set; }
+        public double? LeftBalance { get; set; }
+        public string CardNumber { get; set; }
+        public string TransactionDateTime { get; set; }
+        public bool IsActive { get; set; }
+    }
+}

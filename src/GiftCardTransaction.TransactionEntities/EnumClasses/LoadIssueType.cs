@@ -1,0 +1,7 @@
+namespace GiftCardTransaction.TransactionEntities.EnumClasses
+{
+    public enum LoadIssueType
+    {
+        Physical = 1
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace GiftCardTransaction.Utility
+{
+    /// <summary>
+    /// AES encryption of a text with a key derived from the gateway's pass phrase; the result is base64.
+    /// </summary>
+    public static class EncryptionManager
+    {
+        private const string PassPhrase = "GiftCardTransaction";
+        private static readonly byte[] Salt = Encoding.UTF8.GetBytes("PelbeTo.Utility");
+
+        public static string Encrypt(string plainText)
+        {
+            using (Aes aes = Aes.Create())
+            using (Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(PassPhrase, Salt, 1000))
+            {
+                aes.Key = key.GetBytes(32);
+                aes.GenerateIV();
+                using (ICryptoTransform encryptor = aes.CreateEncryptor())
+                {
+                    byte[] plain = Encoding.UTF8.GetBytes(plainText);
+                    byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                    byte[] result = new byte[aes.IV.Length + cipher.Length];
+                    aes.IV.CopyTo(result, 0);
+                    cipher.CopyTo(result, aes.IV.Length);
+                    return Convert.ToBase64String(result);
+                }
+            }
+        }
+    }
+}

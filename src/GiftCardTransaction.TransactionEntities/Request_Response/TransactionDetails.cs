@@ -23,6 +23,6 @@ namespace GiftCardTransaction.TransactionEntities.Request_Response
         public bool ISPFAC { get; set; }
         public bool IsActive { get; set; }
         public bool IsBanktechMerchant { get; set; }
-        public bool IsBelviriaMerchant { get; set; }
+        public bool IsBelviriaMerchant { get { return IsBanktechMerchant; } set { IsBanktechMerchant = value; } }
     }
 }

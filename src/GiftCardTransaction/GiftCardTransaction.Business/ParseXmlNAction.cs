@@ -31,7 +31,7 @@ namespace GiftCardTransaction.Business
                     switch (FunctionCode)
                     {
                         case 700:
-                            var objTransactionRequest0 = (TransactionRequest)FillData(Requestdata, FunctionCode);
+                            var objTransactionRequest0 = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                             WriteLog("Passed to CreditBalance");
                             if (objTransactionRequest0!=null && !string.IsNullOrEmpty(objTransactionRequest0.MID))
                             {
@@ -164,7 +164,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
                         case 701:
-                            var objTransactionRequest1 = (TransactionRequest)FillData(Requestdata, FunctionCode);
+                            var objTransactionRequest1 = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                             if (objTransactionRequest1 != null && !string.IsNullOrEmpty(objTransactionRequest1.MID))
                             {
                                 using (GiftCardDataContextEntities entity = new GiftCardDataContextEntities())
@@ -222,7 +222,7 @@ namespace GiftCardTransaction.Business
                             break;
                         case 702:
                             {
-                                var objCTransactionRequest = (TransactionRequest)FillData(Requestdata, FunctionCode);
+                                var objCTransactionRequest = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                                 if (objCTransactionRequest != null)
                                 {
                                     decimal servicetax = 0.00M;
@@ -485,7 +485,7 @@ namespace GiftCardTransaction.Business
                                 break;
                             }
                         case 704:
-                            var objRTransactionRequest = (TransactionRequest)FillData(Requestdata, FunctionCode);
+                            var objRTransactionRequest = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                             if (objRTransactionRequest != null && !string.IsNullOrEmpty(objRTransactionRequest.MID))
                             {
                                 using (GiftCardDataContextEntities entity = new GiftCardDataContextEntities())
@@ -538,7 +538,7 @@ namespace GiftCardTransaction.Business
                             break;
                         case 703:
                             WriteLog(GiftCardResource.PassedToGiftcardMethodMsg);
-                            var ObjGiftCardReportDetails = (GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails)FillData(Requestdata, FunctionCode);
+                            var ObjGiftCardReportDetails = (GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails)FillData1(Requestdata, FunctionCode);
                             if (ObjGiftCardReportDetails != null && !string.IsNullOrEmpty(Convert.ToString(ObjGiftCardReportDetails.UserId)))
                             {
                                 WriteLog(GiftCardResource.EnterGiftcardMethodMsg);

@@ -25,7 +25,7 @@ namespace GiftCardTransaction.Business
                     {
                         case 700:
                             {
-                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData(Requestdata, functioncode);
+                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 WriteLog("Passed to CreditBalance");
                                 if (objTransactionRequest != null)
                                 {
@@ -161,7 +161,7 @@ namespace GiftCardTransaction.Business
 
                         case 701:
                             {
-                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData(Requestdata, functioncode);
+                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 if (objTransactionRequest != null)
                                 {
                                     if (!string.IsNullOrEmpty(objTransactionRequest.MID))
@@ -220,7 +220,7 @@ namespace GiftCardTransaction.Business
 
                         case 702:
                             {
-                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData(Requestdata, functioncode);
+                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 Model.SuccessResponseClass UserResponses = new Model.SuccessResponseClass();
                                 double restBalan = 0; double totalDiscounts = 0; double maxDiscounts = 0; int offerFind = 0;
                                 if (objTransactionRequest != null)
@@ -587,7 +587,7 @@ namespace GiftCardTransaction.Business
 
                         case 704:
                             {
-                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData(Requestdata, functioncode);
+                                GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 if (objTransactionRequest != null)
                                 {
                                     if (!string.IsNullOrEmpty(objTransactionRequest.MID))
@@ -821,7 +821,7 @@ namespace GiftCardTransaction.Business
                             {
                                 using (var Context = new GiftCardTransaction.Entities.GiftCardDataContextEntities())
                                 {
-                                    GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails objTransactionRequest = (GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails)FillData(Requestdata, functioncode);
+                                    GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails objTransactionRequest = (GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails)FillData1(Requestdata, functioncode);
                                     WriteLog(GiftCardResource.PassedToGiftcardMethodMsg);
                                     if (objTransactionRequest != null)
                                     {

@@ -43,7 +43,7 @@ namespace GiftCardTransaction.Business
                     {
                         //function code for all CreditBalance Request type 700
                         case (int)ActionType.CreditBalance:
-                            TransactionRequest objTransactionRequest = (TransactionRequest)FillData(Requestdata, actionType);
+                            TransactionRequest objTransactionRequest = (TransactionRequest)FillData1(Requestdata, actionType);
 
                             WriteLog("Passed to CreditBalance");
                             if (objTransactionRequest != null && !string.IsNullOrEmpty(objTransactionRequest.MID))
@@ -169,7 +169,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
                         case (int)ActionType.BalanceEnquiry:
-                            TransactionRequest objTransactionRequest1 = (TransactionRequest)FillData(Requestdata, actionType);
+                            TransactionRequest objTransactionRequest1 = (TransactionRequest)FillData1(Requestdata, actionType);
 
                             if (objTransactionRequest1 != null && !string.IsNullOrEmpty(objTransactionRequest1.MID))
                             {
@@ -223,7 +223,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
                         case (int)ActionType.RedeemGiftCard:
-                            TransactionRequest objTransactionRequest2 = (TransactionRequest)FillData(Requestdata, actionType);
+                            TransactionRequest objTransactionRequest2 = (TransactionRequest)FillData1(Requestdata, actionType);
                             if (objTransactionRequest2 != null )
                             {
                                 decimal taxAmount = 0.00M;
@@ -493,7 +493,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
                         case (int)ActionType.ResetGiftCard://Request Function code=704
-                            TransactionRequest objTransactionRequest3 = (TransactionRequest)FillData(Requestdata, actionType);
+                            TransactionRequest objTransactionRequest3 = (TransactionRequest)FillData1(Requestdata, actionType);
                             if (objTransactionRequest3 != null && !string.IsNullOrEmpty(objTransactionRequest3.MID))
                             {
                                 using (var dc = new GiftCardDataContextEntities())
@@ -717,7 +717,7 @@ namespace GiftCardTransaction.Business
 
                             //Function Code=703 For Gift card report
                             WriteLog(GiftCardResource.PassedToGiftcardMethodMsg);
-                            TransactionDetails objTransactionRequest6 = (TransactionDetails)FillData(Requestdata, actionType);
+                            TransactionDetails objTransactionRequest6 = (TransactionDetails)FillData1(Requestdata, actionType);
 
                             if (objTransactionRequest6 != null && !string.IsNullOrEmpty(Convert.ToString(objTransactionRequest6.UserId)))
                             {

@@ -249,6 +249,7 @@ namespace GiftCardTransaction.Business
                                     success.Transactiontype = gc.TransactionType;
                                     success.TipAmount = 0.00M;
                                     success.Systemtrace = systemTrace;
+                                    success.TransactionId = gcTransaction.TransactionID;
                                     responseResult = CreateSuccessResponseGiftCard(success);
                                 }
                                 else

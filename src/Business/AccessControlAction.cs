@@ -22,7 +22,7 @@ namespace GiftCardTransaction.Business
                 using (GiftCardDataContextEntities entity = new GiftCardDataContextEntities())
                 {
                     GiftCardUser _gCUser = entity.GiftCardUser.FirstOrDefault(x => x.username == userName);
-                    objAccessControlDetails = entity.GiftCardUser.Where(x => x.username == userName && Rfc2898.ValidatePassword(password,x.password)).ToList();
+                    objAccessControlDetails = entity.GiftCardUser.Where(x => x.username == userName).ToList().Where(x => Rfc2898.ValidatePassword(password,x.password)).ToList();
                     if (objAccessControlDetails.Count == 0)
                     {
                         if (password.Length > 6)

@@ -19,7 +19,7 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void LoadCreditsTheCardAndNotifiesItsWallet()
         {
-            string card = NewCard(0, null);
+            string card = TestData.NewCard(0, null);
             WalletNotifications wallet = new WalletNotifications();
             AddWallet(card);
 
@@ -27,8 +27,8 @@ namespace GiftCardTransaction.Tests
 
             Assert.Equal("00", Field(response, "R00"));
             Assert.Equal("100.00", Field(response, "R02"));
-            Assert.Equal("Credit", Card(card).TransactionType);
-            Assert.True(Card(card).IsActive);
+            Assert.Equal("Credit", TestData.Card(card).TransactionType);
+            Assert.True(TestData.Card(card).IsActive);
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
                 int transactionId = int.Parse(Field(response, "R04"));
@@ -41,23 +41,23 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void RefundLoadMakesARefundCard()
         {
-            string card = NewCard(0, null);
+            string card = TestData.NewCard(0, null);
 
             string response = Send(Load(2, card, "30.00", string.Empty));
 
             Assert.Equal("00", Field(response, "R00"));
-            Assert.Equal("Refund", Card(card).TransactionType);
-            Assert.Equal(30, Card(card).AssignedAmount);
+            Assert.Equal("Refund", TestData.Card(card).TransactionType);
+            Assert.Equal(30, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
         public void PromotionalLoadMakesAPromotionCardAndAnswersItsTransaction()
         {
-            string card = NewCard(0, null);
+            string card = TestData.NewCard(0, null);
 
             string response = Send(Load(3, card, "20.00", string.Empty));
 
-            Assert.Equal("Promotion", Card(card).TransactionType);
+            Assert.Equal("Promotion", TestData.Card(card).TransactionType);
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
                 Assert.Equal(context.GiftCardTransactionInfo.Where(x => x.CardNumber == card).Select(x => x.TransactionID).Single().ToString(), Field(response, "R04"));
@@ -67,7 +67,7 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void BalanceEnquiryAnswersTheBalance()
         {
-            string card = NewCard(42.5m, "Credit");
+            string card = TestData.NewCard(42.5m, "Credit");
 
             string response = Send("FNC=701&UID=1&AMT=0&TRK=" + Base64(card) + "&MID=M1001&TID=T1001&MTY=Restaurant&PIN=" + Pin);
 
@@ -77,13 +77,13 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void RedeemDebitsTheCardAndRecordsTheTransaction()
         {
-            string card = NewCard(100, "Credit");
+            string card = TestData.NewCard(100, "Credit");
 
             string response = Send(Redeem(card, "10.00"));
 
             Assert.Equal("00", Field(response, "R00"));
             Assert.Equal("90.00", Field(response, "R02"));
-            Assert.Equal(90, Card(card).AssignedAmount);
+            Assert.Equal(90, TestData.Card(card).AssignedAmount);
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
                 int transactionId = int.Parse(Field(response, "R14"));
@@ -94,7 +94,7 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void RedeemTakesTheMerchantsTaxesOutOfTheAmountAndIssuesAnIvuLotoNumber()
         {
-            string card = NewCard(100, "Credit");
+            string card = TestData.NewCard(100, "Credit");
 
             string response = Send(Redeem(card, "22.30", uid: "50", tid: "T9001", taxesEnabled: "1"));
 
@@ -103,49 +103,49 @@ namespace GiftCardTransaction.Tests
             Assert.Equal("2.10", Field(response, "R06"));
             Assert.Equal("22.30", Field(response, "R07"));
             Assert.NotEmpty(Field(response, "R10"));
-            Assert.Equal(77.70m, Card(card).AssignedAmount);
+            Assert.Equal(77.70m, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
         public void RedeemAtARestaurantAddsTheTip()
         {
-            string card = NewCard(100, "Credit");
+            string card = TestData.NewCard(100, "Credit");
 
             string response = Send(Redeem(card, "20.00", tip: "1", tipAmount: "2.00"));
 
             Assert.Equal("22.00", Field(response, "R07"));
             Assert.Equal("2.00", Field(response, "R08"));
-            Assert.Equal(78, Card(card).AssignedAmount);
+            Assert.Equal(78, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
         public void RedeemOverTheBalanceOfAPosCardApprovesThePartLeft()
         {
-            string card = NewCard(45.7m, "Credit");
+            string card = TestData.NewCard(45.7m, "Credit");
 
             string response = Send(Redeem(card, "50.00", verifone: false));
 
             Assert.Equal("10", Field(response, "R00"));
             Assert.Equal("45.70", Field(response, "R15"));
             Assert.Equal("4.30", Field(response, "R16"));
-            Assert.Equal(0, Card(card).AssignedAmount);
+            Assert.Equal(0, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
         public void RedeemWithAnOfferCardAppliesTheOffer()
         {
-            string card = NewCard(0, null, OfferId());
+            string card = TestData.NewCard(0, null, OfferId());
 
             string response = Send(Redeem(card, "50.00"));
 
             Assert.Equal("R00=00&R01=Offer Redeemed&R02=40", response);
-            Assert.True(Card(card).IsUsedCard);
+            Assert.True(TestData.Card(card).IsUsedCard);
         }
 
         [Fact]
         public void ReportListsTheLoadsAndRedeems()
         {
-            string card = NewCard(0, null);
+            string card = TestData.NewCard(0, null);
             Send(Load(1, card, "50.00", string.Empty));
             Send(Redeem(card, "5.00"));
 
@@ -159,31 +159,31 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void ResetEmptiesTheCard()
         {
-            string card = NewCard(12, "Credit");
+            string card = TestData.NewCard(12, "Credit");
 
             string response = Send(Reset(card));
 
             Assert.Equal("R00=00&R01=Card Reset Successfully&R02=0", response);
-            Assert.Null(Card(card).TransactionType);
-            Assert.Equal(0, Card(card).AssignedAmount);
+            Assert.Null(TestData.Card(card).TransactionType);
+            Assert.Equal(0, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
         public void OfferBalanceEnquiryAnswersTheDiscount()
         {
-            string card = NewCard(0, null, OfferId());
+            string card = TestData.NewCard(0, null, OfferId());
 
             Assert.Equal("R00=00&R01=Offer Available&R02=10.00&R03=70.00&R04=10.00&", Send(Offer(705, card, "80.00")));
-            Assert.False(Card(card).IsUsedCard);
+            Assert.False(TestData.Card(card).IsUsedCard);
         }
 
         [Fact]
         public void OfferRedeemUsesTheOfferCard()
         {
-            string card = NewCard(0, null, OfferId());
+            string card = TestData.NewCard(0, null, OfferId());
 
             Assert.Equal("R00=00&R01=Transaction Completed&R02=10.00&R03=70.00&R04=10.00&", Send(Offer(706, card, "80.00")));
-            Assert.True(Card(card).IsUsedCard);
+            Assert.True(TestData.Card(card).IsUsedCard);
         }
 
         [Fact]
@@ -195,7 +195,7 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void AMerchantWithoutAUserIsRefused()
         {
-            string card = NewCard(10, "Credit");
+            string card = TestData.NewCard(10, "Credit");
 
             string response = Send("FNC=701&UID=999&AMT=0&TRK=" + Base64(card) + "&MID=M9999&TID=T9999&MTY=Restaurant&PIN=" + Pin);
 
@@ -206,19 +206,19 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void ATerminalRedeemOverTheBalanceIsDeclined()
         {
-            string card = NewCard(5, "Credit");
+            string card = TestData.NewCard(5, "Credit");
 
             string response = Send(Redeem(card, "10.00"));
 
             Assert.Equal("Insufficient balance. Available balance: 5.00", Field(response, "R01"));
-            Assert.Equal(5, Card(card).AssignedAmount);
+            Assert.Equal(5, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
         public void RejectedAndInactiveCardsAreDeclined()
         {
-            string rejected = NewCard(10, "Credit");
-            string inactive = NewCard(10, "Credit", active: false);
+            string rejected = TestData.NewCard(10, "Credit");
+            string inactive = TestData.NewCard(10, "Credit", active: false);
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
                 context.GiftCard.Where(x => x.GiftCardNumber == rejected).Single().IsRejected = true;
@@ -232,7 +232,7 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void AResetCardCannotBeRedeemed()
         {
-            string card = NewCard(10, "Credit");
+            string card = TestData.NewCard(10, "Credit");
             Send(Reset(card));
 
             Assert.Equal("Card has been reset", Field(Send(Redeem(card, "1.00")), "R01"));
@@ -241,7 +241,7 @@ namespace GiftCardTransaction.Tests
         [Fact]
         public void AnOfferCardIsUsedOnlyOnce()
         {
-            string card = NewCard(0, null, OfferId());
+            string card = TestData.NewCard(0, null, OfferId());
             Send(Offer(706, card, "80.00"));
 
             Assert.Equal("Card already used", Field(Send(Offer(706, card, "80.00")), "R01"));
@@ -287,36 +287,12 @@ namespace GiftCardTransaction.Tests
                 + "&ORD=&RQT=&DVT=POS&XXX=&PUR=" + purchaseAmount + "&DBA=Corner Shop&GCN=" + card;
         }
 
-        private static string NewCard(decimal balance, string transactionType, int? offerId = null, bool active = true)
-        {
-            string number = "7" + BitConverter.ToUInt64(Guid.NewGuid().ToByteArray(), 0).ToString("D20").Substring(5);
-            using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
-            {
-                int accountId = context.GiftCardMerchants.Where(x => x.MerchantId == "M1001").Select(x => x.AccountId).First();
-                context.GiftCard.Add(new GiftCard
-                {
-                    GiftCardNumber = number, GiftCardPin = 1234, AccountId = accountId, AssignedAmount = balance,
-                    TransactionType = transactionType, IsActive = active && transactionType != null, OfferId = offerId
-                });
-                context.SaveChanges();
-            }
-            return number;
-        }
-
         private static void AddWallet(string card)
         {
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
                 context.MobileDigitalGiftCardDetails.Add(new MobileDigitalGiftCardDetails { GiftCardNumber = card, QRCode = "QR-" + card });
                 context.SaveChanges();
-            }
-        }
-
-        private static GiftCard Card(string number)
-        {
-            using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
-            {
-                return context.GiftCard.Where(x => x.GiftCardNumber == number).Single();
             }
         }
 

@@ -56,10 +56,10 @@ namespace GiftCardTransaction.Business
                                 var Giftcard = new GiftCard();
 
                                 Giftcard = giftCard.GiftCard.Where(x => x.GiftCardNumber == Request.CardNumber).FirstOrDefault();
-                                var arr = Giftcard.applicableOn.ToString().Split(',');
 
                                 if (Giftcard != null)
                                 {
+                                var arr = Giftcard.applicableOn.ToString().Split(',');
                                     bool flag = false;
                                     for(int i =0; i< arr.Length;i++)
                                     {

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Data.Entity.Core.Common;
 using System.Data.Entity.Core.Common.CommandTrees;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Globalization;
@@ -32,9 +33,12 @@ namespace PostgreSqlProvider
 
         private readonly DbCommand command;
 
-        public PostgreSqlGenerator(DbCommand command)
+        private readonly DbProviderManifest manifest;
+
+        public PostgreSqlGenerator(DbCommand command, DbProviderManifest manifest)
         {
             this.command = command;
+            this.manifest = manifest;
         }
 
         public string Generate(DbCommandTree tree)
@@ -201,9 +205,9 @@ namespace PostgreSqlProvider
             return Quote(scan.Target.Schema ?? "public") + "." + Quote(scan.Target.Table ?? scan.Target.Name);
         }
 
-        private static string StoreTypeName(TypeUsage type)
+        private string StoreTypeName(TypeUsage type)
         {
-            return new PostgreSqlProviderManifest().GetStoreType(type).EdmType.Name;
+            return manifest.GetStoreType(type).EdmType.Name;
         }
 
         private static string Quote(string name)

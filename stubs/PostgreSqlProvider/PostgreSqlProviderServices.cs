@@ -16,7 +16,7 @@ namespace PostgreSqlProvider
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
         {
             DbCommand command = NpgsqlFactory.Instance.CreateCommand();
-            PostgreSqlGenerator generator = new PostgreSqlGenerator(command);
+            PostgreSqlGenerator generator = new PostgreSqlGenerator(command, providerManifest);
             command.CommandText = generator.Generate(commandTree);
             foreach (var parameter in commandTree.Parameters)
             {

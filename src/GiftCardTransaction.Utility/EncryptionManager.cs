@@ -1,16 +1,18 @@
 using System;
+using System.Configuration;
 using System.Security.Cryptography;
 using System.Text;
 
 namespace GiftCardTransaction.Utility
 {
     /// <summary>
-    /// AES encryption of a text with a key derived from the gateway's pass phrase; the result is base64.
+    /// AES encryption of a text with a key derived from the gateway's pass phrase and salt (appSettings
+    /// EncryptionPassPhrase and EncryptionSalt); the result is base64.
     /// </summary>
     public static class EncryptionManager
     {
-        private const string PassPhrase = "GiftCardTransaction";
-        private static readonly byte[] Salt = Encoding.UTF8.GetBytes("PelbeTo.Utility");
+        private static readonly string PassPhrase = ConfigurationManager.AppSettings["EncryptionPassPhrase"];
+        private static readonly byte[] Salt = Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["EncryptionSalt"]);
 
         public static string Encrypt(string plainText)
         {

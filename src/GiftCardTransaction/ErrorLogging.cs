@@ -15,14 +15,19 @@ namespace PelbeTo.Utility
 {
     public static class ErrorLogging
     {
+        private static readonly object LogLock = new object();
+
         public static void LogTrace(string trace)
         {
             GenericHandler.IsTraceEnabled = true;
             if (GenericHandler.IsTraceEnabled)
             {
-                ConfigureWithFile("TransactionTraceLog", Level.Debug);
-                ILog log2 = LogManager.GetLogger(Environment.NewLine);
-                log2.Debug(trace);
+                lock (LogLock)
+                {
+                    ConfigureWithFile("TransactionTraceLog", Level.Debug);
+                    ILog log2 = LogManager.GetLogger(Environment.NewLine);
+                    log2.Debug(trace);
+                }
             }
         }
 
@@ -49,34 +54,40 @@ namespace PelbeTo.Utility
             GenericHandler.IsTransactionInfoLogEnabled = true;
             if (GenericHandler.IsTransactionInfoLogEnabled)
             {
-                ConfigureWithFile("TransactionLog", Level.Info);
-                ILog log2 = LogManager.GetLogger(Environment.NewLine);
-                log2.Info(infoToLog);
+                lock (LogLock)
+                {
+                    ConfigureWithFile("TransactionLog", Level.Info);
+                    ILog log2 = LogManager.GetLogger(Environment.NewLine);
+                    log2.Info(infoToLog);
+                }
             }
         }
 
         public static void LogError(Exception ex)
         {
-            ConfigureWithFile("TransactionErrorLog", Level.Error);
-            StackTrace trace = new StackTrace(ex, true);
-            StackFrame frame = trace.GetFrame(trace.FrameCount - 1);
-            var method = frame.GetMethod();
-            string methodName = method.Name;
-            Type declaringType = method.DeclaringType;
-            int line = frame.GetFileLineNumber();
-            int col = frame.GetFileColumnNumber();
-            string stackTrace = ex.StackTrace != null ? ex.StackTrace : "Null";
-            ILog log2 = LogManager.GetLogger(Environment.NewLine);
-            string innerException = ex.InnerException != null ? ex.InnerException.Message : "Null";
-            log2.Error(
-                "#Exception name:" + new string(' ', 49) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) +  ex.GetType().Name +
-                Environment.NewLine + "#Message:" + new string(' ', 59) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + ex.Message +
-                Environment.NewLine + "#Inner Exception:" + new string(' ', 50) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + innerException +
-                Environment.NewLine + "#Stack Trace:" + new string(' ', 50) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + stackTrace +
-                Environment.NewLine + "#Exception in class:" + new string(' ', 46) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + declaringType +
-                Environment.NewLine + "#Exception in function: " + new string(' ', 41) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + methodName +
-                Environment.NewLine + "#Exception at line number and column number: " + new string(' ', 6) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + "Ln" + line + ", Col" + col +
-                Environment.NewLine + "# Full Exception:" + ex + Environment.NewLine);
+            lock (LogLock)
+            {
+                ConfigureWithFile("TransactionErrorLog", Level.Error);
+                StackTrace trace = new StackTrace(ex, true);
+                StackFrame frame = trace.GetFrame(trace.FrameCount - 1);
+                var method = frame.GetMethod();
+                string methodName = method.Name;
+                Type declaringType = method.DeclaringType;
+                int line = frame.GetFileLineNumber();
+                int col = frame.GetFileColumnNumber();
+                string stackTrace = ex.StackTrace != null ? ex.StackTrace : "Null";
+                ILog log2 = LogManager.GetLogger(Environment.NewLine);
+                string innerException = ex.InnerException != null ? ex.InnerException.Message : "Null";
+                log2.Error(
+                    "#Exception name:" + new string(' ', 49) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) +  ex.GetType().Name +
+                    Environment.NewLine + "#Message:" + new string(' ', 59) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + ex.Message +
+                    Environment.NewLine + "#Inner Exception:" + new string(' ', 50) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + innerException +
+                    Environment.NewLine + "#Stack Trace:" + new string(' ', 50) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + stackTrace +
+                    Environment.NewLine + "#Exception in class:" + new string(' ', 46) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + declaringType +
+                    Environment.NewLine + "#Exception in function: " + new string(' ', 41) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + methodName +
+                    Environment.NewLine + "#Exception at line number and column number: " + new string(' ', 6) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + "Ln" + line + ", Col" + col +
+                    Environment.NewLine + "# Full Exception:" + ex + Environment.NewLine);
+            }
         }
 
         public static void ConfigureWithFile(string fileName, Level level)

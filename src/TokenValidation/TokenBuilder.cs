@@ -62,15 +62,18 @@ namespace GiftCardTransaction.Business
         {
             if (IsLogEnabled)
             {
-                if (!Directory.Exists(LogDirectory))
+                lock (ParseXmlNAction.objcetlock)
                 {
-                    Directory.CreateDirectory(LogDirectory);
-                }
+                    if (!Directory.Exists(LogDirectory))
+                    {
+                        Directory.CreateDirectory(LogDirectory);
+                    }
 
-                StreamWriter streamWriter = new StreamWriter(LogDirectory + "\\" + DateTime.Now.ToString("MM-dd-yyyy") + ".log", true);
-                streamWriter.WriteLine("[" + DateTime.Now.ToString() + "] \n " + message);
-                streamWriter.Flush();
-                streamWriter.Close();
+                    StreamWriter streamWriter = new StreamWriter(LogDirectory + "\\" + DateTime.Now.ToString("MM-dd-yyyy") + ".log", true);
+                    streamWriter.WriteLine("[" + DateTime.Now.ToString() + "] \n " + message);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+                }
             }
         }
 

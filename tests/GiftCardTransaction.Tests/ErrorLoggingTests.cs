@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Threading.Tasks;
 using PelbeTo.Utility;
 using Xunit;
 
@@ -34,6 +35,28 @@ namespace GiftCardTransaction.Tests
             string offerLog = File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["GiftCardOfferLog"], "GiftCardOfferLog_" + DateTime.Now.ToString("ddMMyyyy") + ".log"));
             Assert.Contains("----------------------------------------" + Environment.NewLine, offerLog);
             Assert.Contains("offer line", offerLog);
+        }
+
+        [Fact]
+        public void LogsWrittenAtOnceEachGoToTheirOwnFile()
+        {
+            string date = DateTime.Now.ToString("dd-MM-yyyy");
+            string marker = Guid.NewGuid().ToString("N");
+            Parallel.For(0, 200, i =>
+            {
+                try
+                {
+                    throw new InvalidOperationException("error " + marker);
+                }
+                catch (InvalidOperationException ex)
+                {
+                    ErrorLogging.LogError(ex);
+                }
+                ErrorLogging.LogInfo("info " + marker);
+            });
+
+            Assert.DoesNotContain("error " + marker, Log("TransactionLog" + date + ".txt"));
+            Assert.DoesNotContain("info " + marker, Log("TransactionErrorLog" + date + ".txt"));
         }
 
         private static string Log(string fileName)

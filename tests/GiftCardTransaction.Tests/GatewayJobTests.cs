@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using GiftCardTransaction.Business;
 using GiftCardTransaction.Entities;
+using PelbeTo.Utility;
 using Xunit;
 
 namespace GiftCardTransaction.Tests
@@ -43,6 +44,8 @@ namespace GiftCardTransaction.Tests
         {
             string card = TestData.NewCard(0, null);
 
+            Assert.Equal("Invalid Card Details", Field(Send(Load(2, card, "30.00", string.Empty).Replace(Pin, Base64("4321"))), "R01"));
+            Assert.Equal(0, TestData.Card(card).AssignedAmount);
             string response = Send(Load(2, card, "30.00", string.Empty));
 
             Assert.Equal("00", Field(response, "R00"));
@@ -72,6 +75,7 @@ namespace GiftCardTransaction.Tests
             string response = Send("FNC=701&UID=1&AMT=0&TRK=" + Base64(card) + "&MID=M1001&TID=T1001&MTY=Restaurant&PIN=" + Pin);
 
             Assert.Equal("R00=00&R01=Available Balance&R02=42.50&R03=0", response);
+            Assert.DoesNotContain(Base64(card), GenericHandler.TraceLog.ToString());
         }
 
         [Fact]
@@ -89,6 +93,35 @@ namespace GiftCardTransaction.Tests
                 int transactionId = int.Parse(Field(response, "R14"));
                 Assert.Equal("Debit", context.GiftCardTransactionInfo.Where(x => x.TransactionID == transactionId).Select(x => x.TransactionType).Single());
             }
+        }
+
+        [Fact]
+        public void RedeemOfAPfacUserAddsItsMerchantAsAGiftCardUser()
+        {
+            User user = new User { IsPFACId = true, UserMerchantID = "PFAC" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
+            {
+                context.User.Add(user);
+                context.SaveChanges();
+            }
+
+            Send(Redeem(TestData.NewCard(10, "Credit"), "1.00", uid: user.UserId.ToString(), tid: "T9999"));
+
+            using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
+            {
+                Assert.True(context.GiftCardUser.Any(x => x.MID == user.UserMerchantID && x.userid == user.UserId));
+            }
+        }
+
+        [Fact]
+        public void RedeemThatCannotBeRecordedLeavesTheBalance()
+        {
+            GiftCardUser user = TestData.NewUser();
+            string card = TestData.NewCard(100, "Credit");
+            TestData.MoveToAccountWithoutNumber(card, user.MID);
+
+            Assert.Equal("03", Field(Send(Redeem(card, "10.00", uid: user.userid.ToString()).Replace("MID=M1001", "MID=" + user.MID)), "R00"));
+            Assert.Equal(100, TestData.Card(card).AssignedAmount);
         }
 
         [Fact]
@@ -211,6 +244,8 @@ namespace GiftCardTransaction.Tests
             string response = Send(Redeem(card, "10.00"));
 
             Assert.Equal("Insufficient balance. Available balance: 5.00", Field(response, "R01"));
+            Assert.Equal(5, TestData.Card(card).AssignedAmount);
+            Assert.Equal("03", Field(Send(Redeem(card, "-5.00", verifone: false)), "R00"));
             Assert.Equal(5, TestData.Card(card).AssignedAmount);
         }
 

@@ -37,6 +37,30 @@ namespace GiftCardTransaction.Tests
         }
 
         [Fact]
+        public void TheCardIsRefusedBeforeItsStartDate()
+        {
+            string card = OfferAdCard(DateTime.Now, 1);
+
+            GiftCardOfferAdsResponse response = new ParseXmlNAction().GiftCardOfferAds(Request(card, 15));
+
+            Assert.Equal("01", response.Code);
+            Assert.Equal("Please use in valid time period", response.Message);
+        }
+
+        [Fact]
+        public void APaymentThatCannotBeRecordedLeavesTheBalance()
+        {
+            GiftCardUser user = TestData.NewUser();
+            string card = OfferAdCard(DateTime.Now);
+            TestData.MoveToAccountWithoutNumber(card, user.MID);
+            GiftCardOfferAdsRequest request = Request(card, 15);
+            request.MerchantID = user.MID;
+
+            Assert.Equal("01", new ParseXmlNAction().GiftCardOfferAds(request).Code);
+            Assert.Equal(50, TestData.Card(card).AssignedAmount);
+        }
+
+        [Fact]
         public void AnItemOverTheBalanceIsRefused()
         {
             string card = OfferAdCard(DateTime.Now);
@@ -56,14 +80,14 @@ namespace GiftCardTransaction.Tests
             Assert.Null(response.Message);
         }
 
-        private static string OfferAdCard(DateTime applicableOn)
+        private static string OfferAdCard(DateTime applicableOn, int startsInDays = -1)
         {
             string card = TestData.NewCard(50, "Promotion");
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
                 GiftCard giftCard = context.GiftCard.Where(x => x.GiftCardNumber == card).Single();
                 giftCard.applicableOn = applicableOn.ToString("dddd");
-                giftCard.StartDate = DateTime.Now.AddDays(-1);
+                giftCard.StartDate = DateTime.Now.AddDays(startsInDays);
                 giftCard.EndDate = DateTime.Now.AddDays(1);
                 context.SaveChanges();
             }

@@ -43,6 +43,20 @@ namespace GiftCardTransaction.Tests
             return number;
         }
 
+        /// <summary>
+        /// Moves the card to a new account of the merchant that has no merchant-account row.
+        /// </summary>
+        public static void MoveToAccountWithoutNumber(string number, string merchantId)
+        {
+            int accountId = 1000000 + new Random().Next(1000000);
+            using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
+            {
+                context.GiftCard.Where(x => x.GiftCardNumber == number).Single().AccountId = accountId;
+                context.GiftCardMerchants.Add(new GiftCardMerchants { MerchantId = merchantId, AccountId = accountId });
+                context.SaveChanges();
+            }
+        }
+
         public static GiftCard Card(string number)
         {
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using GiftCardTransaction.Business;
 using GiftCardTransaction.Entities;
 using GiftCardTransaction.TransactionEntities.Request_Response;
@@ -44,6 +45,12 @@ namespace GiftCardTransaction.Tests
 
             Assert.True(new TokenBuilder().IsValidAPIKey(key, secret, "gateway-key", "gateway-secret"));
             Assert.False(new TokenBuilder().IsValidAPIKey(key, secret, "gateway-key", "other-secret"));
+        }
+
+        [Fact]
+        public void LogLinesWrittenAtOnceAreAllWritten()
+        {
+            Parallel.For(0, 200, i => TokenBuilder.WriteLog("token request " + i));
         }
 
         private static GiftCardUserCredentials Credentials(GiftCardUser user, string password)

@@ -18,8 +18,8 @@ namespace GiftCardTransaction.Business
         {
             String functionName = System.Reflection.MethodBase.GetCurrentMethod().Name;
             StringBuilder functionString = new StringBuilder();
-            functionString.Append("Request : ");
-            functionString.Append(Request);
+            functionString.Append("Request length : ");
+            functionString.Append(string.IsNullOrEmpty(Request) ? 0 : Request.Length);
             functionString.Append(Environment.NewLine);
             functionString.Append("functionCode : ");
             functionString.Append(functionCode);

@@ -237,6 +237,10 @@ namespace GiftCardTransaction.Business
                             {
                                 objTransactionRequest.TotalAmount = Convert.ToDecimal(objTransactionRequest.TransactionAmount) + objTransactionRequest.TipAmount;
 
+                                if (objTransactionRequest.TotalAmount < 0)
+                                {
+                                    return CreateErrorResponseGiftCard(GiftCardResource.InsufficientBalanceAvailable + objGiftCard.AssignedAmount);
+                                }
                                 if ((objGiftCard.AssignedAmount < objTransactionRequest.TotalAmount) || (objTransactionRequest.TotalAmount < 0))
                                 {
                                     LeftBalance = 0;
@@ -269,13 +273,13 @@ namespace GiftCardTransaction.Business
                                 && objTransactionRequest.IsTaxesEnabled)
                                 {
                                     objTransactionRequest.TotalAmount = Convert.ToDecimal(objTransactionRequest.TransactionAmount);
+                                    calStateTax = Convert.ToDecimal(objUser.ServiceTax);
                                     transactionamount = Convert.ToDecimal(Math.Round(Convert.ToDouble(objTransactionRequest.TotalAmount) / (((Convert.ToDouble(objUser.MunicipalTaxs) + Convert.ToDouble(calStateTax)) / 100) + 1), 2));
 
                                     calMunicipalTax = Math.Round(Convert.ToDecimal(objUser.MunicipalTaxs) * transactionamount / 100, 2);
                                     calServiceTax = Math.Round(Convert.ToDecimal(calStateTax) * transactionamount / 100, 2);
                                     var taxSaleTax = Convert.ToDecimal(objUser.SaleTax);
                                     var taxMunicipal = Convert.ToDecimal(objUser.MunicipalTaxs);
-                                    calStateTax = Convert.ToDecimal(objUser.ServiceTax);
 
                                     // omit the food transaction amount from calculation
                                     var newFoodTransactionAmount = Math.Round(objTransactionRequest.FoodTransactionAmount / ((objUser.ReducedStateTax / 100) + 1), 2, MidpointRounding.AwayFromZero);
@@ -347,7 +351,7 @@ namespace GiftCardTransaction.Business
                                     objMob.PaidAmount = Convert.ToDecimal(objTransactionRequest.TransactionAmount);
                                     objMob.CreatedDate = DateTime.Now;
                                     objMob.CreatedOn = objTransactionRequest.UserID;
-                                    objMob.InvoiceDetailsId = invoiceDetail.Id;
+                                    objMob.InvoiceDetailsId = invoiceDetail?.Id;
                                     objMob.AmountTender = Convert.ToDouble(objTransactionRequest.TotalAmount);
                                     objMob.AmountChanges = Convert.ToDouble(objTransactionRequest.TransactionAmount);
                                     /* Populating details as per the requirement (Download Excel and Display Payment Details Card)*/
@@ -358,7 +362,8 @@ namespace GiftCardTransaction.Business
                                     objMob.TipAmount = Convert.ToDouble(objTransactionRequest.TipAmount);
                                     context.MobilePaymentDetail.Add(objMob);
                                     // Update the InvoiceDetails table for the Paid Amount
-                                    invoiceDetail.PaidAmount = invoiceDetail.PaidAmount + objMob.PaidAmount;
+                                    if (invoiceDetail != null)
+                                        invoiceDetail.PaidAmount = invoiceDetail.PaidAmount + objMob.PaidAmount;
                                     context.SaveChanges();
                                 }
 
@@ -393,9 +398,10 @@ namespace GiftCardTransaction.Business
                 }
                 return objOMobileCardSampleResult;
             }
-            catch
+            catch (Exception ex)
             {
-                return objOMobileCardSampleResult;
+                WriteLog("Error In RedeemGiftCardBalancePartialy Method" + ex);
+                return CreateErrorResponseGiftCard(GiftCardResource.NotAssociatedMerchant);
             }
         }
     }

@@ -252,7 +252,7 @@ namespace GiftCardTransaction.Business
                                                 }
                                             }
 
-                                            entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objCTransactionRequest.MID, false);
+                                            entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objCTransactionRequest.MID, objCTransactionRequest.ISPFAC);
 
                                             UserDetailsModel tokens = new UserDetailsModel();
                                             tokens = checkUserExist(objCTransactionRequest.IsBelviriaMerchant, objCTransactionRequest.MID, objCTransactionRequest.MerchantType, objCTransactionRequest.UserID, objCTransactionRequest.ISPFAC);

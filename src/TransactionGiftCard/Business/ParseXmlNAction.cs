@@ -91,7 +91,7 @@ namespace GiftCardTransaction.Business
                             {
                                 if (((objGiftCard.AssignedAmount < (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount))) || (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount)) < 0))
                                 {
-                                    if (giftcardflag == false)
+                                    if (giftcardflag == false || (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount)) < 0)
                                     {
                                         objCreditCardDetailsResponse = CreateErrorResponseGiftCard(GiftCardResource.InsufficientBalanceAvailable + objGiftCard.AssignedAmount);
                                         return objCreditCardDetailsResponse;
@@ -127,7 +127,6 @@ namespace GiftCardTransaction.Business
                                     response.ApprovedAmount = Convert.ToDecimal(objTransactionRequest.TotalAmount);
                                 }
                                 objGiftCard.AssignedAmount = deductableBalance;
-                                objEntity.SaveChanges();
 
                                 if (objTransactionRequest.ApprovedOrDeclinedMessage == "Offer has Already Redeemed." || objTransactionRequest.ApprovedOrDeclinedMessage == "Offer is Not Available." || objTransactionRequest.ApprovedOrDeclinedMessage == "Invalid Gift Card.")
                                 {

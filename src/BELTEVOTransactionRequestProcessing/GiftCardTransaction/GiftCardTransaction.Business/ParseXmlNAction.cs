@@ -344,7 +344,7 @@ namespace GiftCardTransaction.Business
                                                         objTransactionRequest.ISPFAC = false;
                                                     }
                                                 }
-                                                Context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, false);
+                                                Context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest.MID, objTransactionRequest.ISPFAC);
                                                 GiftCardTransaction.Model.UserDetailsModel objModel = new GiftCardTransaction.Model.UserDetailsModel();
                                                 objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                                 if (object.Equals(objModel, null))

@@ -22,8 +22,8 @@ namespace GiftCardTransaction.Business
         {
             string MethodName = MethodBase.GetCurrentMethod().Name;
             StringBuilder MethodParameters = new StringBuilder();
-            MethodParameters.Append("Request : ");
-            MethodParameters.Append(Request);
+            MethodParameters.Append("Request length : ");
+            MethodParameters.Append(string.IsNullOrEmpty(Request) ? 0 : Request.Length);
             MethodParameters.Append(Environment.NewLine);
             GenericHandler.CreateFunctionStartTrace(MethodName, MethodParameters.ToString());
             int _FunctionCode = 0;

@@ -29,7 +29,7 @@ namespace GiftCardTransaction.Business
         {
             string methodName = MethodBase.GetCurrentMethod().Name;
             StringBuilder input = new StringBuilder();
-            input.Append("Request : " + Request);
+            input.Append("Request length : " + (string.IsNullOrEmpty(Request) ? 0 : Request.Length));
             input.Append(Environment.NewLine);
             input.Append("functionCode : " + functionCode);
             input.Append(Environment.NewLine);
@@ -150,7 +150,7 @@ namespace GiftCardTransaction.Business
                                 transactionRequestForCheckBalance.IsBelviriaMerchant = false;
                             }
                             // To Get EncryptedPIN
-                            if (requestToParse[8].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 8 && requestToParse[8].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[8]).Trim();
                                 transactionRequestForCheckBalance.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -310,7 +310,7 @@ namespace GiftCardTransaction.Business
                                 transactionRequestForActivateAndLoad.IsBelviriaMerchant = false;
                             }
                             // To Get EncryptedPIN
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 transactionRequestForActivateAndLoad.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -441,7 +441,7 @@ namespace GiftCardTransaction.Business
                                 transactionRequest.IsBelviriaMerchant = false;
                             }
                             // To Get EncryptedPIN
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 transactionRequest.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -572,7 +572,7 @@ namespace GiftCardTransaction.Business
                                 objRequest.IsBelviriaMerchant = false;
                             }
                             // To Get Trans_Detail
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 objRequest.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -702,7 +702,7 @@ namespace GiftCardTransaction.Business
                                 objRequestCBContinueEmv.IsBelviriaMerchant = false;
                             }
                             // To Get Trans_Detail
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 objRequestCBContinueEmv.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -835,7 +835,7 @@ namespace GiftCardTransaction.Business
                                 objRequestCBCompVerifone.IsBelviriaMerchant = false;
                             }
                             // To Get Trans_Detail
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 objRequestCBCompVerifone.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -966,7 +966,7 @@ namespace GiftCardTransaction.Business
                                 objRequestPartialAuthBalanceEmv.IsBelviriaMerchant = false;
                             }
                             // To Get Trans_Detail
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 objRequestPartialAuthBalanceEmv.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -1126,7 +1126,7 @@ namespace GiftCardTransaction.Business
                                 transactionRequestForLoadValueEmV.Longitude = string.Empty;
                             }
                             // To Get EncryptedPIN
-                            if (requestToParse[9].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 9 && requestToParse[9].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[9]).Trim();
                                 transactionRequestForLoadValueEmV.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -1278,7 +1278,7 @@ namespace GiftCardTransaction.Business
                                 transactionRequestForActivateEmV.IsBelviriaMerchant = false;
                             }
                             // To Get EncryptedPIN
-                            if (requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[7]).Trim();
                                 transactionRequestForActivateEmV.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
@@ -1418,7 +1418,7 @@ namespace GiftCardTransaction.Business
                                 transactionRequestForCheckBalanceEmV.IsBelviriaMerchant = false;
                             }
                             // To Get EncryptedPIN
-                            if (requestToParse[8].Trim().Length > ParadigmStaticValue.TagLength)
+                            if (requestToParse.Length > 8 && requestToParse[8].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string transDetail = Convert.ToString(requestToParse[8]).Trim();
                                 transactionRequestForCheckBalanceEmV.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;

@@ -257,7 +257,7 @@ namespace GiftCardTransaction.Business
                                                 objTransactionRequest2.ISPFAC = false;
                                             }
                                         }
-                                        dc.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest2.MID, false);
+                                        dc.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest2.MID, objTransactionRequest2.ISPFAC);
                                         UserDetailsModel userDetails = new UserDetailsModel();
                                         userDetails = checkUserExist(objTransactionRequest2.IsBelviriaMerchant, objTransactionRequest2.MID, objTransactionRequest2.MerchantType, objTransactionRequest2.UserID, objTransactionRequest2.ISPFAC);
 

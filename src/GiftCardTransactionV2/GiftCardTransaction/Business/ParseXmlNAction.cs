@@ -47,7 +47,6 @@ namespace GiftCardTransaction.Business
                             gc = gf.GiftCard.Where(x => x.GiftCardNumber == cardNumber).FirstOrDefault();
                         }
                     }
-                    gc = gf.GiftCard.Where(x => x.GiftCardNumber == cardNumber).FirstOrDefault();
                     if (gc != null)
                     {
                         WriteLog("enter in  GiftCardLoadBalance" + gc.IsRejected.ToString());

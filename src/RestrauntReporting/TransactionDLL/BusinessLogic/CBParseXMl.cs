@@ -14,7 +14,7 @@ namespace GiftCardTransaction.Business
     {
         DAL.DLTransaction dLTransaction = new DAL.DLTransaction();
 
-        private static object objcetlock = new object();
+        internal static object objcetlock = new object();
         private static bool IsLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTraceEnabled"]);
         private static string LogDirectory = ConfigurationManager.AppSettings["GiftCardLogDirectory"];
 
@@ -42,7 +42,7 @@ namespace GiftCardTransaction.Business
                             {
                                 IsBanktech = true;
                             }
-                            giftCard.usp_AddBelviriaMerchantInsertIntoGiftCardUser(Request.MerchantID, false);
+                            giftCard.usp_AddBelviriaMerchantInsertIntoGiftCardUser(Request.MerchantID, user.IsPFACId);
                             UserDetailsModel userDetailsModel = new UserDetailsModel();                        
                             #region Check for Valid UserID
                             if (checkUserExist(IsBanktech, Request.MerchantID, Request.MerchantType, Request.UserID, user.IsPFACId) == null)
@@ -132,7 +132,6 @@ namespace GiftCardTransaction.Business
                                             #endregion Calculate Balance After Deduct
 
                                             Giftcard.AssignedAmount = newBalanceAmount;
-                                            giftCard.SaveChanges();
 
                                             GiftCardTransactionInfo giftCardInfo = new GiftCardTransactionInfo()
                                             {
@@ -178,8 +177,8 @@ namespace GiftCardTransaction.Business
 
                                     }
 
-                                        giftCardOfferAdsResponse.Code = "00";
-                                        giftCardOfferAdsResponse.Status = "success";
+                                        giftCardOfferAdsResponse.Code = "01";
+                                        giftCardOfferAdsResponse.Status = "unsuccess";
                                         giftCardOfferAdsResponse.Message = "Please use in valid time period";
 
                                     }

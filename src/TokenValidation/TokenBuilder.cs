@@ -24,9 +24,6 @@ namespace GiftCardTransaction.Business
     {
         internal static string key = "{TOKEN-KEY-PLACEHOLDER}";
 
-        private static bool IsLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTraceEnabled"]);
-        private static string LogDirectory = ConfigurationManager.AppSettings["GiftCardLogDirectory"];
-
         public GiftCardTokenResponse Build(GiftCardUserCredentials tokenRequest)
         {
             var response = new GiftCardTokenResponse();
@@ -60,21 +57,7 @@ namespace GiftCardTransaction.Business
 
         public static void WriteLog(string message)
         {
-            if (IsLogEnabled)
-            {
-                lock (ParseXmlNAction.objcetlock)
-                {
-                    if (!Directory.Exists(LogDirectory))
-                    {
-                        Directory.CreateDirectory(LogDirectory);
-                    }
-
-                    StreamWriter streamWriter = new StreamWriter(LogDirectory + "\\" + DateTime.Now.ToString("MM-dd-yyyy") + ".log", true);
-                    streamWriter.WriteLine("[" + DateTime.Now.ToString() + "] \n " + message);
-                    streamWriter.Flush();
-                    streamWriter.Close();
-                }
-            }
+            ParseXmlNAction.WriteLog(message);
         }
 
         public bool IsValidAPIKey(string headersAPIKey, string headerAPISecret, string configAPIKey, string configAPI_Secret)

@@ -14,7 +14,7 @@ namespace GiftCardTransaction.Business
     {
         DAL.DLTransaction dLTransaction = new DAL.DLTransaction();
 
-        internal static object objcetlock = new object();
+        private static object objcetlock = new object();
         private static bool IsLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTraceEnabled"]);
         private static string LogDirectory = ConfigurationManager.AppSettings["GiftCardLogDirectory"];
 

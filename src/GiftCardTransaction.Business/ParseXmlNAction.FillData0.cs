@@ -45,7 +45,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objTransactionRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+                                objTransactionRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -55,11 +55,11 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
                             {
                                 var login = Convert.ToString(transactionTaggedValue[1]).Trim();
-                                var userIdParameter = login.Length > 4 ? login.Substring(4).Trim() : string.Empty;
+                                var userIdParameter = login.Length > ParadigmStaticValue.TagLength ? login.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objTransactionRequest.UserID = login.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objTransactionRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
@@ -79,7 +79,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objTransactionRequest.TransactionAmount = transactionAmount.Length > 4 ? Convert.ToDouble(transactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objTransactionRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
@@ -89,7 +89,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objTransactionRequest.Track2Data = track2Data.Length > 4 ? track2Data.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -101,7 +101,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objTransactionRequest.MID = mid.Length > 4 ? mid.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -111,7 +111,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objTransactionRequest.TID = tid.Length > 4 ? tid.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -121,7 +121,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var giftLoadRequestType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objTransactionRequest.GiftLoadRequestType = giftLoadRequestType.Length > 4 ? giftLoadRequestType.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.GiftLoadRequestType = giftLoadRequestType.Length > ParadigmStaticValue.TagLength ? giftLoadRequestType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -131,7 +131,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 7 && !string.IsNullOrEmpty(transactionTaggedValue[7]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objTransactionRequest.MerchantType = merchantType.Length > 4 ? merchantType.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -149,10 +149,10 @@ namespace GiftCardTransaction.Business
 
 
 
-                            if (transactionTaggedValue.Length > 8 && transactionTaggedValue[8].Trim().Length > 4)
+                            if (transactionTaggedValue.Length > 8 && transactionTaggedValue[8].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[8]).Trim();
-                                objTransactionRequest.EncryptedPIN = encryptedPIN.Length > 4 ? encryptedPIN.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -164,7 +164,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 9 && !string.IsNullOrEmpty(transactionTaggedValue[9]))
                             {
                                 var orderId = Convert.ToString(transactionTaggedValue[9]).Trim();
-                                objTransactionRequest.OrderId = orderId.Length > 4 ? orderId.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.OrderId = orderId.Length > ParadigmStaticValue.TagLength ? orderId.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -176,7 +176,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 10 && !string.IsNullOrEmpty(transactionTaggedValue[10]))
                             {
                                 var deviceType = Convert.ToString(transactionTaggedValue[10]).Trim();
-                                objTransactionRequest.DeviceType = deviceType.Length > 4 ? deviceType.Substring(4).Trim() : "VeriFone";
+                                objTransactionRequest.DeviceType = deviceType.Length > ParadigmStaticValue.TagLength ? deviceType.Substring(ParadigmStaticValue.TagLength).Trim() : "VeriFone";
                             }
                             else
                             {
@@ -190,11 +190,11 @@ namespace GiftCardTransaction.Business
                                 if (transactionTaggedValue.Length > 11 && !string.IsNullOrEmpty(transactionTaggedValue[11]))
                                 {
                                     var employeeId = Convert.ToString(transactionTaggedValue[11]).Trim();
-                                    var employeeIdParameter = employeeId.Length > 4 ? employeeId.Substring(4).Trim() : string.Empty;
+                                    var employeeIdParameter = employeeId.Length > ParadigmStaticValue.TagLength ? employeeId.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                     if (employeeIdParameter.All(char.IsDigit))
                                     {
-                                        objTransactionRequest.EmployeeId = employeeId.Length > 4 ? Convert.ToInt32(employeeIdParameter) : 0;
+                                        objTransactionRequest.EmployeeId = employeeId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(employeeIdParameter) : 0;
                                     }
                                     else
                                     {
@@ -247,7 +247,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objgetGCBalancetRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+                                objgetGCBalancetRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -257,11 +257,11 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
                             {
                                 var login = Convert.ToString(transactionTaggedValue[1]).Trim();
-                                var userIdParameter = login.Length > 4 ? login.Substring(4).Trim() : string.Empty;
+                                var userIdParameter = login.Length > ParadigmStaticValue.TagLength ? login.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objgetGCBalancetRequest.UserID = login.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objgetGCBalancetRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
@@ -281,7 +281,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objgetGCBalancetRequest.TransactionAmount = transactionAmount.Length > 4 ? Convert.ToDouble(transactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objgetGCBalancetRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
@@ -292,7 +292,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objgetGCBalancetRequest.Track2Data = track2Data.Length > 4 ? track2Data.Substring(4).Trim() : string.Empty;
+                                objgetGCBalancetRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -302,7 +302,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objgetGCBalancetRequest.MID = mid.Length > 4 ? mid.Substring(4).Trim() : string.Empty;
+                                objgetGCBalancetRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -312,7 +312,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objgetGCBalancetRequest.TID = tid.Length > 4 ? tid.Substring(4).Trim() : string.Empty;
+                                objgetGCBalancetRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -322,7 +322,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objgetGCBalancetRequest.MerchantType = merchantType.Length > 4 ? merchantType.Substring(4).Trim() : string.Empty;
+                                objgetGCBalancetRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -339,10 +339,10 @@ namespace GiftCardTransaction.Business
                                 objgetGCBalancetRequest.IsBanktechMerchant = false;
                             }
 
-                            if (transactionTaggedValue.Length > 7 && transactionTaggedValue[7].Trim().Length > 4)
+                            if (transactionTaggedValue.Length > 7 && transactionTaggedValue[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objgetGCBalancetRequest.EncryptedPIN = encryptedPIN.Length > 4 ? encryptedPIN.Substring(4).Trim() : string.Empty;
+                                objgetGCBalancetRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -385,7 +385,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objGCtRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+                                objGCtRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -395,11 +395,11 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
                             {
                                 var login = Convert.ToString(transactionTaggedValue[1]).Trim();
-                                var userIdParameter = login.Length > 4 ? login.Substring(4).Trim() : string.Empty;
+                                var userIdParameter = login.Length > ParadigmStaticValue.TagLength ? login.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objGCtRequest.UserID = login.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objGCtRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
@@ -419,7 +419,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objGCtRequest.TransactionAmount = transactionAmount.Length > 4 ? Convert.ToDouble(transactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objGCtRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
@@ -429,7 +429,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objGCtRequest.Track2Data = track2Data.Length > 4 ? track2Data.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -439,7 +439,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objGCtRequest.MID = mid.Length > 4 ? mid.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -449,7 +449,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objGCtRequest.TID = tid.Length > 4 ? tid.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -459,7 +459,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objGCtRequest.MerchantType = merchantType.Length > 4 ? merchantType.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -479,7 +479,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 7 && !string.IsNullOrEmpty(transactionTaggedValue[7]))
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objGCtRequest.EncryptedPIN = encryptedPIN.Length > 4 ? encryptedPIN.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -489,7 +489,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 8 && !string.IsNullOrEmpty(transactionTaggedValue[8]))
                             {
                                 var allowServiceTax = Convert.ToString(transactionTaggedValue[8]).Trim();
-                                objGCtRequest.AllowServiceTax = allowServiceTax.Length > 4 ? Convert.ToBoolean((allowServiceTax.Substring(4).Trim() == "1" ? 1 : 0)) : false;
+                                objGCtRequest.AllowServiceTax = allowServiceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((allowServiceTax.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
                             }
                             else
                             {
@@ -499,7 +499,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 9 && !string.IsNullOrEmpty(transactionTaggedValue[9]))
                             {
                                 var serviceTax = Convert.ToString(transactionTaggedValue[9]).Trim();
-                                objGCtRequest.ServiceTax = serviceTax.Length > 4 ? Convert.ToDecimal(serviceTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGCtRequest.ServiceTax = serviceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(serviceTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -509,7 +509,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 10 && !string.IsNullOrEmpty(transactionTaggedValue[10]))
                             {
                                 var isTaxesEnabled = Convert.ToString(transactionTaggedValue[10]).Trim();
-                                objGCtRequest.IsTaxesEnabled = isTaxesEnabled.Length > 4 ? Convert.ToBoolean((isTaxesEnabled.Substring(4).Trim() == "1" ? 1 : 0)) : false;
+                                objGCtRequest.IsTaxesEnabled = isTaxesEnabled.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((isTaxesEnabled.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
                             }
                             else
                             {
@@ -519,7 +519,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 11 && !string.IsNullOrEmpty(transactionTaggedValue[11]))
                             {
                                 var municipalTax = Convert.ToString(transactionTaggedValue[11]).Trim();
-                                objGCtRequest.MunicipalTax = municipalTax.Length > 4 ? Convert.ToDecimal(municipalTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGCtRequest.MunicipalTax = municipalTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(municipalTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -529,7 +529,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 12 && !string.IsNullOrEmpty(transactionTaggedValue[12]))
                             {
                                 var stateTax = Convert.ToString(transactionTaggedValue[12]).Trim();
-                                objGCtRequest.StateTax = stateTax.Length > 4 ? Convert.ToDecimal(stateTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGCtRequest.StateTax = stateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(stateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -539,7 +539,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 13 && !string.IsNullOrEmpty(transactionTaggedValue[13]))
                             {
                                 var manualTaxType = Convert.ToString(transactionTaggedValue[13]).Trim();
-                                objGCtRequest.ManualTaxType = manualTaxType.Length > 4 ? manualTaxType.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.ManualTaxType = manualTaxType.Length > ParadigmStaticValue.TagLength ? manualTaxType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -549,7 +549,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 14 && !string.IsNullOrEmpty(transactionTaggedValue[14]))
                             {
                                 var isTip = Convert.ToString(transactionTaggedValue[14]).Trim();
-                                objGCtRequest.IsTip = isTip.Length > 4 ? Convert.ToBoolean((isTip.Substring(4).Trim() == "1" ? 1 : 0)) : false;
+                                objGCtRequest.IsTip = isTip.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((isTip.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
                             }
                             else
                             {
@@ -559,7 +559,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 15 && !string.IsNullOrEmpty(transactionTaggedValue[15]))
                             {
                                 var tipAmount = Convert.ToString(transactionTaggedValue[15]).Trim();
-                                objGCtRequest.TipAmount = tipAmount.Length > 4 ? Convert.ToDecimal(tipAmount.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGCtRequest.TipAmount = tipAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(tipAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -569,7 +569,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 16 && !string.IsNullOrEmpty(transactionTaggedValue[16]))
                             {
                                 var serverId = Convert.ToString(transactionTaggedValue[16]).Trim();
-                                objGCtRequest.ServerId = serverId.Length > 4 ? Convert.ToInt32(serverId.Substring(4).Trim()) : Convert.ToInt32(0);
+                                objGCtRequest.ServerId = serverId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(serverId.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToInt32(0);
                             }
                             else
                             {
@@ -579,7 +579,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 17 && !string.IsNullOrEmpty(transactionTaggedValue[17]))
                             {
                                 var reducedStateTax = Convert.ToString(transactionTaggedValue[17]).Trim();
-                                objGCtRequest.ReducedStateTax = reducedStateTax.Length > 4 ? Convert.ToDecimal(reducedStateTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGCtRequest.ReducedStateTax = reducedStateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(reducedStateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -589,7 +589,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 18 && !string.IsNullOrEmpty(transactionTaggedValue[18]))
                             {
                                 var foodTransactionAmount = Convert.ToString(transactionTaggedValue[18]).Trim();
-                                objGCtRequest.FoodTransactionAmount = foodTransactionAmount.Length > 4 ? Convert.ToDecimal(foodTransactionAmount.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGCtRequest.FoodTransactionAmount = foodTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(foodTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -599,7 +599,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 19 && !string.IsNullOrEmpty(transactionTaggedValue[19]))
                             {
                                 var isTipPartialAdjusted = Convert.ToString(transactionTaggedValue[19]).Trim();
-                                objGCtRequest.IsTipPartialAdjusted = (isTipPartialAdjusted.Length > 4 ? (isTipPartialAdjusted.Substring(4).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                                objGCtRequest.IsTipPartialAdjusted = (isTipPartialAdjusted.Length > ParadigmStaticValue.TagLength ? (isTipPartialAdjusted.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
                             }
                             else
                             {
@@ -609,7 +609,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 20 && !string.IsNullOrEmpty(transactionTaggedValue[20]))
                             {
                                 var isVeriFoneRequest = Convert.ToString(transactionTaggedValue[20]).Trim();
-                                objGCtRequest.IsVeriFoneRequest = (isVeriFoneRequest.Length > 4 ? (isVeriFoneRequest.Substring(4).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                                objGCtRequest.IsVeriFoneRequest = (isVeriFoneRequest.Length > ParadigmStaticValue.TagLength ? (isVeriFoneRequest.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
                             }
                             else
                             {
@@ -619,7 +619,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 21 && !string.IsNullOrEmpty(transactionTaggedValue[21]))
                             {
                                 var invoiceNumber = Convert.ToString(transactionTaggedValue[21]).Trim();
-                                objGCtRequest.InvoiceNumber = invoiceNumber.Length > 4 ? invoiceNumber.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.InvoiceNumber = invoiceNumber.Length > ParadigmStaticValue.TagLength ? invoiceNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -631,7 +631,7 @@ namespace GiftCardTransaction.Business
                             {
                                 objGCtRequest.IsVeriFone = true;
                                 var deviceType = Convert.ToString(transactionTaggedValue[23]).Trim();
-                                objGCtRequest.DeviceType = deviceType.Length > 4 ? deviceType.Substring(4).Trim() : string.Empty;
+                                objGCtRequest.DeviceType = deviceType.Length > ParadigmStaticValue.TagLength ? deviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -644,11 +644,11 @@ namespace GiftCardTransaction.Business
                                 if (transactionTaggedValue.Length > 24 && !string.IsNullOrEmpty(transactionTaggedValue[24]))
                                 {
                                     var employeeId = Convert.ToString(transactionTaggedValue[24]).Trim();
-                                    var employeeIdParameter = employeeId.Length > 4 ? employeeId.Substring(4).Trim() : string.Empty;
+                                    var employeeIdParameter = employeeId.Length > ParadigmStaticValue.TagLength ? employeeId.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                     if (employeeIdParameter.All(char.IsDigit))
                                     {
-                                        objGCtRequest.EmployeeId = employeeId.Length > 4 ? Convert.ToInt32(employeeIdParameter) : 0;
+                                        objGCtRequest.EmployeeId = employeeId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(employeeIdParameter) : 0;
                                     }
                                     else
                                     {
@@ -701,7 +701,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objReportRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+                                objReportRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -711,11 +711,11 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
                             {
                                 var login = Convert.ToString(transactionTaggedValue[1]).Trim();
-                                var userIdParameter = login.Length > 4 ? login.Substring(4).Trim() : string.Empty;
+                                var userIdParameter = login.Length > ParadigmStaticValue.TagLength ? login.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objReportRequest.UserId = login.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objReportRequest.UserId = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
@@ -732,20 +732,20 @@ namespace GiftCardTransaction.Business
                                 objReportRequest.UserId = 0;
                             }
 
-                            if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]) && Convert.ToString(transactionTaggedValue[2]).Length > 4)
+                            if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]) && Convert.ToString(transactionTaggedValue[2]).Length > ParadigmStaticValue.TagLength)
                             {
                                 var startDate = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objReportRequest.StartDateTime = Convert.ToDateTime(startDate.Substring(4).Trim());
+                                objReportRequest.StartDateTime = Convert.ToDateTime(startDate.Substring(ParadigmStaticValue.TagLength).Trim());
                             }
                             else
                             {
                                 objReportRequest.StartDateTime = null;
                             }
 
-                            if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]) && Convert.ToString(transactionTaggedValue[3]).Length > 4)
+                            if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]) && Convert.ToString(transactionTaggedValue[3]).Length > ParadigmStaticValue.TagLength)
                             {
                                 var endDate = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objReportRequest.EndDateTime = Convert.ToDateTime(endDate.Substring(4).Trim());
+                                objReportRequest.EndDateTime = Convert.ToDateTime(endDate.Substring(ParadigmStaticValue.TagLength).Trim());
                             }
                             else
                             {
@@ -755,7 +755,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objReportRequest.MID = mid.Length > 4 ? mid.Substring(4).Trim() : string.Empty;
+                                objReportRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -765,7 +765,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objReportRequest.TID = tid.Length > 4 ? tid.Substring(4).Trim() : string.Empty;
+                                objReportRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -775,7 +775,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var rowCount = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objReportRequest.RowCount = rowCount.Length > 4 ? rowCount.Substring(4).Trim() : string.Empty;
+                                objReportRequest.RowCount = rowCount.Length > ParadigmStaticValue.TagLength ? rowCount.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -785,7 +785,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 7 && !string.IsNullOrEmpty(transactionTaggedValue[7]))//pkt count
                             {
                                 var packetCount = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objReportRequest.PacketCount = packetCount.Length > 4 ? packetCount.Substring(4).Trim() : string.Empty;
+                                objReportRequest.PacketCount = packetCount.Length > ParadigmStaticValue.TagLength ? packetCount.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -795,7 +795,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 8 && !string.IsNullOrEmpty(transactionTaggedValue[8]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[8]).Trim();
-                                objReportRequest.MerchantType = merchantType.Length > 4 ? merchantType.Substring(4).Trim() : string.Empty;
+                                objReportRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -845,7 +845,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objgetGCBRRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+                                objgetGCBRRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -855,11 +855,11 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
                             {
                                 var login = Convert.ToString(transactionTaggedValue[1]).Trim();
-                                var userIdParameter = login.Length > 4 ? login.Substring(4).Trim() : string.Empty;
+                                var userIdParameter = login.Length > ParadigmStaticValue.TagLength ? login.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objgetGCBRRequest.UserID = login.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objgetGCBRRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
@@ -879,7 +879,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objgetGCBRRequest.TransactionAmount = transactionAmount.Length > 4 ? Convert.ToDouble(transactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objgetGCBRRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
@@ -890,7 +890,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objgetGCBRRequest.Track2Data = track2Data.Length > 4 ? track2Data.Substring(4).Trim() : string.Empty;
+                                objgetGCBRRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -900,7 +900,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objgetGCBRRequest.MID = mid.Length > 4 ? mid.Substring(4).Trim() : string.Empty;
+                                objgetGCBRRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -910,7 +910,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objgetGCBRRequest.TID = tid.Length > 4 ? tid.Substring(4).Trim() : string.Empty;
+                                objgetGCBRRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -920,7 +920,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objgetGCBRRequest.MerchantType = merchantType.Length > 4 ? merchantType.Substring(4).Trim() : string.Empty;
+                                objgetGCBRRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -940,7 +940,7 @@ namespace GiftCardTransaction.Business
                             if (transactionTaggedValue.Length > 7 && !string.IsNullOrEmpty(transactionTaggedValue[7]))
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objgetGCBRRequest.EncryptedPIN = encryptedPIN.Length > 4 ? encryptedPIN.Substring(4).Trim() : string.Empty;
+                                objgetGCBRRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {

@@ -36,10 +36,10 @@ namespace GiftCardTransaction.Business
                     {
                         case 700:
                             TransactionRequest objTransactionRequest = new TransactionRequest();
-                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0] as string))
+                            if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string functionCodeParameter = Convert.ToString(dataFromXml[0]).Trim();
-                                objTransactionRequest.FunctionCode = functionCodeParameter.Length > 4 ? Convert.ToInt32(functionCodeParameter.Substring(4).Trim()) : 0;
+                                objTransactionRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
 
                             }
                             else
@@ -47,10 +47,10 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string userIdParameter = Convert.ToString(dataFromXml[1]).Trim();
-                                string userid = userIdParameter.Length > 4 ? userIdParameter.Substring(4).Trim() : string.Empty;
+                                string userid = userIdParameter.Length > ParadigmStaticValue.TagLength ? userIdParameter.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userid.All(Char.IsDigit))
                                 {
-                                    objTransactionRequest.UserID = userIdParameter.Length > 4 ? Convert.ToInt32(userid) : 0;
+                                    objTransactionRequest.UserID = userIdParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userid) : 0;
                                 }
                                 else
                                 {
@@ -68,14 +68,14 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
                             {
                                 string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
-                                objTransactionRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objTransactionRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                                 objTransactionRequest.TransactionAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objTransactionRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionRequest.Track2Data = string.Empty;
@@ -85,14 +85,14 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objTransactionRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionRequest.MID = string.Empty;
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objTransactionRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionRequest.TID = string.Empty;
@@ -100,14 +100,14 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraGiftLoadRequestType = Convert.ToString(dataFromXml[6]).Trim();
-                                objTransactionRequest.GiftLoadRequestType = paraGiftLoadRequestType.Length > 4 ? paraGiftLoadRequestType.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.GiftLoadRequestType = paraGiftLoadRequestType.Length > ParadigmStaticValue.TagLength ? paraGiftLoadRequestType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionRequest.GiftLoadRequestType = string.Empty;
                             if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[7]).Trim();
-                                objTransactionRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionRequest.MerchantType = string.Empty;
@@ -116,10 +116,10 @@ namespace GiftCardTransaction.Business
                                 objTransactionRequest.IsBanktechMerchant = true;
                             else
                                 objTransactionRequest.IsBanktechMerchant = false;
-                            if (dataFromXml.Length > 8 && dataFromXml[8].Trim().Length > 4)
+                            if (dataFromXml.Length > 8 && dataFromXml[8].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[8]).Trim();
-                                objTransactionRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -131,7 +131,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 9 && !string.IsNullOrEmpty(dataFromXml[9]))
                             {
                                 string paraOrderId = Convert.ToString(dataFromXml[9]).Trim();
-                                objTransactionRequest.OrderId = paraOrderId.Length > 4 ? paraOrderId.Substring(4).Trim() : string.Empty;
+                                objTransactionRequest.OrderId = paraOrderId.Length > ParadigmStaticValue.TagLength ? paraOrderId.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionRequest.OrderId = string.Empty;
@@ -141,7 +141,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
                             {
                                 string paraDeviceType = Convert.ToString(dataFromXml[10]).Trim();
-                                objTransactionRequest.DeviceType = paraDeviceType.Length > 4 ? paraDeviceType.Substring(4).Trim() : "VeriFone";
+                                objTransactionRequest.DeviceType = paraDeviceType.Length > ParadigmStaticValue.TagLength ? paraDeviceType.Substring(ParadigmStaticValue.TagLength).Trim() : "VeriFone";
                             }
                             else
                             {
@@ -153,11 +153,11 @@ namespace GiftCardTransaction.Business
                                 if (dataFromXml.Length > 11 && !string.IsNullOrEmpty(dataFromXml[11]))
                                 {
                                     string paraEmployeeId = Convert.ToString(dataFromXml[11]).Trim();
-                                    string employeeId = paraEmployeeId.Length > 4 ? paraEmployeeId.Substring(4).Trim() : string.Empty;
+                                    string employeeId = paraEmployeeId.Length > ParadigmStaticValue.TagLength ? paraEmployeeId.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                                     if (employeeId.All(Char.IsDigit))
                                     {
-                                        objTransactionRequest.EmployeeId = paraEmployeeId.Length > 4 ? Convert.ToInt32(employeeId) : 0;
+                                        objTransactionRequest.EmployeeId = paraEmployeeId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(employeeId) : 0;
                                     }
                                     else
                                     {
@@ -203,17 +203,17 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
-                                objGiftReloadRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                                objGiftReloadRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                                 objGiftReloadRequest.FunctionCode = 0;
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
-                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                string userIdParameter = paraUserID.Length > ParadigmStaticValue.TagLength ? paraUserID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userIdParameter.All(Char.IsDigit))
                                 {
-                                    objGiftReloadRequest.UserID = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                    objGiftReloadRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
                                 }
                                 else
                                 {
@@ -231,35 +231,35 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
                             {
                                 string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
-                                objGiftReloadRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objGiftReloadRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                                 objGiftReloadRequest.TransactionAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objGiftReloadRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                                objGiftReloadRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftReloadRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objGiftReloadRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objGiftReloadRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftReloadRequest.MID = string.Empty;
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objGiftReloadRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                                objGiftReloadRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftReloadRequest.TID = string.Empty;
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
-                                objGiftReloadRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                                objGiftReloadRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftReloadRequest.MerchantType = string.Empty;
@@ -267,10 +267,10 @@ namespace GiftCardTransaction.Business
                                 objGiftReloadRequest.IsBanktechMerchant = true;
                             else
                                 objGiftReloadRequest.IsBanktechMerchant = false;
-                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > 4)
+                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objGiftReloadRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                                objGiftReloadRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -306,17 +306,17 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
-                                objGiftSaleRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                                objGiftSaleRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                                 objGiftSaleRequest.FunctionCode = 0;
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
-                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                string userIdParameter = paraUserID.Length > ParadigmStaticValue.TagLength ? paraUserID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userIdParameter.All(Char.IsDigit))
                                 {
-                                    objGiftSaleRequest.UserID = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                    objGiftSaleRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
                                 }
                                 else
                                 {
@@ -334,21 +334,21 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
                             {
                                 string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
-                                objGiftSaleRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objGiftSaleRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                                 objGiftSaleRequest.TransactionAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objGiftSaleRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftSaleRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objGiftSaleRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftSaleRequest.MID = string.Empty;
@@ -356,14 +356,14 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objGiftSaleRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftSaleRequest.TID = string.Empty;
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
-                                objGiftSaleRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftSaleRequest.MerchantType = string.Empty;
@@ -375,7 +375,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objGiftSaleRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -384,7 +384,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 8 && !string.IsNullOrEmpty(dataFromXml[8]))
                             {
                                 string paraAllowServiceTax = Convert.ToString(dataFromXml[8]).Trim();
-                                objGiftSaleRequest.AllowServiceTax = (paraAllowServiceTax.Length > 4 ? paraAllowServiceTax.Substring(4).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
+                                objGiftSaleRequest.AllowServiceTax = (paraAllowServiceTax.Length > ParadigmStaticValue.TagLength ? paraAllowServiceTax.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
                             }
                             else
                             {
@@ -393,7 +393,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 9 && !string.IsNullOrEmpty(dataFromXml[9]))
                             {
                                 string paraServiceTax = Convert.ToString(dataFromXml[9]).Trim();
-                                objGiftSaleRequest.ServiceTax = paraServiceTax.Length > 4 ? Convert.ToDecimal(paraServiceTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGiftSaleRequest.ServiceTax = paraServiceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(paraServiceTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -402,7 +402,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
                             {
                                 string paraTaxesEnabled = Convert.ToString(dataFromXml[10]).Trim();
-                                objGiftSaleRequest.IsTaxesEnabled = (paraTaxesEnabled.Length > 4 ? paraTaxesEnabled.Substring(4).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
+                                objGiftSaleRequest.IsTaxesEnabled = (paraTaxesEnabled.Length > ParadigmStaticValue.TagLength ? paraTaxesEnabled.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
                             }
                             else
                             {
@@ -411,7 +411,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 11 && !string.IsNullOrEmpty(dataFromXml[11]))
                             {
                                 string paraMunicipalTax = Convert.ToString(dataFromXml[11]).Trim();
-                                objGiftSaleRequest.MunicipalTax = paraMunicipalTax.Length > 4 ? Convert.ToDecimal(paraMunicipalTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGiftSaleRequest.MunicipalTax = paraMunicipalTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(paraMunicipalTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -420,7 +420,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
                             {
                                 string paraStateTax = Convert.ToString(dataFromXml[12]).Trim();
-                                objGiftSaleRequest.StateTax = paraStateTax.Length > 4 ? Convert.ToDecimal(paraStateTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGiftSaleRequest.StateTax = paraStateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(paraStateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
@@ -429,7 +429,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
                             {
                                 string paraManualTaxType = Convert.ToString(dataFromXml[13]).Trim();
-                                objGiftSaleRequest.ManualTaxType = paraManualTaxType.Length > 4 ? paraManualTaxType.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.ManualTaxType = paraManualTaxType.Length > ParadigmStaticValue.TagLength ? paraManualTaxType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -438,49 +438,49 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
                             {
                                 string paraIsTip = Convert.ToString(dataFromXml[14]).Trim();
-                                objGiftSaleRequest.IsTip = (paraIsTip.Length > 4 ? paraIsTip.Substring(4).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
+                                objGiftSaleRequest.IsTip = (paraIsTip.Length > ParadigmStaticValue.TagLength ? paraIsTip.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0 : 0) == 1 ? true : false;
                             }
                             else
                                 objGiftSaleRequest.IsTip = false;
                             if (dataFromXml.Length > 15 && !string.IsNullOrEmpty(dataFromXml[15]))
                             {
                                 string paraTipAmount = Convert.ToString(dataFromXml[15]).Trim();
-                                objGiftSaleRequest.TipAmount = paraTipAmount.Length > 4 ? Convert.ToDecimal(paraTipAmount.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGiftSaleRequest.TipAmount = paraTipAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(paraTipAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                                 objGiftSaleRequest.TipAmount = Convert.ToDecimal(0);
                             if (dataFromXml.Length > 16 && !string.IsNullOrEmpty(dataFromXml[16]))
                             {
                                 string paraServerId = Convert.ToString(dataFromXml[16]).Trim();
-                                objGiftSaleRequest.ServerId = paraServerId.Length > 4 ? Convert.ToInt32(paraServerId.Substring(4).Trim()) : Convert.ToInt32(0);
+                                objGiftSaleRequest.ServerId = paraServerId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraServerId.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToInt32(0);
                             }
                             else
                                 objGiftSaleRequest.ServerId = Convert.ToInt32(0);
                             if (dataFromXml.Length > 17 && !string.IsNullOrEmpty(dataFromXml[17]))
                             {
                                 string paraReducedStateTax = Convert.ToString(dataFromXml[17]).Trim();
-                                objGiftSaleRequest.ReducedStateTax = paraReducedStateTax.Length > 4 ? Convert.ToDecimal(paraReducedStateTax.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGiftSaleRequest.ReducedStateTax = paraReducedStateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(paraReducedStateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                                 objGiftSaleRequest.ReducedStateTax = Convert.ToDecimal(0);
                             if (dataFromXml.Length > 18 && !string.IsNullOrEmpty(dataFromXml[18]))
                             {
                                 string paraFoodTransactionAmount = Convert.ToString(dataFromXml[18]).Trim();
-                                objGiftSaleRequest.FoodTransactionAmount = paraFoodTransactionAmount.Length > 4 ? Convert.ToDecimal(paraFoodTransactionAmount.Substring(4).Trim()) : Convert.ToDecimal(0);
+                                objGiftSaleRequest.FoodTransactionAmount = paraFoodTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(paraFoodTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                                 objGiftSaleRequest.FoodTransactionAmount = Convert.ToDecimal(0);
                             if (dataFromXml.Length > 19 && !string.IsNullOrEmpty(dataFromXml[19]))
                             {
                                 string paraIsTipPartialAdjusted = Convert.ToString(dataFromXml[19]).Trim();
-                                objGiftSaleRequest.IsTipPartialAdjusted = (paraIsTipPartialAdjusted.Length > 4 ? (paraIsTipPartialAdjusted.Substring(4).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                                objGiftSaleRequest.IsTipPartialAdjusted = (paraIsTipPartialAdjusted.Length > ParadigmStaticValue.TagLength ? (paraIsTipPartialAdjusted.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
                             }
                             else
                                 objGiftSaleRequest.IsTipPartialAdjusted = false;
                             if (dataFromXml.Length > 20 && !string.IsNullOrEmpty(dataFromXml[20]))
                             {
                                 string paraIsVeriFoneRequest = Convert.ToString(dataFromXml[20]).Trim();
-                                objGiftSaleRequest.IsVeriFoneRequest = (paraIsVeriFoneRequest.Length > 4 ? (paraIsVeriFoneRequest.Substring(4).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                                objGiftSaleRequest.IsVeriFoneRequest = (paraIsVeriFoneRequest.Length > ParadigmStaticValue.TagLength ? (paraIsVeriFoneRequest.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
                             }
                             else
                                 objGiftSaleRequest.IsVeriFoneRequest = false;
@@ -488,7 +488,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 21 && !string.IsNullOrEmpty(dataFromXml[21]))
                             {
                                 string paraInvoiceNumber = Convert.ToString(dataFromXml[21]).Trim();
-                                objGiftSaleRequest.InvoiceNumber = paraInvoiceNumber.Length > 4 ? paraInvoiceNumber.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.InvoiceNumber = paraInvoiceNumber.Length > ParadigmStaticValue.TagLength ? paraInvoiceNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -499,7 +499,7 @@ namespace GiftCardTransaction.Business
                             {
                                 objGiftSaleRequest.IsVeriFone = true;
                                 string paraDeviceType = Convert.ToString(dataFromXml[23]).Trim();
-                                objGiftSaleRequest.DeviceType = paraDeviceType.Length > 4 ? paraDeviceType.Substring(4).Trim() : string.Empty;
+                                objGiftSaleRequest.DeviceType = paraDeviceType.Length > ParadigmStaticValue.TagLength ? paraDeviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftSaleRequest.DeviceType = "VeriFone";
@@ -508,10 +508,10 @@ namespace GiftCardTransaction.Business
                                 if (dataFromXml.Length > 24 && !string.IsNullOrEmpty(dataFromXml[24]))
                                 {
                                     string paraEmployeeId = Convert.ToString(dataFromXml[24]).Trim();
-                                    string employeeId = paraEmployeeId.Length > 4 ? paraEmployeeId.Substring(4).Trim() : string.Empty;
+                                    string employeeId = paraEmployeeId.Length > ParadigmStaticValue.TagLength ? paraEmployeeId.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                     if (employeeId.All(Char.IsDigit))
                                     {
-                                        objGiftSaleRequest.EmployeeId = paraEmployeeId.Length > 4 ? Convert.ToInt32(employeeId) : 0;
+                                        objGiftSaleRequest.EmployeeId = paraEmployeeId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(employeeId) : 0;
                                     }
                                     else
                                     {
@@ -559,17 +559,17 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
-                                objGetTransactionRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                                objGetTransactionRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                                 objGetTransactionRequest.FunctionCode = 0;
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
-                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                string userIdParameter = paraUserID.Length > ParadigmStaticValue.TagLength ? paraUserID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userIdParameter.All(Char.IsDigit))
                                 {
-                                    objGetTransactionRequest.UserId = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                    objGetTransactionRequest.UserId = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
                                 }
                                 else
                                 {
@@ -584,46 +584,46 @@ namespace GiftCardTransaction.Business
                             {
                                 objGetTransactionRequest.UserId = 0;
                             }
-                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]) && Convert.ToString(dataFromXml[2]).Length > 4)
-                                objGetTransactionRequest.StartDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[2]).Trim().Substring(4).Trim());
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]) && Convert.ToString(dataFromXml[2]).Length > ParadigmStaticValue.TagLength)
+                                objGetTransactionRequest.StartDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[2]).Trim().Substring(ParadigmStaticValue.TagLength).Trim());
                             else
                                 objGetTransactionRequest.StartDateTime = null;
-                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]) && Convert.ToString(dataFromXml[3]).Length > 4)
-                                objGetTransactionRequest.EndDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[3]).Trim().Substring(4).Trim());
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]) && Convert.ToString(dataFromXml[3]).Length > ParadigmStaticValue.TagLength)
+                                objGetTransactionRequest.EndDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[3]).Trim().Substring(ParadigmStaticValue.TagLength).Trim());
                             else
                                 objGetTransactionRequest.EndDateTime = null;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objGetTransactionRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objGetTransactionRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGetTransactionRequest.MID = string.Empty;
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objGetTransactionRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                                objGetTransactionRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGetTransactionRequest.TID = string.Empty;
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraRowCount = Convert.ToString(dataFromXml[6]).Trim();
-                                objGetTransactionRequest.RowCount = paraRowCount.Length > 4 ? paraRowCount.Substring(4).Trim() : string.Empty;
+                                objGetTransactionRequest.RowCount = paraRowCount.Length > ParadigmStaticValue.TagLength ? paraRowCount.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGetTransactionRequest.RowCount = string.Empty;
                             if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
                             {
                                 string paraPacketCount = Convert.ToString(dataFromXml[7]).Trim();
-                                objGetTransactionRequest.PacketCount = paraPacketCount.Length > 4 ? paraPacketCount.Substring(4).Trim() : string.Empty;
+                                objGetTransactionRequest.PacketCount = paraPacketCount.Length > ParadigmStaticValue.TagLength ? paraPacketCount.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGetTransactionRequest.PacketCount = string.Empty;
                             if (dataFromXml.Length > 8 && !string.IsNullOrEmpty(dataFromXml[8]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[8]).Trim();
-                                objGetTransactionRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                                objGetTransactionRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGetTransactionRequest.MerchantType = string.Empty;
@@ -662,21 +662,21 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objTransactionVoidRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                                objTransactionVoidRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionVoidRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objTransactionVoidRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objTransactionVoidRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionVoidRequest.MID = string.Empty;
-                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > 4)
+                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objTransactionVoidRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                                objTransactionVoidRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -685,21 +685,21 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
                             {
                                 string paraPurchaseAmount = Convert.ToString(dataFromXml[12]).Trim();
-                                objTransactionVoidRequest.PurchaseAmount = paraPurchaseAmount.Length > 4 ? Convert.ToDouble(paraPurchaseAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objTransactionVoidRequest.PurchaseAmount = paraPurchaseAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraPurchaseAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                                 objTransactionVoidRequest.PurchaseAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
                             {
                                 string paraDBAName = Convert.ToString(dataFromXml[13]).Trim();
-                                objTransactionVoidRequest.DBAName = paraDBAName.Length > 4 ? paraDBAName.Substring(4).Trim() : string.Empty;
+                                objTransactionVoidRequest.DBAName = paraDBAName.Length > ParadigmStaticValue.TagLength ? paraDBAName.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionVoidRequest.DBAName = string.Empty;
                             if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
                             {
                                 string paraGiftCardNumber = Convert.ToString(dataFromXml[14]).Trim();
-                                objTransactionVoidRequest.GiftCardNumber = paraGiftCardNumber.Length > 4 ? paraGiftCardNumber.Substring(4).Trim() : string.Empty;
+                                objTransactionVoidRequest.GiftCardNumber = paraGiftCardNumber.Length > ParadigmStaticValue.TagLength ? paraGiftCardNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionVoidRequest.GiftCardNumber = string.Empty;
@@ -711,21 +711,21 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objTransactionReturnRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                                objTransactionReturnRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionReturnRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objTransactionReturnRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objTransactionReturnRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionReturnRequest.MID = string.Empty;
-                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > 4)
+                            if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objTransactionReturnRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                                objTransactionReturnRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                             }
                             else
@@ -735,28 +735,28 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
                             {
                                 string paraDeviceType = Convert.ToString(dataFromXml[10]).Trim();
-                                objTransactionReturnRequest.DeviceType = paraDeviceType.Length > 4 ? paraDeviceType.Substring(4).Trim() : string.Empty;
+                                objTransactionReturnRequest.DeviceType = paraDeviceType.Length > ParadigmStaticValue.TagLength ? paraDeviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionReturnRequest.DeviceType = string.Empty;
                             if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
                             {
                                 string paraPurchaseAmount = Convert.ToString(dataFromXml[12]).Trim();
-                                objTransactionReturnRequest.PurchaseAmount = paraPurchaseAmount.Length > 4 ? Convert.ToDouble(paraPurchaseAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objTransactionReturnRequest.PurchaseAmount = paraPurchaseAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraPurchaseAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                                 objTransactionReturnRequest.PurchaseAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
                             {
                                 string paraDBAName = Convert.ToString(dataFromXml[13]).Trim();
-                                objTransactionReturnRequest.DBAName = paraDBAName.Length > 4 ? paraDBAName.Substring(4).Trim() : string.Empty;
+                                objTransactionReturnRequest.DBAName = paraDBAName.Length > ParadigmStaticValue.TagLength ? paraDBAName.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionReturnRequest.DBAName = string.Empty;
                             if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
                             {
                                 string paraGiftCardNumber = Convert.ToString(dataFromXml[14]).Trim();
-                                objTransactionReturnRequest.GiftCardNumber = paraGiftCardNumber.Length > 4 ? paraGiftCardNumber.Substring(4).Trim() : string.Empty;
+                                objTransactionReturnRequest.GiftCardNumber = paraGiftCardNumber.Length > ParadigmStaticValue.TagLength ? paraGiftCardNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objTransactionReturnRequest.GiftCardNumber = string.Empty;
@@ -767,17 +767,17 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
-                                objGiftActivationRequest.FunctionCode = paraFunctionCode.Length > 4 ? Convert.ToInt32(paraFunctionCode.Substring(4).Trim()) : 0;
+                                objGiftActivationRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                                 objGiftActivationRequest.FunctionCode = 0;
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
-                                string userIdParameter = paraUserID.Length > 4 ? paraUserID.Substring(4).Trim() : string.Empty;
+                                string userIdParameter = paraUserID.Length > ParadigmStaticValue.TagLength ? paraUserID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userIdParameter.All(Char.IsDigit))
                                 {
-                                    objGiftActivationRequest.UserID = paraUserID.Length > 4 ? Convert.ToInt32(userIdParameter) : 0;
+                                    objGiftActivationRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
                                 }
                                 else
                                 {
@@ -795,35 +795,35 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
                             {
                                 string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
-                                objGiftActivationRequest.TransactionAmount = paraTransactionAmount.Length > 4 ? Convert.ToDouble(paraTransactionAmount.Substring(4).Trim()) : Convert.ToDouble(0);
+                                objGiftActivationRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                                 objGiftActivationRequest.TransactionAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objGiftActivationRequest.Track2Data = paraTrack2Data.Length > 4 ? paraTrack2Data.Substring(4).Trim() : string.Empty;
+                                objGiftActivationRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftActivationRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objGiftActivationRequest.MID = paraMID.Length > 4 ? paraMID.Substring(4).Trim() : string.Empty;
+                                objGiftActivationRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftActivationRequest.MID = string.Empty;
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objGiftActivationRequest.TID = paraTID.Length > 4 ? paraTID.Substring(4).Trim() : string.Empty;
+                                objGiftActivationRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftActivationRequest.TID = string.Empty;
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
-                                objGiftActivationRequest.MerchantType = paraMerchantType.Length > 4 ? paraMerchantType.Substring(4).Trim() : string.Empty;
+                                objGiftActivationRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                                 objGiftActivationRequest.MerchantType = string.Empty;
@@ -834,7 +834,7 @@ namespace GiftCardTransaction.Business
                             if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objGiftActivationRequest.EncryptedPIN = paraEncryptedPin.Length > 4 ? paraEncryptedPin.Substring(4).Trim() : string.Empty;
+                                objGiftActivationRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {

@@ -290,7 +290,7 @@ namespace GiftCardTransaction.Tests
 
         private static string Field(string response, string tag)
         {
-            return response.Split('&').First(x => x.StartsWith(tag + "=")).Substring(4);
+            return response.Split('&').First(x => x.StartsWith(tag + "=")).Substring(ParadigmStaticValue.TagLength);
         }
 
         private static string Base64(string text)

@@ -243,15 +243,15 @@ namespace GiftCardTransaction.Business
                         #region CaseNo: 701
                         case (int)FunctionName.GetGCBalance:
 
-                            TransactionRequest objgetGCBalancetRequest = new TransactionRequest();
+                            TransactionRequest objGetGCBalanceRequest = new TransactionRequest();
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objgetGCBalancetRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                objGetGCBalanceRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.FunctionCode = 0;
+                                objGetGCBalanceRequest.FunctionCode = 0;
                             }
 
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
@@ -261,135 +261,135 @@ namespace GiftCardTransaction.Business
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objgetGCBalancetRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objGetGCBalanceRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
                                     using (GiftCardDataContextEntities objGiftCardDataContextEntities = new GiftCardDataContextEntities())
                                     {
                                         var objGiftCardUser = objGiftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
-                                        objgetGCBalancetRequest.UserID = Object.Equals(objGiftCardUser, null) ? 0 : objGiftCardUser.userid;//userId
+                                        objGetGCBalanceRequest.UserID = Object.Equals(objGiftCardUser, null) ? 0 : objGiftCardUser.userid;//userId
 
                                     }
                                 }
                             }
                             else
                             {
-                                objgetGCBalancetRequest.UserID = 0;
+                                objGetGCBalanceRequest.UserID = 0;
                             }
 
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objgetGCBalancetRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objGetGCBalanceRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
-                                objgetGCBalancetRequest.TransactionAmount = Convert.ToDouble(0);
+                                objGetGCBalanceRequest.TransactionAmount = Convert.ToDouble(0);
                             }
 
 
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objgetGCBalancetRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.Track2Data = string.Empty;
+                                objGetGCBalanceRequest.Track2Data = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objgetGCBalancetRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.MID = string.Empty;
+                                objGetGCBalanceRequest.MID = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objgetGCBalancetRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.TID = string.Empty;
+                                objGetGCBalanceRequest.TID = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objgetGCBalancetRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.MerchantType = string.Empty;
+                                objGetGCBalanceRequest.MerchantType = string.Empty;
                             }
 
 
-                            if (objgetGCBalancetRequest.MerchantType.Trim().ToLower().Equals("banktech") || objgetGCBalancetRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                            if (objGetGCBalanceRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGetGCBalanceRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
                             {
-                                objgetGCBalancetRequest.IsBanktechMerchant = true;
+                                objGetGCBalanceRequest.IsBanktechMerchant = true;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.IsBanktechMerchant = false;
+                                objGetGCBalanceRequest.IsBanktechMerchant = false;
                             }
 
                             if (transactionTaggedValue.Length > 7 && transactionTaggedValue[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objgetGCBalancetRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBalancetRequest.EncryptedPIN = string.Empty;
+                                objGetGCBalanceRequest.EncryptedPIN = string.Empty;
                             }
 
 
-                            if (!string.IsNullOrEmpty(objgetGCBalancetRequest.MID) && !string.IsNullOrEmpty(objgetGCBalancetRequest.TID))
+                            if (!string.IsNullOrEmpty(objGetGCBalanceRequest.MID) && !string.IsNullOrEmpty(objGetGCBalanceRequest.TID))
                             {
                                 using (GiftCardDataContextEntities objGiftCardDataContextEntities = new GiftCardDataContextEntities())
                                 {
-                                    var objUser = objGiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objgetGCBalancetRequest.MID && x.CreditTerminalID == objgetGCBalancetRequest.TID).FirstOrDefault();
+                                    var objUser = objGiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGetGCBalanceRequest.MID && x.CreditTerminalID == objGetGCBalanceRequest.TID).FirstOrDefault();
                                     if (!Object.Equals(objUser, null))
                                     {
-                                        objgetGCBalancetRequest.UserID = objUser.UserId;//userId
+                                        objGetGCBalanceRequest.UserID = objUser.UserId;//userId
                                     }
                                     else
                                     {
-                                        objUser = objGiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objgetGCBalancetRequest.MID && x.DebitTerminalID == objgetGCBalancetRequest.TID).FirstOrDefault();
+                                        objUser = objGiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGetGCBalanceRequest.MID && x.DebitTerminalID == objGetGCBalanceRequest.TID).FirstOrDefault();
                                         if (!Object.Equals(objUser, null))
                                         {
-                                            objgetGCBalancetRequest.UserID = objUser.UserId;//userId
+                                            objGetGCBalanceRequest.UserID = objUser.UserId;//userId
                                         }
                                         if (objUser == null)
                                         {
-                                            objgetGCBalancetRequest.UserID = objgetGCBalancetRequest.UserID;//userId
+                                            objGetGCBalanceRequest.UserID = objGetGCBalanceRequest.UserID;//userId
                                         }
                                     }
                                 }
                             }
 
 
-                            returnValue = objgetGCBalancetRequest;
+                            returnValue = objGetGCBalanceRequest;
                             break;
                         #endregion
                         #region CaseNo: 702
                         case (int)FunctionName.AdjustGCTransaction:
 
-                            TransactionRequest objGCtRequest = new TransactionRequest();
+                            TransactionRequest objAdjustGCRequest = new TransactionRequest();
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objGCtRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                objAdjustGCRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
-                                objGCtRequest.FunctionCode = 0;
+                                objAdjustGCRequest.FunctionCode = 0;
                             }
 
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
@@ -399,243 +399,243 @@ namespace GiftCardTransaction.Business
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objGCtRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objAdjustGCRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
                                     using (GiftCardDataContextEntities objGiftCardDataContextEntities = new GiftCardDataContextEntities())
                                     {
                                         var objGiftCardUser = objGiftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
-                                        objGCtRequest.UserID = Object.Equals(objGiftCardUser, null) ? 0 : objGiftCardUser.userid;//userId
+                                        objAdjustGCRequest.UserID = Object.Equals(objGiftCardUser, null) ? 0 : objGiftCardUser.userid;//userId
 
                                     }
                                 }
                             }
                             else
                             {
-                                objGCtRequest.UserID = 0;
+                                objAdjustGCRequest.UserID = 0;
                             }
 
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objGCtRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objAdjustGCRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
-                                objGCtRequest.TransactionAmount = Convert.ToDouble(0);
+                                objAdjustGCRequest.TransactionAmount = Convert.ToDouble(0);
                             }
 
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objGCtRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.Track2Data = string.Empty;
+                                objAdjustGCRequest.Track2Data = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objGCtRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.MID = string.Empty;
+                                objAdjustGCRequest.MID = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objGCtRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.TID = string.Empty;
+                                objAdjustGCRequest.TID = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objGCtRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.MerchantType = string.Empty;
+                                objAdjustGCRequest.MerchantType = string.Empty;
                             }
 
 
-                            if (objGCtRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGCtRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                            if (objAdjustGCRequest.MerchantType.Trim().ToLower().Equals("banktech") || objAdjustGCRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
                             {
-                                objGCtRequest.IsBanktechMerchant = true;
+                                objAdjustGCRequest.IsBanktechMerchant = true;
                             }
                             else
                             {
-                                objGCtRequest.IsBanktechMerchant = false;
+                                objAdjustGCRequest.IsBanktechMerchant = false;
                             }
 
                             if (transactionTaggedValue.Length > 7 && !string.IsNullOrEmpty(transactionTaggedValue[7]))
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objGCtRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.EncryptedPIN = string.Empty;
+                                objAdjustGCRequest.EncryptedPIN = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 8 && !string.IsNullOrEmpty(transactionTaggedValue[8]))
                             {
                                 var allowServiceTax = Convert.ToString(transactionTaggedValue[8]).Trim();
-                                objGCtRequest.AllowServiceTax = allowServiceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((allowServiceTax.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
+                                objAdjustGCRequest.AllowServiceTax = allowServiceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((allowServiceTax.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
                             }
                             else
                             {
-                                objGCtRequest.AllowServiceTax = false;
+                                objAdjustGCRequest.AllowServiceTax = false;
                             }
 
                             if (transactionTaggedValue.Length > 9 && !string.IsNullOrEmpty(transactionTaggedValue[9]))
                             {
                                 var serviceTax = Convert.ToString(transactionTaggedValue[9]).Trim();
-                                objGCtRequest.ServiceTax = serviceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(serviceTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
+                                objAdjustGCRequest.ServiceTax = serviceTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(serviceTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
-                                objGCtRequest.ServiceTax = Convert.ToDecimal(0);
+                                objAdjustGCRequest.ServiceTax = Convert.ToDecimal(0);
                             }
 
                             if (transactionTaggedValue.Length > 10 && !string.IsNullOrEmpty(transactionTaggedValue[10]))
                             {
                                 var isTaxesEnabled = Convert.ToString(transactionTaggedValue[10]).Trim();
-                                objGCtRequest.IsTaxesEnabled = isTaxesEnabled.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((isTaxesEnabled.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
+                                objAdjustGCRequest.IsTaxesEnabled = isTaxesEnabled.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((isTaxesEnabled.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
                             }
                             else
                             {
-                                objGCtRequest.IsTaxesEnabled = false;
+                                objAdjustGCRequest.IsTaxesEnabled = false;
                             }
 
                             if (transactionTaggedValue.Length > 11 && !string.IsNullOrEmpty(transactionTaggedValue[11]))
                             {
                                 var municipalTax = Convert.ToString(transactionTaggedValue[11]).Trim();
-                                objGCtRequest.MunicipalTax = municipalTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(municipalTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
+                                objAdjustGCRequest.MunicipalTax = municipalTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(municipalTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
-                                objGCtRequest.MunicipalTax = Convert.ToDecimal(0);
+                                objAdjustGCRequest.MunicipalTax = Convert.ToDecimal(0);
                             }
 
                             if (transactionTaggedValue.Length > 12 && !string.IsNullOrEmpty(transactionTaggedValue[12]))
                             {
                                 var stateTax = Convert.ToString(transactionTaggedValue[12]).Trim();
-                                objGCtRequest.StateTax = stateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(stateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
+                                objAdjustGCRequest.StateTax = stateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(stateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
-                                objGCtRequest.StateTax = Convert.ToDecimal(0);
+                                objAdjustGCRequest.StateTax = Convert.ToDecimal(0);
                             }
 
                             if (transactionTaggedValue.Length > 13 && !string.IsNullOrEmpty(transactionTaggedValue[13]))
                             {
                                 var manualTaxType = Convert.ToString(transactionTaggedValue[13]).Trim();
-                                objGCtRequest.ManualTaxType = manualTaxType.Length > ParadigmStaticValue.TagLength ? manualTaxType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.ManualTaxType = manualTaxType.Length > ParadigmStaticValue.TagLength ? manualTaxType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.ManualTaxType = string.Empty;
+                                objAdjustGCRequest.ManualTaxType = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 14 && !string.IsNullOrEmpty(transactionTaggedValue[14]))
                             {
                                 var isTip = Convert.ToString(transactionTaggedValue[14]).Trim();
-                                objGCtRequest.IsTip = isTip.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((isTip.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
+                                objAdjustGCRequest.IsTip = isTip.Length > ParadigmStaticValue.TagLength ? Convert.ToBoolean((isTip.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0)) : false;
                             }
                             else
                             {
-                                objGCtRequest.IsTip = false;
+                                objAdjustGCRequest.IsTip = false;
                             }
 
                             if (transactionTaggedValue.Length > 15 && !string.IsNullOrEmpty(transactionTaggedValue[15]))
                             {
                                 var tipAmount = Convert.ToString(transactionTaggedValue[15]).Trim();
-                                objGCtRequest.TipAmount = tipAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(tipAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
+                                objAdjustGCRequest.TipAmount = tipAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(tipAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
-                                objGCtRequest.TipAmount = Convert.ToDecimal(0);
+                                objAdjustGCRequest.TipAmount = Convert.ToDecimal(0);
                             }
 
                             if (transactionTaggedValue.Length > 16 && !string.IsNullOrEmpty(transactionTaggedValue[16]))
                             {
                                 var serverId = Convert.ToString(transactionTaggedValue[16]).Trim();
-                                objGCtRequest.ServerId = serverId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(serverId.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToInt32(0);
+                                objAdjustGCRequest.ServerId = serverId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(serverId.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToInt32(0);
                             }
                             else
                             {
-                                objGCtRequest.ServerId = Convert.ToInt32(0);
+                                objAdjustGCRequest.ServerId = Convert.ToInt32(0);
                             }
 
                             if (transactionTaggedValue.Length > 17 && !string.IsNullOrEmpty(transactionTaggedValue[17]))
                             {
                                 var reducedStateTax = Convert.ToString(transactionTaggedValue[17]).Trim();
-                                objGCtRequest.ReducedStateTax = reducedStateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(reducedStateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
+                                objAdjustGCRequest.ReducedStateTax = reducedStateTax.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(reducedStateTax.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
-                                objGCtRequest.ReducedStateTax = Convert.ToDecimal(0);
+                                objAdjustGCRequest.ReducedStateTax = Convert.ToDecimal(0);
                             }
 
                             if (transactionTaggedValue.Length > 18 && !string.IsNullOrEmpty(transactionTaggedValue[18]))
                             {
                                 var foodTransactionAmount = Convert.ToString(transactionTaggedValue[18]).Trim();
-                                objGCtRequest.FoodTransactionAmount = foodTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(foodTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
+                                objAdjustGCRequest.FoodTransactionAmount = foodTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDecimal(foodTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDecimal(0);
                             }
                             else
                             {
-                                objGCtRequest.FoodTransactionAmount = Convert.ToDecimal(0);
+                                objAdjustGCRequest.FoodTransactionAmount = Convert.ToDecimal(0);
                             }
 
                             if (transactionTaggedValue.Length > 19 && !string.IsNullOrEmpty(transactionTaggedValue[19]))
                             {
                                 var isTipPartialAdjusted = Convert.ToString(transactionTaggedValue[19]).Trim();
-                                objGCtRequest.IsTipPartialAdjusted = (isTipPartialAdjusted.Length > ParadigmStaticValue.TagLength ? (isTipPartialAdjusted.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                                objAdjustGCRequest.IsTipPartialAdjusted = (isTipPartialAdjusted.Length > ParadigmStaticValue.TagLength ? (isTipPartialAdjusted.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
                             }
                             else
                             {
-                                objGCtRequest.IsTipPartialAdjusted = false;
+                                objAdjustGCRequest.IsTipPartialAdjusted = false;
                             }
 
                             if (transactionTaggedValue.Length > 20 && !string.IsNullOrEmpty(transactionTaggedValue[20]))
                             {
                                 var isVeriFoneRequest = Convert.ToString(transactionTaggedValue[20]).Trim();
-                                objGCtRequest.IsVeriFoneRequest = (isVeriFoneRequest.Length > ParadigmStaticValue.TagLength ? (isVeriFoneRequest.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
+                                objAdjustGCRequest.IsVeriFoneRequest = (isVeriFoneRequest.Length > ParadigmStaticValue.TagLength ? (isVeriFoneRequest.Substring(ParadigmStaticValue.TagLength).Trim() == "1" ? 1 : 0) : 0) == 1 ? true : false;
                             }
                             else
                             {
-                                objGCtRequest.IsVeriFoneRequest = false;
+                                objAdjustGCRequest.IsVeriFoneRequest = false;
                             }
 
                             if (transactionTaggedValue.Length > 21 && !string.IsNullOrEmpty(transactionTaggedValue[21]))
                             {
                                 var invoiceNumber = Convert.ToString(transactionTaggedValue[21]).Trim();
-                                objGCtRequest.InvoiceNumber = invoiceNumber.Length > ParadigmStaticValue.TagLength ? invoiceNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.InvoiceNumber = invoiceNumber.Length > ParadigmStaticValue.TagLength ? invoiceNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.InvoiceNumber = string.Empty;
+                                objAdjustGCRequest.InvoiceNumber = string.Empty;
                             }
 
-                            objGCtRequest.IsSplitGiftCard = false;
+                            objAdjustGCRequest.IsSplitGiftCard = false;
                             if (transactionTaggedValue.Length > 23 && !string.IsNullOrEmpty(transactionTaggedValue[23]))
                             {
-                                objGCtRequest.IsVeriFone = true;
+                                objAdjustGCRequest.IsVeriFone = true;
                                 var deviceType = Convert.ToString(transactionTaggedValue[23]).Trim();
-                                objGCtRequest.DeviceType = deviceType.Length > ParadigmStaticValue.TagLength ? deviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objAdjustGCRequest.DeviceType = deviceType.Length > ParadigmStaticValue.TagLength ? deviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGCtRequest.DeviceType = "VeriFone";
+                                objAdjustGCRequest.DeviceType = "VeriFone";
                             }
 
 
@@ -648,50 +648,50 @@ namespace GiftCardTransaction.Business
 
                                     if (employeeIdParameter.All(char.IsDigit))
                                     {
-                                        objGCtRequest.EmployeeId = employeeId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(employeeIdParameter) : 0;
+                                        objAdjustGCRequest.EmployeeId = employeeId.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(employeeIdParameter) : 0;
                                     }
                                     else
                                     {
-                                        objGCtRequest.EmployeeId = 0;
+                                        objAdjustGCRequest.EmployeeId = 0;
                                     }
                                 }
                                 else
                                 {
-                                    objGCtRequest.EmployeeId = 0;
+                                    objAdjustGCRequest.EmployeeId = 0;
                                 }
                             }
                             else
                             {
-                                objGCtRequest.EmployeeId = 0;
+                                objAdjustGCRequest.EmployeeId = 0;
                             }
 
-                            WriteLog("EmployeeID " + objGCtRequest.EmployeeId);
+                            WriteLog("EmployeeID " + objAdjustGCRequest.EmployeeId);
 
-                            if (!string.IsNullOrEmpty(objGCtRequest.MID) && !string.IsNullOrEmpty(objGCtRequest.TID))
+                            if (!string.IsNullOrEmpty(objAdjustGCRequest.MID) && !string.IsNullOrEmpty(objAdjustGCRequest.TID))
                             {
                                 using (GiftCardDataContextEntities objGiftCardDataContextEntities = new GiftCardDataContextEntities())
                                 {
-                                    var objUser = objGiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGCtRequest.MID && x.CreditTerminalID == objGCtRequest.TID).FirstOrDefault();
+                                    var objUser = objGiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objAdjustGCRequest.MID && x.CreditTerminalID == objAdjustGCRequest.TID).FirstOrDefault();
                                     if (!Object.Equals(objUser, null))
                                     {
-                                        objGCtRequest.UserID = objUser.UserId;//userId
+                                        objAdjustGCRequest.UserID = objUser.UserId;//userId
                                     }
                                     else
                                     {
-                                        objUser = objGiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGCtRequest.MID && x.DebitTerminalID == objGCtRequest.TID).FirstOrDefault();
+                                        objUser = objGiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objAdjustGCRequest.MID && x.DebitTerminalID == objAdjustGCRequest.TID).FirstOrDefault();
                                         if (!Object.Equals(objUser, null))
                                         {
-                                            objGCtRequest.UserID = objUser.UserId;//userId
+                                            objAdjustGCRequest.UserID = objUser.UserId;//userId
                                         }
                                         if (objUser == null)
                                         {
-                                            objGCtRequest.UserID = objGCtRequest.UserID;//userId
+                                            objAdjustGCRequest.UserID = objAdjustGCRequest.UserID;//userId
                                         }
                                     }
                                 }
                             }
 
-                            returnValue = objGCtRequest;
+                            returnValue = objAdjustGCRequest;
                             break;
                         #endregion
                         #region CaseNo: 703
@@ -841,15 +841,15 @@ namespace GiftCardTransaction.Business
                         #region CaseNo:704
                         case (int)FunctionName.GetGCBalanceForRedeem:
 
-                            TransactionRequest objgetGCBRRequest = new TransactionRequest();
+                            TransactionRequest objGetGCBalanceForRedeemRequest = new TransactionRequest();
                             if (transactionTaggedValue.Length > 0 && !string.IsNullOrEmpty(transactionTaggedValue[0]))
                             {
                                 var functionCodeParameter = Convert.ToString(transactionTaggedValue[0]).Trim();
-                                objgetGCBRRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                objGetGCBalanceForRedeemRequest.FunctionCode = functionCodeParameter.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeParameter.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
-                                objgetGCBRRequest.FunctionCode = 0;
+                                objGetGCBalanceForRedeemRequest.FunctionCode = 0;
                             }
 
                             if (transactionTaggedValue.Length > 1 && !string.IsNullOrEmpty(transactionTaggedValue[1]))
@@ -859,121 +859,121 @@ namespace GiftCardTransaction.Business
 
                                 if (userIdParameter.All(char.IsDigit))
                                 {
-                                    objgetGCBRRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
+                                    objGetGCBalanceForRedeemRequest.UserID = login.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;//userId
                                 }
                                 else
                                 {
                                     using (GiftCardDataContextEntities objGiftCardDataContextEntities = new GiftCardDataContextEntities())
                                     {
                                         var objGiftCardUser = objGiftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
-                                        objgetGCBRRequest.UserID = Object.Equals(objGiftCardUser, null) ? 0 : objGiftCardUser.userid;//userId
+                                        objGetGCBalanceForRedeemRequest.UserID = Object.Equals(objGiftCardUser, null) ? 0 : objGiftCardUser.userid;//userId
 
                                     }
                                 }
                             }
                             else
                             {
-                                objgetGCBRRequest.UserID = 0;
+                                objGetGCBalanceForRedeemRequest.UserID = 0;
                             }
 
                             if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]))
                             {
                                 var transactionAmount = Convert.ToString(transactionTaggedValue[2]).Trim();
-                                objgetGCBRRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objGetGCBalanceForRedeemRequest.TransactionAmount = transactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(transactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
                             {
-                                objgetGCBRRequest.TransactionAmount = Convert.ToDouble(0);
+                                objGetGCBalanceForRedeemRequest.TransactionAmount = Convert.ToDouble(0);
                             }
 
 
                             if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]))
                             {
                                 var track2Data = Convert.ToString(transactionTaggedValue[3]).Trim();
-                                objgetGCBRRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceForRedeemRequest.Track2Data = track2Data.Length > ParadigmStaticValue.TagLength ? track2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBRRequest.Track2Data = string.Empty;
+                                objGetGCBalanceForRedeemRequest.Track2Data = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 4 && !string.IsNullOrEmpty(transactionTaggedValue[4]))
                             {
                                 var mid = Convert.ToString(transactionTaggedValue[4]).Trim();
-                                objgetGCBRRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceForRedeemRequest.MID = mid.Length > ParadigmStaticValue.TagLength ? mid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBRRequest.MID = string.Empty;
+                                objGetGCBalanceForRedeemRequest.MID = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 5 && !string.IsNullOrEmpty(transactionTaggedValue[5]))
                             {
                                 var tid = Convert.ToString(transactionTaggedValue[5]).Trim();
-                                objgetGCBRRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceForRedeemRequest.TID = tid.Length > ParadigmStaticValue.TagLength ? tid.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBRRequest.TID = string.Empty;
+                                objGetGCBalanceForRedeemRequest.TID = string.Empty;
                             }
 
                             if (transactionTaggedValue.Length > 6 && !string.IsNullOrEmpty(transactionTaggedValue[6]))
                             {
                                 var merchantType = Convert.ToString(transactionTaggedValue[6]).Trim();
-                                objgetGCBRRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceForRedeemRequest.MerchantType = merchantType.Length > ParadigmStaticValue.TagLength ? merchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBRRequest.MerchantType = string.Empty;
+                                objGetGCBalanceForRedeemRequest.MerchantType = string.Empty;
                             }
 
 
-                            if (objgetGCBRRequest.MerchantType.Trim().ToLower().Equals("banktech") || objgetGCBRRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                            if (objGetGCBalanceForRedeemRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGetGCBalanceForRedeemRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
                             {
-                                objgetGCBRRequest.IsBanktechMerchant = true;
+                                objGetGCBalanceForRedeemRequest.IsBanktechMerchant = true;
                             }
                             else
                             {
-                                objgetGCBRRequest.IsBanktechMerchant = false;
+                                objGetGCBalanceForRedeemRequest.IsBanktechMerchant = false;
                             }
 
                             if (transactionTaggedValue.Length > 7 && !string.IsNullOrEmpty(transactionTaggedValue[7]))
                             {
                                 var encryptedPIN = Convert.ToString(transactionTaggedValue[7]).Trim();
-                                objgetGCBRRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objGetGCBalanceForRedeemRequest.EncryptedPIN = encryptedPIN.Length > ParadigmStaticValue.TagLength ? encryptedPIN.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objgetGCBRRequest.EncryptedPIN = string.Empty;
+                                objGetGCBalanceForRedeemRequest.EncryptedPIN = string.Empty;
                             }
 
 
-                            if (!string.IsNullOrEmpty(objgetGCBRRequest.MID) && !string.IsNullOrEmpty(objgetGCBRRequest.TID))
+                            if (!string.IsNullOrEmpty(objGetGCBalanceForRedeemRequest.MID) && !string.IsNullOrEmpty(objGetGCBalanceForRedeemRequest.TID))
                             {
                                 using (GiftCardDataContextEntities objGiftCardDataContextEntities = new GiftCardDataContextEntities())
                                 {
-                                    var objUser = objGiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objgetGCBRRequest.MID && x.CreditTerminalID == objgetGCBRRequest.TID).FirstOrDefault();
+                                    var objUser = objGiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGetGCBalanceForRedeemRequest.MID && x.CreditTerminalID == objGetGCBalanceForRedeemRequest.TID).FirstOrDefault();
                                     if (!Object.Equals(objUser, null))
                                     {
-                                        objgetGCBRRequest.UserID = objUser.UserId;//userId
+                                        objGetGCBalanceForRedeemRequest.UserID = objUser.UserId;//userId
                                     }
                                     else
                                     {
-                                        objUser = objGiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objgetGCBRRequest.MID && x.DebitTerminalID == objgetGCBRRequest.TID).FirstOrDefault();
+                                        objUser = objGiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGetGCBalanceForRedeemRequest.MID && x.DebitTerminalID == objGetGCBalanceForRedeemRequest.TID).FirstOrDefault();
                                         if (!Object.Equals(objUser, null))
                                         {
-                                            objgetGCBRRequest.UserID = objUser.UserId;//userId
+                                            objGetGCBalanceForRedeemRequest.UserID = objUser.UserId;//userId
                                         }
                                         if (objUser == null)
                                         {
-                                            objgetGCBRRequest.UserID = objgetGCBRRequest.UserID;//userId
+                                            objGetGCBalanceForRedeemRequest.UserID = objGetGCBalanceForRedeemRequest.UserID;//userId
                                         }
                                     }
                                 }
                             }
 
 
-                            returnValue = objgetGCBRRequest;
+                            returnValue = objGetGCBalanceForRedeemRequest;
                             break;
                         #endregion
                         default:

@@ -199,107 +199,107 @@ namespace GiftCardTransaction.Business
                             break;
 
                         case 701:
-                            TransactionRequest objGiftReloadRequest = new TransactionRequest();
+                            TransactionRequest objBalanceEnquiryRequest = new TransactionRequest();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
-                                objGiftReloadRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                objBalanceEnquiryRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
-                                objGiftReloadRequest.FunctionCode = 0;
+                                objBalanceEnquiryRequest.FunctionCode = 0;
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
                                 string userIdParameter = paraUserID.Length > ParadigmStaticValue.TagLength ? paraUserID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userIdParameter.All(Char.IsDigit))
                                 {
-                                    objGiftReloadRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
+                                    objBalanceEnquiryRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
                                 }
                                 else
                                 {
                                     using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
                                     {
                                         GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
-                                        objGiftReloadRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                        objBalanceEnquiryRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
                                     }
                                 }
                             }
                             else
                             {
-                                objGiftReloadRequest.UserID = 0;
+                                objBalanceEnquiryRequest.UserID = 0;
                             }
                             if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
                             {
                                 string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
-                                objGiftReloadRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objBalanceEnquiryRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
-                                objGiftReloadRequest.TransactionAmount = Convert.ToDouble(0);
+                                objBalanceEnquiryRequest.TransactionAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objGiftReloadRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objBalanceEnquiryRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftReloadRequest.Track2Data = string.Empty;
+                                objBalanceEnquiryRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objGiftReloadRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objBalanceEnquiryRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftReloadRequest.MID = string.Empty;
+                                objBalanceEnquiryRequest.MID = string.Empty;
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objGiftReloadRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objBalanceEnquiryRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftReloadRequest.TID = string.Empty;
+                                objBalanceEnquiryRequest.TID = string.Empty;
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
-                                objGiftReloadRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objBalanceEnquiryRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftReloadRequest.MerchantType = string.Empty;
-                            if (objGiftReloadRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGiftReloadRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
-                                objGiftReloadRequest.IsBanktechMerchant = true;
+                                objBalanceEnquiryRequest.MerchantType = string.Empty;
+                            if (objBalanceEnquiryRequest.MerchantType.Trim().ToLower().Equals("banktech") || objBalanceEnquiryRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objBalanceEnquiryRequest.IsBanktechMerchant = true;
                             else
-                                objGiftReloadRequest.IsBanktechMerchant = false;
+                                objBalanceEnquiryRequest.IsBanktechMerchant = false;
                             if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objGiftReloadRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objBalanceEnquiryRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGiftReloadRequest.EncryptedPIN = string.Empty;
+                                objBalanceEnquiryRequest.EncryptedPIN = string.Empty;
                             }
-                            if (!string.IsNullOrEmpty(objGiftReloadRequest.MID) && !string.IsNullOrEmpty(objGiftReloadRequest.TID))
+                            if (!string.IsNullOrEmpty(objBalanceEnquiryRequest.MID) && !string.IsNullOrEmpty(objBalanceEnquiryRequest.TID))
                             {
                                 using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
                                 {
-                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGiftReloadRequest.MID && x.CreditTerminalID == objGiftReloadRequest.TID).FirstOrDefault();
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objBalanceEnquiryRequest.MID && x.CreditTerminalID == objBalanceEnquiryRequest.TID).FirstOrDefault();
                                     if (!Object.Equals(UserResponse, null))
                                     {
-                                        objGiftReloadRequest.UserID = UserResponse.UserId;
+                                        objBalanceEnquiryRequest.UserID = UserResponse.UserId;
                                     }
                                     else
                                     {
-                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGiftReloadRequest.MID && x.DebitTerminalID == objGiftReloadRequest.TID).FirstOrDefault();
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objBalanceEnquiryRequest.MID && x.DebitTerminalID == objBalanceEnquiryRequest.TID).FirstOrDefault();
                                         if (!Object.Equals(UserResponse, null))
                                         {
-                                            objGiftReloadRequest.UserID = UserResponse.UserId;
+                                            objBalanceEnquiryRequest.UserID = UserResponse.UserId;
                                         }
                                         if (UserResponse == null)
                                         {
-                                            objGiftReloadRequest.UserID = objGiftReloadRequest.UserID;
+                                            objBalanceEnquiryRequest.UserID = objBalanceEnquiryRequest.UserID;
                                         }
                                     }
                                 }
                             }
-                            returnObject = objGiftReloadRequest;
+                            returnObject = objBalanceEnquiryRequest;
                             break;
                         case 702:
                             TransactionRequest objGiftSaleRequest = new TransactionRequest();
@@ -658,212 +658,212 @@ namespace GiftCardTransaction.Business
                             break;
 
                         case 705:
-                            TransactionRequest objTransactionVoidRequest = new TransactionRequest();
+                            TransactionRequest objOfferBalanceEnquiryRequest = new TransactionRequest();
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objTransactionVoidRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferBalanceEnquiryRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionVoidRequest.Track2Data = string.Empty;
+                                objOfferBalanceEnquiryRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objTransactionVoidRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferBalanceEnquiryRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionVoidRequest.MID = string.Empty;
+                                objOfferBalanceEnquiryRequest.MID = string.Empty;
                             if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objTransactionVoidRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferBalanceEnquiryRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objTransactionVoidRequest.EncryptedPIN = string.Empty;
+                                objOfferBalanceEnquiryRequest.EncryptedPIN = string.Empty;
                             }
                             if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
                             {
                                 string paraPurchaseAmount = Convert.ToString(dataFromXml[12]).Trim();
-                                objTransactionVoidRequest.PurchaseAmount = paraPurchaseAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraPurchaseAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objOfferBalanceEnquiryRequest.PurchaseAmount = paraPurchaseAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraPurchaseAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
-                                objTransactionVoidRequest.PurchaseAmount = Convert.ToDouble(0);
+                                objOfferBalanceEnquiryRequest.PurchaseAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
                             {
                                 string paraDBAName = Convert.ToString(dataFromXml[13]).Trim();
-                                objTransactionVoidRequest.DBAName = paraDBAName.Length > ParadigmStaticValue.TagLength ? paraDBAName.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferBalanceEnquiryRequest.DBAName = paraDBAName.Length > ParadigmStaticValue.TagLength ? paraDBAName.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionVoidRequest.DBAName = string.Empty;
+                                objOfferBalanceEnquiryRequest.DBAName = string.Empty;
                             if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
                             {
                                 string paraGiftCardNumber = Convert.ToString(dataFromXml[14]).Trim();
-                                objTransactionVoidRequest.GiftCardNumber = paraGiftCardNumber.Length > ParadigmStaticValue.TagLength ? paraGiftCardNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferBalanceEnquiryRequest.GiftCardNumber = paraGiftCardNumber.Length > ParadigmStaticValue.TagLength ? paraGiftCardNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionVoidRequest.GiftCardNumber = string.Empty;
-                            returnObject = objTransactionVoidRequest;
+                                objOfferBalanceEnquiryRequest.GiftCardNumber = string.Empty;
+                            returnObject = objOfferBalanceEnquiryRequest;
                             break;
 
                         case 706:
-                            TransactionRequest objTransactionReturnRequest = new TransactionRequest();
+                            TransactionRequest objOfferRedeemRequest = new TransactionRequest();
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objTransactionReturnRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferRedeemRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionReturnRequest.Track2Data = string.Empty;
+                                objOfferRedeemRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objTransactionReturnRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferRedeemRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionReturnRequest.MID = string.Empty;
+                                objOfferRedeemRequest.MID = string.Empty;
                             if (dataFromXml.Length > 7 && dataFromXml[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objTransactionReturnRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferRedeemRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
 
                             }
                             else
                             {
-                                objTransactionReturnRequest.EncryptedPIN = string.Empty;
+                                objOfferRedeemRequest.EncryptedPIN = string.Empty;
                             }
                             if (dataFromXml.Length > 10 && !string.IsNullOrEmpty(dataFromXml[10]))
                             {
                                 string paraDeviceType = Convert.ToString(dataFromXml[10]).Trim();
-                                objTransactionReturnRequest.DeviceType = paraDeviceType.Length > ParadigmStaticValue.TagLength ? paraDeviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferRedeemRequest.DeviceType = paraDeviceType.Length > ParadigmStaticValue.TagLength ? paraDeviceType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionReturnRequest.DeviceType = string.Empty;
+                                objOfferRedeemRequest.DeviceType = string.Empty;
                             if (dataFromXml.Length > 12 && !string.IsNullOrEmpty(dataFromXml[12]))
                             {
                                 string paraPurchaseAmount = Convert.ToString(dataFromXml[12]).Trim();
-                                objTransactionReturnRequest.PurchaseAmount = paraPurchaseAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraPurchaseAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objOfferRedeemRequest.PurchaseAmount = paraPurchaseAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraPurchaseAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
-                                objTransactionReturnRequest.PurchaseAmount = Convert.ToDouble(0);
+                                objOfferRedeemRequest.PurchaseAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 13 && !string.IsNullOrEmpty(dataFromXml[13]))
                             {
                                 string paraDBAName = Convert.ToString(dataFromXml[13]).Trim();
-                                objTransactionReturnRequest.DBAName = paraDBAName.Length > ParadigmStaticValue.TagLength ? paraDBAName.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferRedeemRequest.DBAName = paraDBAName.Length > ParadigmStaticValue.TagLength ? paraDBAName.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionReturnRequest.DBAName = string.Empty;
+                                objOfferRedeemRequest.DBAName = string.Empty;
                             if (dataFromXml.Length > 14 && !string.IsNullOrEmpty(dataFromXml[14]))
                             {
                                 string paraGiftCardNumber = Convert.ToString(dataFromXml[14]).Trim();
-                                objTransactionReturnRequest.GiftCardNumber = paraGiftCardNumber.Length > ParadigmStaticValue.TagLength ? paraGiftCardNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objOfferRedeemRequest.GiftCardNumber = paraGiftCardNumber.Length > ParadigmStaticValue.TagLength ? paraGiftCardNumber.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objTransactionReturnRequest.GiftCardNumber = string.Empty;
-                            returnObject = objTransactionReturnRequest;
+                                objOfferRedeemRequest.GiftCardNumber = string.Empty;
+                            returnObject = objOfferRedeemRequest;
                             break;
                         case 704:
-                            TransactionRequest objGiftActivationRequest = new TransactionRequest();
+                            TransactionRequest objResetGiftCardRequest = new TransactionRequest();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
                                 string paraFunctionCode = Convert.ToString(dataFromXml[0]).Trim();
-                                objGiftActivationRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                objResetGiftCardRequest.FunctionCode = paraFunctionCode.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(paraFunctionCode.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
-                                objGiftActivationRequest.FunctionCode = 0;
+                                objResetGiftCardRequest.FunctionCode = 0;
                             if (dataFromXml.Length > 1 && !string.IsNullOrEmpty(dataFromXml[1]))
                             {
                                 string paraUserID = Convert.ToString(dataFromXml[1]).Trim();
                                 string userIdParameter = paraUserID.Length > ParadigmStaticValue.TagLength ? paraUserID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                                 if (userIdParameter.All(Char.IsDigit))
                                 {
-                                    objGiftActivationRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
+                                    objResetGiftCardRequest.UserID = paraUserID.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(userIdParameter) : 0;
                                 }
                                 else
                                 {
                                     using (GiftCardDataContextEntities giftCardDataContextEntities = new GiftCardDataContextEntities())
                                     {
                                         GiftCardUser giftCardUser = giftCardDataContextEntities.GiftCardUser.Where(uid => uid.Merchantname.ToLower().Equals(userIdParameter.ToLower())).FirstOrDefault();
-                                        objGiftActivationRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
+                                        objResetGiftCardRequest.UserID = Object.Equals(giftCardUser, null) ? 0 : giftCardUser.userid;
                                     }
                                 }
                             }
                             else
                             {
-                                objGiftActivationRequest.UserID = 0;
+                                objResetGiftCardRequest.UserID = 0;
                             }
                             if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]))
                             {
                                 string paraTransactionAmount = Convert.ToString(dataFromXml[2]).Trim();
-                                objGiftActivationRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
+                                objResetGiftCardRequest.TransactionAmount = paraTransactionAmount.Length > ParadigmStaticValue.TagLength ? Convert.ToDouble(paraTransactionAmount.Substring(ParadigmStaticValue.TagLength).Trim()) : Convert.ToDouble(0);
                             }
                             else
-                                objGiftActivationRequest.TransactionAmount = Convert.ToDouble(0);
+                                objResetGiftCardRequest.TransactionAmount = Convert.ToDouble(0);
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
                                 string paraTrack2Data = Convert.ToString(dataFromXml[3]).Trim();
-                                objGiftActivationRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objResetGiftCardRequest.Track2Data = paraTrack2Data.Length > ParadigmStaticValue.TagLength ? paraTrack2Data.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftActivationRequest.Track2Data = string.Empty;
+                                objResetGiftCardRequest.Track2Data = string.Empty;
                             if (dataFromXml.Length > 4 && !string.IsNullOrEmpty(dataFromXml[4]))
                             {
                                 string paraMID = Convert.ToString(dataFromXml[4]).Trim();
-                                objGiftActivationRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objResetGiftCardRequest.MID = paraMID.Length > ParadigmStaticValue.TagLength ? paraMID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftActivationRequest.MID = string.Empty;
+                                objResetGiftCardRequest.MID = string.Empty;
                             if (dataFromXml.Length > 5 && !string.IsNullOrEmpty(dataFromXml[5]))
                             {
                                 string paraTID = Convert.ToString(dataFromXml[5]).Trim();
-                                objGiftActivationRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objResetGiftCardRequest.TID = paraTID.Length > ParadigmStaticValue.TagLength ? paraTID.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftActivationRequest.TID = string.Empty;
+                                objResetGiftCardRequest.TID = string.Empty;
                             if (dataFromXml.Length > 6 && !string.IsNullOrEmpty(dataFromXml[6]))
                             {
                                 string paraMerchantType = Convert.ToString(dataFromXml[6]).Trim();
-                                objGiftActivationRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objResetGiftCardRequest.MerchantType = paraMerchantType.Length > ParadigmStaticValue.TagLength ? paraMerchantType.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
-                                objGiftActivationRequest.MerchantType = string.Empty;
-                            if (objGiftActivationRequest.MerchantType.Trim().ToLower().Equals("banktech") || objGiftActivationRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
-                                objGiftActivationRequest.IsBanktechMerchant = true;
+                                objResetGiftCardRequest.MerchantType = string.Empty;
+                            if (objResetGiftCardRequest.MerchantType.Trim().ToLower().Equals("banktech") || objResetGiftCardRequest.MerchantType.Trim().ToLower().Equals("restaurant"))
+                                objResetGiftCardRequest.IsBanktechMerchant = true;
                             else
-                                objGiftActivationRequest.IsBanktechMerchant = false;
+                                objResetGiftCardRequest.IsBanktechMerchant = false;
                             if (dataFromXml.Length > 7 && !string.IsNullOrEmpty(dataFromXml[7]))
                             {
                                 string paraEncryptedPin = Convert.ToString(dataFromXml[7]).Trim();
-                                objGiftActivationRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                objResetGiftCardRequest.EncryptedPIN = paraEncryptedPin.Length > ParadigmStaticValue.TagLength ? paraEncryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
-                                objGiftActivationRequest.EncryptedPIN = string.Empty;
+                                objResetGiftCardRequest.EncryptedPIN = string.Empty;
                             }
-                            if (!string.IsNullOrEmpty(objGiftActivationRequest.MID) && !string.IsNullOrEmpty(objGiftActivationRequest.TID))
+                            if (!string.IsNullOrEmpty(objResetGiftCardRequest.MID) && !string.IsNullOrEmpty(objResetGiftCardRequest.TID))
                             {
                                 using (GiftCardDataContextEntities GiftCardDataContextEntities = new GiftCardDataContextEntities())
                                 {
-                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objGiftActivationRequest.MID && x.CreditTerminalID == objGiftActivationRequest.TID).FirstOrDefault();
+                                    GiftCardTransaction.Entities.User UserResponse = GiftCardDataContextEntities.User.Where(x => x.CreditMerchantID == objResetGiftCardRequest.MID && x.CreditTerminalID == objResetGiftCardRequest.TID).FirstOrDefault();
                                     if (!Object.Equals(UserResponse, null))
                                     {
-                                        objGiftActivationRequest.UserID = UserResponse.UserId;
+                                        objResetGiftCardRequest.UserID = UserResponse.UserId;
                                     }
                                     else
                                     {
-                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objGiftActivationRequest.MID && x.DebitTerminalID == objGiftActivationRequest.TID).FirstOrDefault();
+                                        UserResponse = GiftCardDataContextEntities.User.Where(x => x.DebitMerchantID == objResetGiftCardRequest.MID && x.DebitTerminalID == objResetGiftCardRequest.TID).FirstOrDefault();
                                         if (!Object.Equals(UserResponse, null))
                                         {
-                                            objGiftActivationRequest.UserID = UserResponse.UserId;
+                                            objResetGiftCardRequest.UserID = UserResponse.UserId;
                                         }
                                         if (UserResponse == null)
                                         {
-                                            objGiftActivationRequest.UserID = objGiftActivationRequest.UserID;
+                                            objResetGiftCardRequest.UserID = objResetGiftCardRequest.UserID;
                                         }
                                     }
                                 }
                             }
-                            returnObject = objGiftActivationRequest;
+                            returnObject = objResetGiftCardRequest;
                             break;
                         default: throw new Exception(GenericHandler.GetResourceValue(GiftCardResource.InvalidFunctionCode));
                     }

@@ -14,7 +14,7 @@ namespace GiftCardTransaction.Business
     {
         DAL.DLTransaction dLTransaction = new DAL.DLTransaction();
 
-        private static object objcetlock = new object();
+        private static object objectLock = new object();
         private static bool IsLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTraceEnabled"]);
         private static string LogDirectory = ConfigurationManager.AppSettings["GiftCardLogDirectory"];
 
@@ -86,7 +86,7 @@ namespace GiftCardTransaction.Business
                                                                         .Where(x => x.MerchantId == Request.MerchantID)
                                                                         .Select(x => x.AccountId).ToList(); // from the merchant table
                                             var cardAccountId = Giftcard.AccountId;
-                                            var GevenCardAccountNumber = giftCard.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();// from the gift card merchant account table
+                                            var merchantAccountNumber = giftCard.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();// from the gift card merchant account table
 
                                             bool isValidMerchant = giftcardmerchants.Any(x => x.Equals(cardAccountId));
                                             decimal newBalanceAmount = 0;
@@ -139,7 +139,7 @@ namespace GiftCardTransaction.Business
                                                 MerchantID = Request.MerchantID,
                                                 CardNumber = Request.CardNumber,
                                                 TransactionDateTime = DateTime.Now,                                           
-                                                GiftCardMerchantAccNumber = GevenCardAccountNumber[0],
+                                                GiftCardMerchantAccNumber = merchantAccountNumber[0],
                                                 TransactionType = TransactionType.Debit.ToString(),
                                                 TerminalID = Request.TerminalID,
                                                 LeftBalance = Convert.ToDouble(newBalanceAmount),

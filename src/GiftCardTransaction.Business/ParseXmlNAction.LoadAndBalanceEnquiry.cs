@@ -124,7 +124,7 @@ namespace GiftCardTransaction.Business
 			}
 			return stringBuilder1.ToString();
 		}
-		private string FormatErrorMesaageData(string messageText)
+		private string FormatErrorMessageData(string messageText)
 		{
 			string str = string.Empty;
 			try
@@ -139,7 +139,7 @@ namespace GiftCardTransaction.Business
 			}
 			catch (Exception exception)
 			{
-				WriteLog(string.Concat("Error In FormatErrorMesaageData method", exception));
+				WriteLog(string.Concat("Error In FormatErrorMessageData method", exception));
 			}
 			return str;
 		}

@@ -151,7 +151,7 @@ namespace GiftCardTransaction.Business
                                             else
                                             {
                                                 WriteLog("user not here");
-                                                return FormatErrorMesaageData("Invalid User");
+                                                return FormatErrorMessageData("Invalid User");
                                             }
                                         }
                                     }
@@ -210,7 +210,7 @@ namespace GiftCardTransaction.Business
                                             }
                                             else
                                             {
-                                                return FormatErrorMesaageData("Invalid User");
+                                                return FormatErrorMessageData("Invalid User");
                                             }
                                         }
                                     }
@@ -222,7 +222,7 @@ namespace GiftCardTransaction.Business
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 Model.SuccessResponseClass UserResponses = new Model.SuccessResponseClass();
-                                double restBalan = 0; double totalDiscounts = 0; double maxDiscounts = 0; int offerFind = 0;
+                                double amountAfterDiscount = 0; double totalDiscounts = 0; double maxDiscounts = 0; int offerFind = 0;
                                 if (objTransactionRequest != null)
                                 {
 
@@ -266,7 +266,7 @@ namespace GiftCardTransaction.Business
                                                         {
                                                             if (!objTransactionRequest.IsPercentage)
                                                             {
-                                                                restBalan = (Convert.ToDouble(objTransactionRequest.TransactionAmount) - Convert.ToDouble(objTransactionRequest.AssignedAmount));
+                                                                amountAfterDiscount = (Convert.ToDouble(objTransactionRequest.TransactionAmount) - Convert.ToDouble(objTransactionRequest.AssignedAmount));
                                                                 totalDiscounts = Convert.ToDouble(objTransactionRequest.AssignedAmount);
                                                             }
                                                             else
@@ -277,12 +277,12 @@ namespace GiftCardTransaction.Business
                                                             {
                                                                 totalDiscounts = maxDiscounts;
                                                             }
-                                                            restBalan = Convert.ToDouble(objTransactionRequest.TransactionAmount) - totalDiscounts;
+                                                            amountAfterDiscount = Convert.ToDouble(objTransactionRequest.TransactionAmount) - totalDiscounts;
                                                             if (context.Ups_GiftCardOfferCheckdemo2(Convert.ToInt32(objTransactionRequest.OfferId)).FirstOrDefault() == "1")
                                                             {
                                                                 context.Ups_GiftCardOfferRedeemrequest(objTransactionRequest.OfferId, cardNumber, objTransactionRequest.MerchantID, totalDiscounts, objTransactionRequest.DeviceType).FirstOrDefault();
-                                                                objTransactionRequest.AmountAfterDiscount = restBalan;
-                                                                UserResponses.RemainingPaidAmount = Convert.ToDecimal(restBalan);
+                                                                objTransactionRequest.AmountAfterDiscount = amountAfterDiscount;
+                                                                UserResponses.RemainingPaidAmount = Convert.ToDecimal(amountAfterDiscount);
                                                                 UserResponses.RemainingPaidAmount = decimal.Round(UserResponses.RemainingPaidAmount, 2);
                                                                 UserResponses.Type = (int)GiftCardTransaction.enumDataType.Offer_Apply;
                                                                 objRes = CreateSuccessResponseGiftCard(UserResponses);
@@ -318,9 +318,9 @@ namespace GiftCardTransaction.Business
                                     if (offerFind == 0)
                                     {
                                         decimal saleTax = 0.00M;
-                                        decimal municipalTAx = 0.00M;
+                                        decimal municipalTax = 0.00M;
                                         decimal reducedTax = 0.00M;
-                                        decimal serviceTAx = 0.00M;
+                                        decimal serviceTax = 0.00M;
                                         decimal stateTaxPercent = 0.000M;
                                         decimal reducedTaxPercenatage = 0.000M;
                                         decimal taxableMunicipalTaxAmount = 0.000M;
@@ -349,7 +349,7 @@ namespace GiftCardTransaction.Business
                                                 objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                                 if (object.Equals(objModel, null))
                                                 {
-                                                    return FormatErrorMesaageData("Invalid User");
+                                                    return FormatErrorMessageData("Invalid User");
                                                 }
                                                 else
                                                 {
@@ -381,18 +381,18 @@ namespace GiftCardTransaction.Business
                                                                 {
                                                                     if (objTransactionRequest.ManualTaxType.Equals("A"))
                                                                     {
-                                                                        municipalTAx = objTransactionRequest.MunicipalTax;
+                                                                        municipalTax = objTransactionRequest.MunicipalTax;
                                                                     }
                                                                     else
                                                                     {
-                                                                        municipalTAx = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), (Convert.ToDecimal(objTransactionRequest.MunicipalTax)));
+                                                                        municipalTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), (Convert.ToDecimal(objTransactionRequest.MunicipalTax)));
                                                                         taxableMunicipalTaxAmount = Convert.ToDecimal(objTransactionRequest.MunicipalTax);
                                                                     }
                                                                 }
                                                                 else if (objModel.IsTaxesEnables)
                                                                 {
                                                                     objTransactionRequest.ManualTaxType = "P";
-                                                                    municipalTAx = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), Convert.ToDecimal(objModel.MunicipalTaxs));
+                                                                    municipalTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), Convert.ToDecimal(objModel.MunicipalTaxs));
                                                                     taxableMunicipalTaxAmount = Convert.ToDecimal(objModel.MunicipalTaxs);
                                                                 }
 
@@ -417,12 +417,12 @@ namespace GiftCardTransaction.Business
                                                             {
                                                                 if (objTransactionRequest.ServiceTax > 0)
                                                                 {
-                                                                    serviceTAx = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), objTransactionRequest.ServiceTax);
+                                                                    serviceTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), objTransactionRequest.ServiceTax);
                                                                     serviceTaxPercent = Convert.ToDecimal(objTransactionRequest.ServiceTax);
                                                                 }
                                                                 else if (objModel.IsServiceTax)
                                                                 {
-                                                                    serviceTAx = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), Convert.ToDecimal(objModel.ServiceTax));
+                                                                    serviceTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), Convert.ToDecimal(objModel.ServiceTax));
                                                                     serviceTaxPercent = Convert.ToDecimal(objModel.ServiceTax);
                                                                 }
                                                             }
@@ -470,10 +470,10 @@ namespace GiftCardTransaction.Business
                                                             }
 
                                                             saleTax = Convert.ToDecimal(amounts[0]);
-                                                            municipalTAx = Convert.ToDecimal(amounts[1]);
-                                                            serviceTAx = Convert.ToDecimal(amounts[2]);
+                                                            municipalTax = Convert.ToDecimal(amounts[1]);
+                                                            serviceTax = Convert.ToDecimal(amounts[2]);
                                                             reducedTax = (amounts[3] == 0) ? 0 : Convert.ToDecimal(amounts[3]);
-                                                            taxableReducedTax = Math.Round(objTransactionRequest.TotalAmount - (saleTax + municipalTAx + serviceTAx + reducedTax), 2, MidpointRounding.AwayFromZero);
+                                                            taxableReducedTax = Math.Round(objTransactionRequest.TotalAmount - (saleTax + municipalTax + serviceTax + reducedTax), 2, MidpointRounding.AwayFromZero);
                                                         }
                                                     }
 
@@ -484,9 +484,9 @@ namespace GiftCardTransaction.Business
 
                                                     if (!objTransactionRequest.IsVeriFoneRequest && !objTransactionRequest.IsSplitGiftCard)
                                                     {
-                                                        objTransactionRequest.CalculatedServiceTax = serviceTAx;
+                                                        objTransactionRequest.CalculatedServiceTax = serviceTax;
                                                         objTransactionRequest.CalculatedSaleTax = saleTax;
-                                                        objTransactionRequest.CalculatedMunicipalTax = municipalTAx;
+                                                        objTransactionRequest.CalculatedMunicipalTax = municipalTax;
 
                                                         objTransactionRequest.ReducedStateTax = reducedTax;
 
@@ -496,7 +496,7 @@ namespace GiftCardTransaction.Business
                                                         
 
                                                         objTransactionRequest.TransactionAmount = Convert.ToDouble(taxableReducedTax);
-                                                        objTransactionRequest.TotalAmount = Math.Round((Convert.ToDecimal(taxableReducedTax) + saleTax + municipalTAx + serviceTAx + reducedTax), 2, MidpointRounding.AwayFromZero);
+                                                        objTransactionRequest.TotalAmount = Math.Round((Convert.ToDecimal(taxableReducedTax) + saleTax + municipalTax + serviceTax + reducedTax), 2, MidpointRounding.AwayFromZero);
                                                         if (objTransactionRequest.IsTip)
                                                         {
                                                             objTransactionRequest.TotalAmount = objTransactionRequest.TotalAmount + objTransactionRequest.TipAmount;
@@ -526,7 +526,7 @@ namespace GiftCardTransaction.Business
                                                 }
                                                 if (objTransactionRequest.IsSplitGiftCard)
                                                 {
-                                                    objRes = RedeemGiftCardBalancePartialy(objTransactionRequest, objModel);
+                                                    objRes = RedeemGiftCardBalancePartially(objTransactionRequest, objModel);
                                                 }
                                                 else
                                                 {
@@ -612,7 +612,7 @@ namespace GiftCardTransaction.Business
                                             objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserID, objTransactionRequest.ISPFAC);
                                             if (object.Equals(objModel, null))
                                             {
-                                                return FormatErrorMesaageData("Invalid User");
+                                                return FormatErrorMessageData("Invalid User");
                                             }
                                             else
                                             {
@@ -723,7 +723,7 @@ namespace GiftCardTransaction.Business
                                             {
                                                 using (var context = new GiftCardTransaction.Entities.GiftCardDataContextEntities())
                                                 {
-                                                    double restBalan = 0; double totalDiscounts = 0;
+                                                    double amountAfterDiscount = 0; double totalDiscounts = 0;
                                                     double maxDiscounts = 0;
                                                     var cardData = context.GiftCard.Where(x => x.GiftCardNumber == objTransactionRequest.GiftCardNumber).FirstOrDefault();
                                                     if (cardData != null)
@@ -751,7 +751,7 @@ namespace GiftCardTransaction.Business
                                                                     if (!objTransactionRequest.IsPercentage)
                                                                     {
 
-                                                                        restBalan = (Convert.ToDouble(objTransactionRequest.PurchaseAmount) - Convert.ToDouble(objTransactionRequest.AssignedAmount));
+                                                                        amountAfterDiscount = (Convert.ToDouble(objTransactionRequest.PurchaseAmount) - Convert.ToDouble(objTransactionRequest.AssignedAmount));
                                                                         totalDiscounts = Convert.ToDouble(objTransactionRequest.AssignedAmount);
                                                                     }
                                                                     else
@@ -762,13 +762,13 @@ namespace GiftCardTransaction.Business
                                                                         {
                                                                             totalDiscounts = maxDiscounts;
                                                                         }
-                                                                        restBalan = Convert.ToDouble(objTransactionRequest.PurchaseAmount) - totalDiscounts;
+                                                                        amountAfterDiscount = Convert.ToDouble(objTransactionRequest.PurchaseAmount) - totalDiscounts;
                                                                     }
                                                                     if (Convert.ToInt32(GiftCardBalanceEnquiry2(objTransactionRequest.OrderAmount, objTransactionRequest.PurchaseAmount,
                                                                         objTransactionRequest.IsPercentage, Convert.ToDouble(offerData.AssignedAmount), Convert.ToInt32(objTransactionRequest.OfferId))) > 0)
                                                                     {
                                                                         context.Ups_GiftCardOfferRedeemrequest(objTransactionRequest.OfferId, cardData.GiftCardNumber, objTransactionRequest.MerchantID, totalDiscounts, objTransactionRequest.DeviceType).FirstOrDefault();
-                                                                        UserResponses.AmountToPaid = Convert.ToDecimal(restBalan);
+                                                                        UserResponses.AmountToPaid = Convert.ToDecimal(amountAfterDiscount);
                                                                         UserResponses.DiscountAmount = Convert.ToDecimal(totalDiscounts);
                                                                         UserResponses.MaxDiscount = Convert.ToDecimal(maxDiscounts);
 
@@ -846,7 +846,7 @@ namespace GiftCardTransaction.Business
                                             objModel = checkUserExist(objTransactionRequest.IsBanktechMerchant, objTransactionRequest.MID, objTransactionRequest.MerchantType, objTransactionRequest.UserId, objTransactionRequest.ISPFAC);
                                             if (object.Equals(objModel, null))
                                             {
-                                                return FormatErrorMesaageData("Invalid User");
+                                                return FormatErrorMessageData("Invalid User");
                                             }
                                             else
                                             {

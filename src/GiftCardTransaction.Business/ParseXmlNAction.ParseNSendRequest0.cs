@@ -66,7 +66,7 @@ namespace GiftCardTransaction.Business
                                     if (object.Equals(tokens, null))
                                     {
                                         WriteLog("user not here");
-                                        return FormatErrorMesaageData("Invalid User");
+                                        return FormatErrorMessageData("Invalid User");
                                     }
                                     else
                                     {
@@ -196,7 +196,7 @@ namespace GiftCardTransaction.Business
 
                                     if (object.Equals(tokens, null))
                                     {
-                                        return FormatErrorMesaageData("Invalid User");
+                                        return FormatErrorMessageData("Invalid User");
                                     }
                                     else
                                     {
@@ -228,10 +228,10 @@ namespace GiftCardTransaction.Business
                                     decimal servicetax = 0.00M;
                                     decimal municipaltax = 0.00M;
                                     decimal StateTaxPercent = 0.000M;
-                                    decimal MunicipatlTaxAmount = 0.000M;
+                                    decimal municipalTaxPercent = 0.000M;
                                     decimal ServiceTaxAmount = 0.00M;
                                     decimal ServiceTaxPercent = 0.000m;
-                                    decimal transcationAmcAfterTax = 0.00M;
+                                    decimal transactionAmountAfterTax = 0.00M;
                                     decimal ReducedStateTaxAmount = 0.00M;
                                     if (!string.IsNullOrEmpty(objCTransactionRequest.MID))
                                     {
@@ -260,7 +260,7 @@ namespace GiftCardTransaction.Business
                                             if (object.Equals(tokens, null))
                                             {
                                                 string resMessage = "Invalid User";
-                                                response = FormatErrorMesaageData(resMessage);
+                                                response = FormatErrorMessageData(resMessage);
                                             }
                                             else
                                             {
@@ -280,7 +280,7 @@ namespace GiftCardTransaction.Business
                                                 #region Calculation fot Taxes
                                                 else if (!objCTransactionRequest.IsSplitGiftCard)
                                                 {
-                                                    transcationAmcAfterTax = Convert.ToDecimal(objCTransactionRequest.TransactionAmount);
+                                                    transactionAmountAfterTax = Convert.ToDecimal(objCTransactionRequest.TransactionAmount);
                                                     if (objCTransactionRequest.IsBelviriaMerchant)
                                                     {
                                                         if (objCTransactionRequest.IsTaxesEnabled)
@@ -297,7 +297,7 @@ namespace GiftCardTransaction.Business
                                                                 else
                                                                 {
                                                                     municipaltax = CalculateTaxes(Convert.ToDecimal(objCTransactionRequest.TransactionAmount), objCTransactionRequest.MunicipalTax);
-                                                                    MunicipatlTaxAmount = Convert.ToDecimal(objCTransactionRequest.MunicipalTax);
+                                                                    municipalTaxPercent = Convert.ToDecimal(objCTransactionRequest.MunicipalTax);
                                                                 }
                                                             }
                                                             else
@@ -306,7 +306,7 @@ namespace GiftCardTransaction.Business
                                                                 {
                                                                     objCTransactionRequest.ManualTaxType = "P";
                                                                     municipaltax = CalculateTaxes(Convert.ToDecimal(objCTransactionRequest.TransactionAmount), Convert.ToDecimal(tokens.MunicipalTaxs));
-                                                                    MunicipatlTaxAmount = Convert.ToDecimal(tokens.MunicipalTaxs);
+                                                                    municipalTaxPercent = Convert.ToDecimal(tokens.MunicipalTaxs);
                                                                 }
                                                             }
                                                             var reduceTax = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objCTransactionRequest, tokens);
@@ -377,7 +377,7 @@ namespace GiftCardTransaction.Business
                                                         municipaltax = Convert.ToDecimal(arrTaxes[1]);
                                                         ServiceTaxAmount = Convert.ToDecimal(arrTaxes[2]);
                                                         ReducedStateTaxAmount = (arrTaxes[3] == 0) ? 0 : Convert.ToDecimal(arrTaxes[3]);
-                                                        transcationAmcAfterTax = Math.Round(objCTransactionRequest.TotalAmount - (servicetax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount), 2, MidpointRounding.AwayFromZero);
+                                                        transactionAmountAfterTax = Math.Round(objCTransactionRequest.TotalAmount - (servicetax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount), 2, MidpointRounding.AwayFromZero);
 
                                                     }
                                                 }
@@ -398,9 +398,9 @@ namespace GiftCardTransaction.Business
                                                     objCTransactionRequest.ReducedStateTax = ReducedStateTaxAmount;
                                                     objCTransactionRequest.ServiceTaxPercent = ServiceTaxPercent;
                                                     objCTransactionRequest.StateTaxPercent = StateTaxPercent;
-                                                    objCTransactionRequest.MunicipalTaxPercent = MunicipatlTaxAmount;
-                                                    objCTransactionRequest.TransactionAmount = Convert.ToDouble(transcationAmcAfterTax);
-                                                    objCTransactionRequest.TotalAmount = Math.Round(Convert.ToDecimal(transcationAmcAfterTax) + servicetax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount, 2, MidpointRounding.AwayFromZero);
+                                                    objCTransactionRequest.MunicipalTaxPercent = municipalTaxPercent;
+                                                    objCTransactionRequest.TransactionAmount = Convert.ToDouble(transactionAmountAfterTax);
+                                                    objCTransactionRequest.TotalAmount = Math.Round(Convert.ToDecimal(transactionAmountAfterTax) + servicetax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount, 2, MidpointRounding.AwayFromZero);
                                                     if (objCTransactionRequest.IsTip)
                                                     {
                                                         objCTransactionRequest.TotalAmount = objCTransactionRequest.TotalAmount + objCTransactionRequest.TipAmount;
@@ -427,7 +427,7 @@ namespace GiftCardTransaction.Business
                                                 }
                                                 if (objCTransactionRequest.IsSplitGiftCard)
                                                 {
-                                                    response = RedeemGiftCardBalancePartialy(objCTransactionRequest, tokens);
+                                                    response = RedeemGiftCardBalancePartially(objCTransactionRequest, tokens);
                                                 }
                                                 else
                                                 {
@@ -511,7 +511,7 @@ namespace GiftCardTransaction.Business
                                     if (object.Equals(tokens, null))
                                     {
                                         string resMessage = "Invalid User";
-                                        response = FormatErrorMesaageData(resMessage);
+                                        response = FormatErrorMessageData(resMessage);
                                     }
                                     else
                                     {
@@ -566,7 +566,7 @@ namespace GiftCardTransaction.Business
                                     if (object.Equals(tokens, null))
                                     {
                                         string resMessage = "Invalid User";
-                                        response = FormatErrorMesaageData(resMessage);
+                                        response = FormatErrorMessageData(resMessage);
                                     }
                                     else
                                     {

@@ -81,7 +81,7 @@ namespace GiftCardTransaction.Business
                                     if (object.Equals(userDetails, null))
                                     {
                                         WriteLog("user not here");
-                                        return FormatErrorMesaageData("Invalid User");
+                                        return FormatErrorMessageData("Invalid User");
                                     }
                                     WriteLog("Restore balance");
                                     if (objTransactionRequest.EncryptedPIN.ToString().Length > 0)
@@ -199,7 +199,7 @@ namespace GiftCardTransaction.Business
                                     }
                                     if (object.Equals(userDetails, null))
                                     {
-                                        return FormatErrorMesaageData("Invalid User");
+                                        return FormatErrorMessageData("Invalid User");
                                     }
 
 
@@ -229,11 +229,11 @@ namespace GiftCardTransaction.Business
                                 decimal taxAmount = 0.00M;
                                 decimal municipalTax = 0.00M;
                                 decimal serviceTaxAmount = 0.00M;
-                                decimal StateTaxPercen = 0.000M;
-                                decimal serviceTaxPerce = 0.000M;
-                                decimal municipalTaxPerce = 0.000M;
+                                decimal stateTaxPercent = 0.000M;
+                                decimal serviceTaxPercent = 0.000M;
+                                decimal municipalTaxPercent = 0.000M;
                                 decimal updateTransAmount = 0.00M;
-                                decimal reducetax = 0.00M;
+                                decimal reducedTax = 0.00M;
 
                                 if (String.IsNullOrEmpty(objTransactionRequest2.MID))
                                 {
@@ -263,7 +263,7 @@ namespace GiftCardTransaction.Business
 
                                         if (object.Equals(userDetails, null))
                                         {
-                                            return FormatErrorMesaageData("Invalid User");
+                                            return FormatErrorMessageData("Invalid User");
                                         }
 
                                         if (objTransactionRequest2.IsVeriFoneRequest && !objTransactionRequest2.IsSplitGiftCard)
@@ -292,7 +292,7 @@ namespace GiftCardTransaction.Business
 
                                                         WCFParadigmGateway.Utility.StateTaxModel getSaleTaxDetails = WCFParadigmGateway.Utility.ReturnTax.GetStateTax(objTransactionRequest2,userDetails, objTransactionRequest2.TransactionAmount);
                                                         taxAmount = Convert.ToDecimal(getSaleTaxDetails.salesTaxAmount);
-                                                        StateTaxPercen = getSaleTaxDetails.stateTaxPercent;
+                                                        stateTaxPercent = getSaleTaxDetails.stateTaxPercent;
 
                                                         if (objTransactionRequest2.MunicipalTax > 0.00M)
                                                         {
@@ -303,7 +303,7 @@ namespace GiftCardTransaction.Business
                                                             else
                                                             {
                                                                 municipalTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest2.TransactionAmount), objTransactionRequest2.MunicipalTax);
-                                                                municipalTaxPerce = Convert.ToDecimal(objTransactionRequest2.MunicipalTax);
+                                                                municipalTaxPercent = Convert.ToDecimal(objTransactionRequest2.MunicipalTax);
                                                             }
 
                                                         }
@@ -313,7 +313,7 @@ namespace GiftCardTransaction.Business
                                                             {
                                                                 objTransactionRequest2.ManualTaxType = "P";
                                                                 municipalTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest2.TransactionAmount), Convert.ToDecimal(userDetails.MunicipalTaxs));
-                                                                municipalTaxPerce = Convert.ToDecimal(userDetails.MunicipalTaxs);
+                                                                municipalTaxPercent = Convert.ToDecimal(userDetails.MunicipalTaxs);
 
                                                             }
                                                         }
@@ -324,7 +324,7 @@ namespace GiftCardTransaction.Business
                                                         /* Reduce Tax calculation start*/
 
                                                         WCFParadigmGateway.Utility.ReduceTaxModel getReduceTaxDetails = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objTransactionRequest2, userDetails);
-                                                        reducetax = objTransactionRequest2.ReducedStateTax= Math.Round(Convert.ToDecimal(getReduceTaxDetails.reducedTaxAmount), 2, MidpointRounding.AwayFromZero);
+                                                        reducedTax = objTransactionRequest2.ReducedStateTax= Math.Round(Convert.ToDecimal(getReduceTaxDetails.reducedTaxAmount), 2, MidpointRounding.AwayFromZero);
                                                         decimal reducedStateTaxPercen = Convert.ToDecimal(getReduceTaxDetails.reducedTaxPercentage);
 
                                                         objTransactionRequest2.AllowLotoGeneration = true;
@@ -341,14 +341,14 @@ namespace GiftCardTransaction.Business
                                                         if (objTransactionRequest2.ServiceTax > 0.00M)
                                                         {
                                                             serviceTaxAmount = CalculateTaxes(Convert.ToDecimal(objTransactionRequest2.TransactionAmount), objTransactionRequest2.ServiceTax);
-                                                            serviceTaxPerce = Convert.ToDecimal(objTransactionRequest2.ServiceTax);
+                                                            serviceTaxPercent = Convert.ToDecimal(objTransactionRequest2.ServiceTax);
                                                         }
                                                         else
                                                         {
                                                             if (userDetails.IsServiceTax)
                                                             {
                                                                 serviceTaxAmount = CalculateTaxes(Convert.ToDecimal(objTransactionRequest2.TransactionAmount), Convert.ToDecimal(userDetails.ServiceTax));
-                                                                serviceTaxPerce = Convert.ToDecimal(userDetails.ServiceTax);
+                                                                serviceTaxPercent = Convert.ToDecimal(userDetails.ServiceTax);
                                                             }
                                                         }
                                                     }
@@ -357,42 +357,42 @@ namespace GiftCardTransaction.Business
                                                 if (Convert.ToBoolean(userDetails.IsTaxAutoCalculate.HasValue ? userDetails.IsTaxAutoCalculate : false) && (objTransactionRequest2.IsTaxesEnabled))
                                                 {
                                                     objTransactionRequest2.TotalAmount = Convert.ToDecimal((objTransactionRequest2.TransactionAmount)); ;
-                                                    double[] taxtAmountArray = new double[6];
+                                                    double[] taxAmountArray = new double[6];
                                                         if (!userDetails.IsServiceTax)
                                                         {
                                                             if (objTransactionRequest2.FoodTransactionAmount == 0)
                                                             {
-                                                                taxtAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxServiceTaxDisabledForNonFoodAmount(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount);
+                                                                taxAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxServiceTaxDisabledForNonFoodAmount(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount);
                                                             }
                                                             else if ((objTransactionRequest2.TransactionAmount - Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount) == 0))
                                                             {
-                                                                taxtAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForFoodAmount(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
+                                                                taxAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForFoodAmount(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
                                                             }
                                                             else
                                                             {
-                                                                taxtAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForNonFoodAndFoodAmountI(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount, Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
+                                                                taxAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForNonFoodAndFoodAmountI(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount, Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
                                                             }
                                                         }
                                                         else
                                                         {
                                                             if (objTransactionRequest2.FoodTransactionAmount == 0)
                                                             {
-                                                                taxtAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount);
+                                                                taxAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount);
                                                             }
                                                             else if ((objTransactionRequest2.TransactionAmount - Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount) == 0))
                                                             {
-                                                                taxtAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
+                                                                taxAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
                                                             }
                                                             else
                                                             {
-                                                                taxtAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAndFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount, Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
+                                                                taxAmountArray = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAndFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objTransactionRequest2.TransactionAmount, Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objTransactionRequest2.FoodTransactionAmount));
                                                             }
                                                         }
-                                                        taxAmount = Convert.ToDecimal(taxtAmountArray[0]);
-                                                        municipalTax = Convert.ToDecimal(taxtAmountArray[1]);
-                                                        serviceTaxAmount = Convert.ToDecimal(taxtAmountArray[2]);
-                                                        reducetax = ((taxtAmountArray[3] == 0) ? 0.00M: Convert.ToDecimal(taxtAmountArray[3]));
-                                                        updateTransAmount = Math.Round(objTransactionRequest2.TotalAmount - (taxAmount + municipalTax + serviceTaxAmount + reducetax), 2, MidpointRounding.AwayFromZero);
+                                                        taxAmount = Convert.ToDecimal(taxAmountArray[0]);
+                                                        municipalTax = Convert.ToDecimal(taxAmountArray[1]);
+                                                        serviceTaxAmount = Convert.ToDecimal(taxAmountArray[2]);
+                                                        reducedTax = ((taxAmountArray[3] == 0) ? 0.00M: Convert.ToDecimal(taxAmountArray[3]));
+                                                        updateTransAmount = Math.Round(objTransactionRequest2.TotalAmount - (taxAmount + municipalTax + serviceTaxAmount + reducedTax), 2, MidpointRounding.AwayFromZero);
 
                                                 }
                                             }
@@ -408,12 +408,12 @@ namespace GiftCardTransaction.Business
                                             objTransactionRequest2.CalculatedServiceTax = serviceTaxAmount;
                                             objTransactionRequest2.CalculatedSaleTax = taxAmount;
                                             objTransactionRequest2.CalculatedMunicipalTax = municipalTax;
-                                            objTransactionRequest2.ReducedStateTax = reducetax;
-                                            objTransactionRequest2.ServiceTaxPercent = serviceTaxPerce;
-                                            objTransactionRequest2.StateTaxPercent = StateTaxPercen;
-                                            objTransactionRequest2.MunicipalTaxPercent = municipalTaxPerce;
+                                            objTransactionRequest2.ReducedStateTax = reducedTax;
+                                            objTransactionRequest2.ServiceTaxPercent = serviceTaxPercent;
+                                            objTransactionRequest2.StateTaxPercent = stateTaxPercent;
+                                            objTransactionRequest2.MunicipalTaxPercent = municipalTaxPercent;
                                             objTransactionRequest2.TransactionAmount = Convert.ToDouble(updateTransAmount);
-                                            objTransactionRequest2.TotalAmount = Math.Round(Convert.ToDecimal(updateTransAmount) + taxAmount + municipalTax + serviceTaxAmount + reducetax, 2, MidpointRounding.AwayFromZero);
+                                            objTransactionRequest2.TotalAmount = Math.Round(Convert.ToDecimal(updateTransAmount) + taxAmount + municipalTax + serviceTaxAmount + reducedTax, 2, MidpointRounding.AwayFromZero);
                                             if (objTransactionRequest2.IsTip)
                                             {
                                                 objTransactionRequest2.TotalAmount = objTransactionRequest2.TotalAmount + objTransactionRequest2.TipAmount;
@@ -437,7 +437,7 @@ namespace GiftCardTransaction.Business
                                         if (objTransactionRequest2.UserID == 0) { objTransactionRequest2.UserID = userDetails.userid; }
                                         if (objTransactionRequest2.IsSplitGiftCard)
                                         {
-                                            strxmlResponse = RedeemGiftCardBalancePartialy(objTransactionRequest2, userDetails);
+                                            strxmlResponse = RedeemGiftCardBalancePartially(objTransactionRequest2, userDetails);
                                         }
                                         else
                                         {
@@ -516,7 +516,7 @@ namespace GiftCardTransaction.Business
                                     userDetails = checkUserExist(objTransactionRequest3.IsBelviriaMerchant, objTransactionRequest3.MID, objTransactionRequest3.MerchantType, objTransactionRequest3.UserID, objTransactionRequest3.ISPFAC);
                                     if (object.Equals(userDetails, null))
                                     {
-                                        return FormatErrorMesaageData("Invalid User");
+                                        return FormatErrorMessageData("Invalid User");
                                     }
                                     objTransactionRequest3.UserID = userDetails.userid;
                                     objTransactionRequest3.MID = userDetails.MID;
@@ -743,7 +743,7 @@ namespace GiftCardTransaction.Business
                                     userDetails = checkUserExist(objTransactionRequest6.IsBelviriaMerchant, objTransactionRequest6.MID, objTransactionRequest6.MerchantType, objTransactionRequest6.UserId, objTransactionRequest6.ISPFAC);
                                     if (object.Equals(userDetails, null))
                                     {
-                                        return FormatErrorMesaageData("Invalid User");
+                                        return FormatErrorMessageData("Invalid User");
                                     }
                                     objTransactionRequest6.UserId = userDetails.userid;
                                     objTransactionRequest6.MID = userDetails.MID;

@@ -149,7 +149,7 @@ namespace GiftCardTransaction.Business
             return System.Text.Encoding.UTF8.GetString(decodedData);
         }
 
-        private static object RedeemGiftCardBalancePartialy(TransactionRequest objTransactionRequest, UserDetailsModel objUser)
+        private static object RedeemGiftCardBalancePartially(TransactionRequest objTransactionRequest, UserDetailsModel objUser)
         {
             string functionCode = MethodBase.GetCurrentMethod().Name;
 
@@ -203,10 +203,10 @@ namespace GiftCardTransaction.Business
                         List<int> listMerchantAccountId = (context.GiftCardMerchants
                     .Where(x => x.MerchantId == objTransactionRequest.MID).Select(x => x.AccountId)).ToList();
 
-                        int? cardAccountNumber = objGiftCard.AccountId;
+                        int? cardAccountId = objGiftCard.AccountId;
                         List<string> listCardAccountNumber = (context.GiftCardMerchantAccount
-                            .Where(x => x.AccountId == cardAccountNumber).Select(x => x.AccountNumber)).ToList();
-                        bool flag = listMerchantAccountId.Any(x => x.Equals(cardAccountNumber));
+                            .Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber)).ToList();
+                        bool flag = listMerchantAccountId.Any(x => x.Equals(cardAccountId));
 
                         if (!flag)
                         {
@@ -400,7 +400,7 @@ namespace GiftCardTransaction.Business
             }
             catch (Exception ex)
             {
-                WriteLog("Error In RedeemGiftCardBalancePartialy Method" + ex);
+                WriteLog("Error In RedeemGiftCardBalancePartially Method" + ex);
                 return CreateErrorResponseGiftCard(GiftCardResource.NotAssociatedMerchant);
             }
         }

@@ -62,9 +62,9 @@ namespace GiftCardTransaction.Business
                     if (!object.Equals(objGiftCard, null))
                     {
                         List<int> merchantAccountIds = objEntity.GiftCardMerchants.Where(x => x.MerchantId == objTransactionRequest.MID).Select(x => x.AccountId).ToList();
-                        int? cardAccountNumber = objGiftCard.AccountId;
-                        List<string> merchantAccountNumber = objEntity.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountNumber).Select(x => x.AccountNumber).ToList();
-                        bool isValidMerchant = merchantAccountIds.Any(x => x.Equals(cardAccountNumber));
+                        int? cardAccountId = objGiftCard.AccountId;
+                        List<string> merchantAccountNumber = objEntity.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();
+                        bool isValidMerchant = merchantAccountIds.Any(x => x.Equals(cardAccountId));
                         if (isValidMerchant == false)
                         {
                             DLTransaction objDLTransaction = new DLTransaction();
@@ -248,8 +248,8 @@ namespace GiftCardTransaction.Business
                     if (!object.Equals(objGiftCard, null))
                     {
                         List<int> merchantAccountIds = objEntity.GiftCardMerchants.Where(x => x.MerchantId == objTransactionRequest.MID).Select(x => x.AccountId).ToList();
-                        int? cardAccountNumber = objGiftCard.AccountId;
-                        bool isValidMerchant = merchantAccountIds.Any(x => x.Equals(cardAccountNumber));
+                        int? cardAccountId = objGiftCard.AccountId;
+                        bool isValidMerchant = merchantAccountIds.Any(x => x.Equals(cardAccountId));
                         if (isValidMerchant == false)
                         {
                             DLTransaction objDLTransaction = new DLTransaction();

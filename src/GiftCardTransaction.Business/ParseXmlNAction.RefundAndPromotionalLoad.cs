@@ -17,13 +17,13 @@ namespace GiftCardTransaction.Business
          private static object GiftCardRefundBalance(string deviceType,string cardNumber, int? pinNumber, double Amount, string TID, string merchantId, string merchantType, bool isQRCode, int UserId, int? EmployeeId, string language = "")
         {
             string methodName = System.Reflection.MethodBase.GetCurrentMethod().Name;
-            StringBuilder requestparametes = new StringBuilder();
-            requestparametes.Append("Request : ");
-            requestparametes.Append(Environment.NewLine);
-            requestparametes.Append("functionCode : ");
-            requestparametes.Append(Environment.NewLine);
+            StringBuilder requestParameters = new StringBuilder();
+            requestParameters.Append("Request : ");
+            requestParameters.Append(Environment.NewLine);
+            requestParameters.Append("functionCode : ");
+            requestParameters.Append(Environment.NewLine);
 
-            GenericHandler.CreateFunctionStartTrace(methodName, requestparametes.ToString());
+            GenericHandler.CreateFunctionStartTrace(methodName, requestParameters.ToString());
             SuccessResponseClass success = new SuccessResponseClass();
             object responseResult = null;
             try
@@ -52,10 +52,10 @@ namespace GiftCardTransaction.Business
                         WriteLog("enter in  GiftCardLoadBalance" + gc.IsRejected.ToString());
 
 
-                        List<int> accountNumberList = gf.GiftCardMerchants.Where(x => x.MerchantId == merchantId).Select(x => x.AccountId).ToList();
-                        int? cardAccountNumber = gc.AccountId;
-                        List<string> getCardDetailsWithMerchantIddetail = gf.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountNumber).Select(x => x.AccountNumber).ToList();
-                        var isValidAccount = accountNumberList.Any(x => x.Equals(cardAccountNumber));
+                        List<int> merchantAccountIds = gf.GiftCardMerchants.Where(x => x.MerchantId == merchantId).Select(x => x.AccountId).ToList();
+                        int? cardAccountId = gc.AccountId;
+                        List<string> merchantAccountNumber = gf.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();
+                        var isValidAccount = merchantAccountIds.Any(x => x.Equals(cardAccountId));
                         if (!isValidAccount)
                         {
                             var DL = new DLTransaction();
@@ -94,7 +94,7 @@ namespace GiftCardTransaction.Business
                                         MerchantID = merchantId,
                                         CardNumber = cardNumber,
                                         TransactionDateTime = DateTime.Now,
-                                        GiftCardMerchantAccNumber = getCardDetailsWithMerchantIddetail[0],
+                                        GiftCardMerchantAccNumber = merchantAccountNumber[0],
                                         TransactionType = TransactionType.Refund.ToString(),
                                         TerminalID = TID,
                                         LeftBalance = Convert.ToDouble(gc.AssignedAmount),
@@ -157,13 +157,13 @@ namespace GiftCardTransaction.Business
         private static object GiftCardPromotionalBalance(string deviceType,string cardNumber, int? pinNumber, double Amount, string TID, string merchantId, string merchantType, bool isQRCode, int UserId, int? EmployeeId, string language = "")
         {
             string methodName = System.Reflection.MethodBase.GetCurrentMethod().Name;
-            StringBuilder requestparametes = new StringBuilder();
-            requestparametes.Append("Request : ");
-            requestparametes.Append(Environment.NewLine);
-            requestparametes.Append("functionCode : ");
-            requestparametes.Append(Environment.NewLine);
+            StringBuilder requestParameters = new StringBuilder();
+            requestParameters.Append("Request : ");
+            requestParameters.Append(Environment.NewLine);
+            requestParameters.Append("functionCode : ");
+            requestParameters.Append(Environment.NewLine);
 
-            GenericHandler.CreateFunctionStartTrace(methodName, requestparametes.ToString());
+            GenericHandler.CreateFunctionStartTrace(methodName, requestParameters.ToString());
 
 
             SuccessResponseClass success = new SuccessResponseClass();
@@ -194,10 +194,10 @@ namespace GiftCardTransaction.Business
                         WriteLog("enter in  GiftCardLoadBalance" + gc.IsRejected.ToString());
 
 
-                        List<int> accountNumberList = gf.GiftCardMerchants.Where(x => x.MerchantId == merchantId).Select(x => x.AccountId).ToList();
-                        int? cardAccountNumber = gc.AccountId;
-                        List<string> getCardDetailsWithMerchantIddetail = gf.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountNumber).Select(x => x.AccountNumber).ToList();
-                        var isValidAccount = accountNumberList.Any(x => x.Equals(cardAccountNumber));
+                        List<int> merchantAccountIds = gf.GiftCardMerchants.Where(x => x.MerchantId == merchantId).Select(x => x.AccountId).ToList();
+                        int? cardAccountId = gc.AccountId;
+                        List<string> merchantAccountNumber = gf.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();
+                        var isValidAccount = merchantAccountIds.Any(x => x.Equals(cardAccountId));
                         int userId = UserId;
                         int systemTrace = 0;
                         User user = gf.User.Where(x => x.UserId == userId).FirstOrDefault();
@@ -227,7 +227,7 @@ namespace GiftCardTransaction.Business
                                         MerchantID = merchantId,
                                         CardNumber = cardNumber,
                                         TransactionDateTime = DateTime.Now,
-                                        GiftCardMerchantAccNumber = getCardDetailsWithMerchantIddetail[0],
+                                        GiftCardMerchantAccNumber = merchantAccountNumber[0],
                                         LeftBalance = Convert.ToDouble(gc.AssignedAmount),
                                         TransactionType = TransactionType.Promotion.ToString(),
                                         TerminalID = TID,

@@ -20,12 +20,12 @@ namespace GiftCardTransaction.Business
         private static Object GiftCardReport(TransactionDetails objTransactionRequest)
         {
             string MethodName = MethodBase.GetCurrentMethod().Name;
-            StringBuilder strsrt = new StringBuilder();
-            strsrt.Append("Request : ");
-            strsrt.Append(Environment.NewLine);
-            strsrt.Append("functionCode : ");
-            strsrt.Append(Environment.NewLine);
-            GenericHandler.CreateFunctionStartTrace(MethodName, strsrt.ToString());
+            StringBuilder sbInParameters = new StringBuilder();
+            sbInParameters.Append("Request : ");
+            sbInParameters.Append(Environment.NewLine);
+            sbInParameters.Append("functionCode : ");
+            sbInParameters.Append(Environment.NewLine);
+            GenericHandler.CreateFunctionStartTrace(MethodName, sbInParameters.ToString());
             StringBuilder sbMainXML = new StringBuilder();
             Object responseData = null;
             bool flag = false;

@@ -500,12 +500,12 @@ namespace GiftCardTransaction.Business
         /// <returns></returns>
         public static string GetCardNumber(string encodedData, string encodedPin, bool isBanktechMerchant, string merchantId, string merchantType, ref int pinNumber, ref bool isQRCode, bool IsPFAC)
         {
-            string cardPin = string.Empty;
+            string cardNumber = string.Empty;
             string[] cardandpin;
             string[] paraminfo = new string[] { };
             pinNumber = 0;
-            bool isTrackipdata = false;
-            bool isTrackipnoA = false;
+            bool isTrack1Data = false;
+            bool isTrack2CardNumber = false;
             string methodName = MethodBase.GetCurrentMethod().Name;
             StringBuilder traceMessage = new StringBuilder();
             traceMessage.Append("encoded data length : ");
@@ -517,26 +517,26 @@ namespace GiftCardTransaction.Business
                 //Encode data and check with merchant name 
                 //if merchant name then it is QRCode else not
                 byte[] decodedData = Convert.FromBase64String(encodedData);
-                string strencoded = Encoding.UTF8.GetString(decodedData);
+                string strDecoded = Encoding.UTF8.GetString(decodedData);
 
                 bool isPrimaryMerchant = merchantType.ToLower().Equals("tap") ? false : true;
                 int isLocationOrMerchant =merchantType.ToLower().Equals("restaurant") ? 1 : 0;
                 
                 DAL.DLTransaction objDLTransaction = new DAL.DLTransaction();
                 string merchantName = objDLTransaction.getMerchantNameFromCard(merchantId, isPrimaryMerchant, merchantType, isLocationOrMerchant,IsPFAC);
-                if (!string.IsNullOrEmpty(merchantName) && strencoded.Length > 16)
+                if (!string.IsNullOrEmpty(merchantName) && strDecoded.Length > 16)
                 {
                     isQRCode = false;
                     if (encodedPin.Length == 0)
                     {
-                        cardPin = strencoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
+                        cardNumber = strDecoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
 
-                        if (strencoded.ToString().Length == cardPin.ToString().Length)
+                        if (strDecoded.ToString().Length == cardNumber.ToString().Length)
                         {
-                            cardPin = strencoded.Substring(strencoded.Length - 16);
+                            cardNumber = strDecoded.Substring(strDecoded.Length - 16);
                         }
 
-                        isQRCode = IsExistCardNumber(cardPin);
+                        isQRCode = IsExistCardNumber(cardNumber);
 
                         if (!isQRCode)
                         {
@@ -544,15 +544,15 @@ namespace GiftCardTransaction.Business
                             if (!object.Equals(PrimaryMerchantId, null))
                             {
                                 merchantName = objDLTransaction.getMerchantNameFromCard(PrimaryMerchantId, isBanktechMerchant, merchantType, 0,IsPFAC);
-                                cardPin = strencoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
+                                cardNumber = strDecoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
 
-                                if (strencoded.ToString().Length == cardPin.ToString().Length)
+                                if (strDecoded.ToString().Length == cardNumber.ToString().Length)
                                 {
                                     merchantName = objDLTransaction.getMerchantNameFromCard(merchantId, isBanktechMerchant, merchantType, 1,IsPFAC);
-                                    cardPin = strencoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
+                                    cardNumber = strDecoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
                                 }
 
-                                isQRCode = IsExistCardNumber(cardPin);
+                                isQRCode = IsExistCardNumber(cardNumber);
                             }
                         }
                     }
@@ -566,20 +566,20 @@ namespace GiftCardTransaction.Business
                     {
                         if (encodedPin.Length == 0)
                         {
-                            cardPin = cardandpin[0];
+                            cardNumber = cardandpin[0];
                             if (cardandpin[2].ToString().Length > 8)
                             {
-                                isTrackipdata = false;
+                                isTrack1Data = false;
                             }
                             else
                             {
                                 pinNumber = Convert.ToInt32(Convert.ToString(cardandpin[2]).Substring(3, 5));
-                                isTrackipdata = true;
+                                isTrack1Data = true;
                             }
                         }
                     }
                 }
-                if (!isTrackipdata && !isQRCode)
+                if (!isTrack1Data && !isQRCode)
                 {
                     decodedData = Convert.FromBase64String(encodedData);
                     cardandpin = Encoding.UTF8.GetString(decodedData).ToString().Split(new Char[] { '=' });
@@ -587,24 +587,24 @@ namespace GiftCardTransaction.Business
                     {
                         if (encodedPin.Length == 0)
                         {
-                            cardPin = cardandpin[0];
+                            cardNumber = cardandpin[0];
                             if (cardandpin[1].ToString().Trim().Length > 8)
                             {
-                                String isTrackip2pin = cardandpin[1].Substring(7, 4);
-                                pinNumber = Convert.ToInt32(Convert.ToString(isTrackip2pin));
+                                String track2Pin = cardandpin[1].Substring(7, 4);
+                                pinNumber = Convert.ToInt32(Convert.ToString(track2Pin));
                             }
                             else
                                 pinNumber = Convert.ToInt32(Convert.ToString(cardandpin[1]).Substring(3, 5));
-                            isTrackipnoA = IsExistCardNumber(cardPin);
+                            isTrack2CardNumber = IsExistCardNumber(cardNumber);
                         }
                     }
                 }
-                if (!isTrackipdata && !isTrackipnoA && !isQRCode)
+                if (!isTrack1Data && !isTrack2CardNumber && !isQRCode)
                 {
                     if (encodedPin.Length > 0)
                     {
                         decodedData = Convert.FromBase64String(encodedData);
-                        cardPin = Encoding.UTF8.GetString(decodedData);
+                        cardNumber = Encoding.UTF8.GetString(decodedData);
                         byte[] decodedPinData = Convert.FromBase64String(encodedPin);
                         pinNumber = Convert.ToInt32(Encoding.UTF8.GetString(decodedPinData));
                     }
@@ -615,12 +615,12 @@ namespace GiftCardTransaction.Business
 
                         if (cardandpin.Length > 1)
                         {
-                            cardPin = cardandpin[0];
+                            cardNumber = cardandpin[0];
                             paraminfo = Convert.ToString(cardandpin[2]).Split(new Char[] { '=' });
                             if (paraminfo[1].ToString().Trim().Length > 8)
                             {
-                                String isTrackip2pin = paraminfo[1].Substring(7, 4);
-                                pinNumber = Convert.ToInt32(Convert.ToString(isTrackip2pin));
+                                String track2Pin = paraminfo[1].Substring(7, 4);
+                                pinNumber = Convert.ToInt32(Convert.ToString(track2Pin));
                             }
                             else
                                 pinNumber = Convert.ToInt32(Convert.ToString(paraminfo[1]).Substring(3, 5));
@@ -629,7 +629,7 @@ namespace GiftCardTransaction.Business
                         {
                             pinNumber = 0;
                             decodedData = Convert.FromBase64String(encodedData);
-                            cardPin = Encoding.UTF8.GetString(decodedData);
+                            cardNumber = Encoding.UTF8.GetString(decodedData);
                         }
                         isQRCode = false;
                     }
@@ -639,7 +639,7 @@ namespace GiftCardTransaction.Business
             {
                 throw;
             }
-            return cardPin;
+            return cardNumber;
         }
 
     }

@@ -21,7 +21,7 @@ namespace GiftCardTransaction.Business
 
             if (IsLogEnabled)
             {
-                lock (objcetlock)
+                lock (objectLock)
                 {
                     if (!Directory.Exists(LogDirectory))
                     {

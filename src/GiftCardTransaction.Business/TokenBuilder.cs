@@ -65,9 +65,9 @@ namespace GiftCardTransaction.Business
             bool result = false;
 
             string apiKey = getDecodedBase64String(headersAPIKey);
-            string apiSecert = getDecodedBase64String(headerAPISecret);
+            string apiSecret = getDecodedBase64String(headerAPISecret);
 
-            if (apiKey == configAPIKey && apiSecert == configAPI_Secret)
+            if (apiKey == configAPIKey && apiSecret == configAPI_Secret)
             {
                 result = true;
             }

@@ -25,8 +25,8 @@ namespace PelbeTo.Utility
                 lock (LogLock)
                 {
                     ConfigureWithFile("TransactionTraceLog", Level.Debug);
-                    ILog log2 = LogManager.GetLogger(Environment.NewLine);
-                    log2.Debug(trace);
+                    ILog log = LogManager.GetLogger(Environment.NewLine);
+                    log.Debug(trace);
                 }
             }
         }
@@ -57,8 +57,8 @@ namespace PelbeTo.Utility
                 lock (LogLock)
                 {
                     ConfigureWithFile("TransactionLog", Level.Info);
-                    ILog log2 = LogManager.GetLogger(Environment.NewLine);
-                    log2.Info(infoToLog);
+                    ILog log = LogManager.GetLogger(Environment.NewLine);
+                    log.Info(infoToLog);
                 }
             }
         }
@@ -76,9 +76,9 @@ namespace PelbeTo.Utility
                 int line = frame.GetFileLineNumber();
                 int col = frame.GetFileColumnNumber();
                 string stackTrace = ex.StackTrace != null ? ex.StackTrace : "Null";
-                ILog log2 = LogManager.GetLogger(Environment.NewLine);
+                ILog log = LogManager.GetLogger(Environment.NewLine);
                 string innerException = ex.InnerException != null ? ex.InnerException.Message : "Null";
-                log2.Error(
+                log.Error(
                     "#Exception name:" + new string(' ', 49) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) +  ex.GetType().Name +
                     Environment.NewLine + "#Message:" + new string(' ', 59) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + ex.Message +
                     Environment.NewLine + "#Inner Exception:" + new string(' ', 50) + GenericHandler.GetResourceValue(DatawireReturnMessage.Pointer) + innerException +

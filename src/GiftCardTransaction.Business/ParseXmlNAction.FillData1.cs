@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using GiftCardTransaction.Utility;
 using PelbeTo.Utility.XmlSchema;
 using PelbeTo.Utility;
 using System.Reflection;
@@ -34,7 +35,7 @@ namespace GiftCardTransaction.Business
 
                     switch (functionCode)
                     {
-                        case 700:
+                        case (int)ActionType.CreditBalance:
                             TransactionRequest objTransactionRequest = new TransactionRequest();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
@@ -198,7 +199,7 @@ namespace GiftCardTransaction.Business
                             returnObject = objTransactionRequest;
                             break;
 
-                        case 701:
+                        case (int)ActionType.BalanceEnquiry:
                             TransactionRequest objBalanceEnquiryRequest = new TransactionRequest();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
@@ -301,7 +302,7 @@ namespace GiftCardTransaction.Business
                             }
                             returnObject = objBalanceEnquiryRequest;
                             break;
-                        case 702:
+                        case (int)ActionType.RedeemGiftCard:
                             TransactionRequest objGiftSaleRequest = new TransactionRequest();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
@@ -554,7 +555,7 @@ namespace GiftCardTransaction.Business
                             returnObject = objGiftSaleRequest;
                             break;
 
-                        case 703:
+                        case (int)ActionType.GiftcardReport:
                             TransactionDetails objGetTransactionRequest = new TransactionDetails();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {
@@ -657,7 +658,7 @@ namespace GiftCardTransaction.Business
                             returnObject = objGetTransactionRequest;
                             break;
 
-                        case 705:
+                        case (int)ActionType.IssuanceOfferBalanceEnquiry:
                             TransactionRequest objOfferBalanceEnquiryRequest = new TransactionRequest();
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
@@ -706,7 +707,7 @@ namespace GiftCardTransaction.Business
                             returnObject = objOfferBalanceEnquiryRequest;
                             break;
 
-                        case 706:
+                        case (int)ActionType.IssueanceOfferRedeemgiftcard:
                             TransactionRequest objOfferRedeemRequest = new TransactionRequest();
                             if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]))
                             {
@@ -762,7 +763,7 @@ namespace GiftCardTransaction.Business
                                 objOfferRedeemRequest.GiftCardNumber = string.Empty;
                             returnObject = objOfferRedeemRequest;
                             break;
-                        case 704:
+                        case (int)ActionType.ResetGiftCard:
                             TransactionRequest objResetGiftCardRequest = new TransactionRequest();
                             if (dataFromXml.Length > 0 && !string.IsNullOrEmpty(dataFromXml[0]))
                             {

@@ -7,6 +7,7 @@ using PelbeTo.Utility;
 using GiftCardTransaction.Model;
 using GiftCardTransaction.Entities;
 using GiftCardTransaction.DAL;
+using GiftCardTransaction.Utility;
 
 namespace GiftCardTransaction.Business
 {
@@ -27,15 +28,15 @@ namespace GiftCardTransaction.Business
 					{
 						if (str.ToLower().Equals(TransactionType.Credit.ToString().ToLower()))
 						{
-							str = Convert.ToString(1);
+							str = ((int)GiftCardType.GiftCard).ToString();
 						}
 						else if (str.ToLower().Equals(TransactionType.Refund.ToString().ToLower()))
 						{
-							str = Convert.ToString(2);
+							str = ((int)GiftCardType.ReturnGift).ToString();
 						}
 						else if (str.ToLower().Equals(TransactionType.Promotion.ToString().ToLower()))
 						{
-							str = Convert.ToString(3);
+							str = ((int)GiftCardType.PromotionalGift).ToString();
 						}
 					}
 				}
@@ -385,7 +386,7 @@ namespace GiftCardTransaction.Business
 					else
 					{
 						successResponseClass.StrgMsg = GiftCardResource.NoOffer;
-						successResponseClass.Type = 2;
+						successResponseClass.Type = (int)enumDataType.Offer_NoBalanceEvaluate;
 						obj = CreateSuccessResponseGiftCard1(successResponseClass);
 					}
 				}

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using GiftCardTransaction.Utility;
 
 namespace GiftCardTransaction.Business
 {
@@ -23,7 +24,7 @@ namespace GiftCardTransaction.Business
                 {
                     switch (functioncode)
                     {
-                        case 700:
+                        case (int)ActionType.CreditBalance:
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 WriteLog("Passed to CreditBalance");
@@ -86,16 +87,16 @@ namespace GiftCardTransaction.Business
                                                 {
                                                     switch (Convert.ToInt32(objTransactionRequest.GiftLoadRequestType))
                                                     {
-                                                        case 1:
+                                                        case (int)GiftCardType.GiftCard:
                                                             WriteLog("Enter in  GiftCardLoadBalance: " + objModel);
                                                             objRes = GiftCardLoadBalance(objTransactionRequest.DeviceType, objTransactionRequest.CardNumber, objTransactionRequest.CardCVV, objTransactionRequest.TransactionAmount, objTransactionRequest.TID, objModel.MID, objTransactionRequest.MerchantType, objTransactionRequest.IsQRCode, objModel.userid, objTransactionRequest.EmployeeId, userLang);
                                                             break;
 
-                                                        case 2:
+                                                        case (int)GiftCardType.ReturnGift:
                                                             objRes = GiftCardRefundBalance(objTransactionRequest.DeviceType, objTransactionRequest.CardNumber, objTransactionRequest.CardCVV, objTransactionRequest.TransactionAmount, objTransactionRequest.TID, objModel.MID, objTransactionRequest.MerchantType, objTransactionRequest.IsQRCode, objModel.userid, objTransactionRequest.EmployeeId, userLang);
                                                             break;
 
-                                                        case 3:
+                                                        case (int)GiftCardType.PromotionalGift:
                                                             objRes = GiftCardPromotionalBalance(objTransactionRequest.DeviceType, objTransactionRequest.CardNumber, objTransactionRequest.CardCVV, objTransactionRequest.TransactionAmount, objTransactionRequest.TID, objModel.MID, objTransactionRequest.MerchantType, objTransactionRequest.IsQRCode, objModel.userid, objTransactionRequest.EmployeeId, userLang);
                                                             break;
 
@@ -159,7 +160,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
 
-                        case 701:
+                        case (int)ActionType.BalanceEnquiry:
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 if (objTransactionRequest != null)
@@ -218,7 +219,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
 
-                        case 702:
+                        case (int)ActionType.RedeemGiftCard:
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 Model.SuccessResponseClass UserResponses = new Model.SuccessResponseClass();
@@ -585,7 +586,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
 
-                        case 704:
+                        case (int)ActionType.ResetGiftCard:
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 if (objTransactionRequest != null)
@@ -642,7 +643,7 @@ namespace GiftCardTransaction.Business
                             }
                             break;
 
-                        case 705:
+                        case (int)ActionType.IssuanceOfferBalanceEnquiry:
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 Model.SuccessResponseClass UserResponses = new Model.SuccessResponseClass();
@@ -708,7 +709,7 @@ namespace GiftCardTransaction.Business
                                 }
                             }
 
-                        case 706:
+                        case (int)ActionType.IssueanceOfferRedeemgiftcard:
                             {
                                 GiftCardTransaction.Entities.TransactionRequest objTransactionRequest = (GiftCardTransaction.Entities.TransactionRequest)FillData1(Requestdata, functioncode);
                                 Model.SuccessResponseClass UserResponses = new Model.SuccessResponseClass();
@@ -817,7 +818,7 @@ namespace GiftCardTransaction.Business
                                     return objRes;
                                 }
                             }
-                        case 703:
+                        case (int)ActionType.GiftcardReport:
                             {
                                 using (var Context = new GiftCardTransaction.Entities.GiftCardDataContextEntities())
                                 {

@@ -7,6 +7,7 @@ using PelbeTo.Utility;
 using TwilioMessageServices;
 using GiftCardTransaction.Entities;
 using GiftCardTransaction.Model;
+using GiftCardTransaction.Utility;
 namespace GiftCardTransaction.Business
 {
     public partial class ParseXmlNAction
@@ -30,7 +31,7 @@ namespace GiftCardTransaction.Business
                 {
                     switch (FunctionCode)
                     {
-                        case 700:
+                        case (int)ActionType.CreditBalance:
                             var objTransactionRequest0 = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                             WriteLog("Passed to CreditBalance");
                             if (objTransactionRequest0!=null && !string.IsNullOrEmpty(objTransactionRequest0.MID))
@@ -94,18 +95,18 @@ namespace GiftCardTransaction.Business
                                             switch (Convert.ToInt32(objTransactionRequest0.GiftLoadRequestType))
                                             {
                                                 //For Gift Card
-                                                case 1:
+                                                case (int)GiftCardType.GiftCard:
                                                     {
                                                         WriteLog("Enter in  GiftCardLoadBalance: " + tokens);
                                                         response = GiftCardLoadBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, tokens.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, tokens.userid,objTransactionRequest0.EmployeeId,language);
                                                         break;
                                                     }
-                                                case 2:
+                                                case (int)GiftCardType.ReturnGift:
                                                     {
                                                         response = GiftCardRefundBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, tokens.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, tokens.userid,objTransactionRequest0.EmployeeId,language);
                                                         break;
                                                     }
-                                                case 3:
+                                                case (int)GiftCardType.PromotionalGift:
                                                     {
                                                         response = GiftCardPromotionalBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, tokens.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, tokens.userid,objTransactionRequest0.EmployeeId,language);
                                                         break;
@@ -163,7 +164,7 @@ namespace GiftCardTransaction.Business
                                 }
                             }
                             break;
-                        case 701:
+                        case (int)ActionType.BalanceEnquiry:
                             var objTransactionRequest1 = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                             if (objTransactionRequest1 != null && !string.IsNullOrEmpty(objTransactionRequest1.MID))
                             {
@@ -220,7 +221,7 @@ namespace GiftCardTransaction.Business
                                 }
                             }
                             break;
-                        case 702:
+                        case (int)ActionType.RedeemGiftCard:
                             {
                                 var objCTransactionRequest = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                                 if (objCTransactionRequest != null)
@@ -484,7 +485,7 @@ namespace GiftCardTransaction.Business
 
                                 break;
                             }
-                        case 704:
+                        case (int)ActionType.ResetGiftCard:
                             var objRTransactionRequest = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                             if (objRTransactionRequest != null && !string.IsNullOrEmpty(objRTransactionRequest.MID))
                             {
@@ -536,7 +537,7 @@ namespace GiftCardTransaction.Business
                                 }
                             }
                             break;
-                        case 703:
+                        case (int)ActionType.GiftcardReport:
                             WriteLog(GiftCardResource.PassedToGiftcardMethodMsg);
                             var ObjGiftCardReportDetails = (GiftCardTransaction.TransactionEntities.Request_Response.TransactionDetails)FillData1(Requestdata, FunctionCode);
                             if (ObjGiftCardReportDetails != null && !string.IsNullOrEmpty(Convert.ToString(ObjGiftCardReportDetails.UserId)))

@@ -580,7 +580,7 @@ namespace GiftCardTransaction.Business
                                                 else
                                                 {
                                                     successmsg.StrgMsg = GiftCardResource.IsUsedCard;
-                                                    successmsg.Type = 2;
+                                                    successmsg.Type = (int)enumDataType.Offer_NoBalanceEvaluate;
                                                     strxmlResponse = CreateSuccessResponseGiftCard1(successmsg);
 
                                                 }
@@ -592,7 +592,7 @@ namespace GiftCardTransaction.Business
                                         else
                                         {
                                             successmsg.StrgMsg = GiftCardResource.InvalidCardDetails;
-                                            successmsg.Type = 2;
+                                            successmsg.Type = (int)enumDataType.Offer_NoBalanceEvaluate;
                                             strxmlResponse = CreateSuccessResponseGiftCard1(successmsg);
                                         }
 
@@ -651,7 +651,7 @@ namespace GiftCardTransaction.Business
                                                 if (objTransactionRequest5.IsUsedCard)
                                                 {
                                                     successmsg1.StrgMsg = GiftCardResource.IsUsedCard;
-                                                    successmsg1.Type = 2;
+                                                    successmsg1.Type = (int)enumDataType.Offer_NoBalanceEvaluate;
                                                     strxmlResponse = CreateSuccessResponseGiftCard1(successmsg1);
 
                                                 }
@@ -679,12 +679,12 @@ namespace GiftCardTransaction.Business
                                                         successmsg1.AmountToPaid = Convert.ToDecimal(UpdatePurchaseAmount);
                                                         successmsg1.DiscountAmount = Convert.ToDecimal(discountedAmount);
                                                         successmsg1.MaxDiscount = Convert.ToDecimal(maxAmountAllow);
-                                                        successmsg1.Type = 1;
+                                                        successmsg1.Type = (int)enumDataType.Offer_HasBalance;
                                                         strxmlResponse = CreateSuccessResponseGiftCard1(successmsg1);
                                                     }
                                                     else
                                                     {
-                                                        successmsg1.Type = 2;
+                                                        successmsg1.Type = (int)enumDataType.Offer_NoBalanceEvaluate;
                                                         successmsg1.StrgMsg = GiftCardResource.NoOffer;
                                                         strxmlResponse = CreateSuccessResponseGiftCard1(successmsg1);
                                                     }
@@ -696,7 +696,7 @@ namespace GiftCardTransaction.Business
                                         else
                                         {
                                             successmsg1.StrgMsg = GiftCardResource.InvalidGiftCard;
-                                            successmsg1.Type = 2;
+                                            successmsg1.Type = (int)enumDataType.Offer_NoBalanceEvaluate;
                                             strxmlResponse = CreateSuccessResponseGiftCard1(successmsg1);
                                         }
 

@@ -16,7 +16,7 @@ namespace GiftCardTransaction.Business
         public static object CreateSuccessResponseGiftCard(SuccessResponseClass successResponse)
         {
             StringBuilder createResponseMessage = new StringBuilder();
-            if (successResponse.Type < 5)
+            if (successResponse.Type < (int)enumDataType.Offer_Apply)
             {
                 createResponseMessage.Append(ParadigmStaticValue.ResponseTag0);
                 
@@ -204,7 +204,7 @@ namespace GiftCardTransaction.Business
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag16);
                     createResponseMessage.Append(successResponse.RemainingPaidAmount);
                     break;
-                case 5:
+                case (int)enumDataType.Offer_Apply:
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag0);
                     createResponseMessage.Append(Convert.ToString(ParadigmStaticValue.OfferRedeemedSuccessCode));
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
@@ -254,7 +254,7 @@ namespace GiftCardTransaction.Business
             switch (successResponse.Type)
             {
 
-                case 1:
+                case (int)enumDataType.Offer_HasBalance:
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag1);
                     createResponseMessage.Append(ParadigmStaticValue.ReportQueryCompleted);
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
@@ -271,7 +271,7 @@ namespace GiftCardTransaction.Business
                     createResponseMessage.Append(String.Format("{0:0.00}", successResponse.MaxDiscount));
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
                     break;
-                case 2:
+                case (int)enumDataType.Offer_NoBalanceEvaluate:
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag1);
                     Convert.ToString(createResponseMessage.Append(successResponse.StrgMsg));
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());

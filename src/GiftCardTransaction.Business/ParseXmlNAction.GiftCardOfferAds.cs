@@ -43,7 +43,6 @@ namespace GiftCardTransaction.Business
                                 IsBanktech = true;
                             }
                             giftCard.usp_AddBelviriaMerchantInsertIntoGiftCardUser(Request.MerchantID, user.IsPFACId);
-                            UserDetailsModel userDetailsModel = new UserDetailsModel();                        
                             #region Check for Valid UserID
                             if (checkUserExist(IsBanktech, Request.MerchantID, Request.MerchantType, Request.UserID, user.IsPFACId) == null)
                             {                           

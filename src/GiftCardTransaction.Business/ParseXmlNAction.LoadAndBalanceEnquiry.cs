@@ -132,11 +132,11 @@ namespace GiftCardTransaction.Business
 			{
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.Append(ParadigmStaticValue.ResponseTag0);
-				stringBuilder.Append(Convert.ToString("03"));
+				stringBuilder.Append("03");
 				stringBuilder.Append(ParadigmStaticValue.splitand.ToString());
 				stringBuilder.Append(ParadigmStaticValue.ResponseTag1);
 				stringBuilder.Append(string.IsNullOrEmpty(messageText) ? ParadigmStaticValue.ReportQueryFailed : messageText);
-				str = Convert.ToString(stringBuilder);
+				str = stringBuilder.ToString();
 			}
 			catch (Exception exception)
 			{
@@ -160,8 +160,7 @@ namespace GiftCardTransaction.Business
 			{
 				using (GiftCardDataContextEntities giftCardDataContextEntity = new GiftCardDataContextEntities())
 				{
-					GiftCard giftCard = new GiftCard();
-					giftCard = (
+					GiftCard giftCard = (
 						from x in giftCardDataContextEntity.GiftCard
 						where x.GiftCardNumber == cardNumber
 						select x).FirstOrDefault<GiftCard>();
@@ -169,25 +168,24 @@ namespace GiftCardTransaction.Business
 					if (giftCard != null)
 					{
 						WriteLog(string.Concat("enter in  GiftCardLoadBalance", giftCard.IsRejected));
-						List<int> list = (
+						List<int> merchantAccountIds = (
 							from x in giftCardDataContextEntity.GiftCardMerchants
 							where x.MerchantId == merchantId
 							select x.AccountId).ToList<int>();
 						int? accountId = giftCard.AccountId;
-						List<string> strs = (
+						List<string> merchantAccountNumber = (
 							from x in giftCardDataContextEntity.GiftCardMerchantAccount
 							where x.AccountId == accountId
 							select x.AccountNumber).ToList<string>();
-						bool flag = list.Any<int>((int x) => x.Equals(accountId));
-						if (!flag && (new DLTransaction()).IsValidMerchantForGiftCard(cardNumber, merchantId))
+						bool isValidMerchant = merchantAccountIds.Any<int>((int x) => x.Equals(accountId));
+						if (!isValidMerchant && (new DLTransaction()).IsValidMerchantForGiftCard(cardNumber, merchantId))
 						{
-							flag = true;
+							isValidMerchant = true;
 						}
-						int userId = UserId;
-						int num = 0;
+						int systemTrace = 0;
 						User user = (
 							from x in giftCardDataContextEntity.User
-							where x.UserId == userId
+							where x.UserId == UserId
 							select x).FirstOrDefault<User>();
 						if (user != null)
 						{
@@ -195,48 +193,40 @@ namespace GiftCardTransaction.Business
 							{
 								user.SystemTrace = 0;
 							}
-							User systemTrace = user;
-							systemTrace.SystemTrace = systemTrace.SystemTrace + 1;
+							user.SystemTrace = user.SystemTrace + 1;
 							giftCardDataContextEntity.SaveChanges();
-							num = user.SystemTrace;
+							systemTrace = user.SystemTrace;
 						}
-						if (flag)
+						if (isValidMerchant)
 						{
 							if (!Convert.ToBoolean(giftCard.IsRejected))
 							{
 								if (giftCard.TransactionType == null || giftCard.TransactionType.ToLower().Equals("credit") || !giftCard.IsActive)
 								{
-									GiftCard assignedAmount = giftCard;
-									decimal? nullable = giftCard.AssignedAmount;
-									assignedAmount.AssignedAmount = nullable.HasValue ? new decimal?(nullable.GetValueOrDefault() + Convert.ToDecimal(Amount)) : nullable;
+									giftCard.AssignedAmount = giftCard.AssignedAmount.HasValue ? giftCard.AssignedAmount + Convert.ToDecimal(Amount) : null;
 									giftCard.IsActive = true;
-									GiftCard autoDeductAmount = giftCard;
-									TransactionType credit = TransactionType.Credit;
-									autoDeductAmount.TransactionType = credit.ToString();
+									giftCard.TransactionType = TransactionType.Credit.ToString();
 									GiftCardTransactionInfo giftCardTransactionInfo = new GiftCardTransactionInfo()
 									{
-										TransactionAmount = new double?(Amount),
+										TransactionAmount = Amount,
 										MerchantID = merchantId,
 										CardNumber = cardNumber,
-										TransactionDateTime = new DateTime?(DateTime.Now),
-										GiftCardMerchantAccNumber = strs[0],
-										LeftBalance = new double?(Convert.ToDouble(giftCard.AssignedAmount))
+										TransactionDateTime = DateTime.Now,
+										GiftCardMerchantAccNumber = merchantAccountNumber[0],
+										LeftBalance = Convert.ToDouble(giftCard.AssignedAmount)
 									};
-									credit = TransactionType.Credit;
-									giftCardTransactionInfo.TransactionType = credit.ToString();
+									giftCardTransactionInfo.TransactionType = TransactionType.Credit.ToString();
 									giftCardTransactionInfo.TerminalID = TID;
 									giftCardTransactionInfo.MerchantType = merchantType;
 									giftCardTransactionInfo.GiftCardTransactionType = giftCard.TransactionType;
-									giftCardTransactionInfo.UserId = new int?(UserId);
-									giftCardTransactionInfo.SystemTrace = num;
+									giftCardTransactionInfo.UserId = UserId;
+									giftCardTransactionInfo.SystemTrace = systemTrace;
 									giftCardTransactionInfo.DeviceType = deviceType;
-									giftCardTransactionInfo.UTCTransactionDateTime = new DateTime?(DateTime.UtcNow);
-									int? nullable1 = EmployeeId;
-									giftCardTransactionInfo.EmployeeId = nullable1.HasValue ? nullable1.GetValueOrDefault() : 0;
-									GiftCardTransactionInfo entity = giftCardTransactionInfo;
-									giftCardDataContextEntity.GiftCardTransactionInfo.Add(entity);
+									giftCardTransactionInfo.UTCTransactionDateTime = DateTime.UtcNow;
+									giftCardTransactionInfo.EmployeeId = EmployeeId ?? 0;
+									giftCardDataContextEntity.GiftCardTransactionInfo.Add(giftCardTransactionInfo);
 									giftCardDataContextEntity.SaveChanges();
-									int transactionID = entity.TransactionID;
+									int transactionID = giftCardTransactionInfo.TransactionID;
 									obj = CreateSuccessResponseGiftCard(new SuccessResponseClass()
 									{
 										AssignedAmount = Convert.ToDecimal(giftCard.AssignedAmount),
@@ -244,8 +234,8 @@ namespace GiftCardTransaction.Business
 										Type = 1,
 										MerchantType = merchantType,
 										Transactiontype = giftCard.TransactionType,
-										TipAmount = new decimal(0),
-										Systemtrace = num,
+										TipAmount = 0,
+										Systemtrace = systemTrace,
 										TransactionId = transactionID
 									});
 								}
@@ -296,28 +286,27 @@ namespace GiftCardTransaction.Business
 			{
 				using (GiftCardDataContextEntities giftCardDataContextEntity = new GiftCardDataContextEntities())
 				{
-					GiftCard giftCard = new GiftCard();
-					giftCard = (
+					GiftCard giftCard = (
 						from x in giftCardDataContextEntity.GiftCard
 						where x.GiftCardNumber == cardNumber
 						select x).FirstOrDefault<GiftCard>();
 					if (giftCard != null)
 					{
-						List<int> list = (
+						List<int> merchantAccountIds = (
 							from x in giftCardDataContextEntity.GiftCardMerchants
 							where x.MerchantId == merchantId
 							select x.AccountId).ToList<int>();
 						int? accountId = giftCard.AccountId;
-						bool flag = list.Any<int>((int x) => x.Equals(accountId));
-						if (!flag && (new DLTransaction()).IsValidMerchantForGiftCard(cardNumber, merchantId))
+						bool isValidMerchant = merchantAccountIds.Any<int>((int x) => x.Equals(accountId));
+						if (!isValidMerchant && (new DLTransaction()).IsValidMerchantForGiftCard(cardNumber, merchantId))
 						{
-							flag = true;
+							isValidMerchant = true;
 						}
-						if (flag)
+						if (isValidMerchant)
 						{
 							_SuccessResponseClass.AssignedAmount = Convert.ToDecimal(giftCard.AssignedAmount);
 							_SuccessResponseClass.MerchantType = merchantType;
-							_SuccessResponseClass.TipAmount = new decimal(0);
+							_SuccessResponseClass.TipAmount = 0;
 							_SuccessResponseClass.Transactiontype = giftCard.TransactionType;
 							_SuccessResponseClass.IsBalanceEnquiry = true;
 							obj = CreateSuccessResponseGiftCard(_SuccessResponseClass);
@@ -355,30 +344,30 @@ namespace GiftCardTransaction.Business
 			stringBuilder.Append(Environment.NewLine);
 			GenericHandler.CreateFunctionStartTrace(name, stringBuilder.ToString());
 			object obj = null;
-			double num = 0;
-			double num1 = 0;
+			double amountToPay = 0;
+			double discountAmount = 0;
 			try
 			{
 				using (GiftCardDataContextEntities giftCardDataContextEntity = new GiftCardDataContextEntities())
 				{
-					if (giftCardDataContextEntity.Ups_GiftCardOfferCheckdemo2(new int?(OfferId)).FirstOrDefault<string>() == "1")
+					if (giftCardDataContextEntity.Ups_GiftCardOfferCheckdemo2(OfferId).FirstOrDefault<string>() == "1")
 					{
 						if (PurchaseAmount >= OrderAmount && !IsPercentage)
 						{
-							num1 = Convert.ToDouble(AssignedAmount);
-							num = Convert.ToDouble(PurchaseAmount) - Convert.ToDouble(AssignedAmount);
+							discountAmount = AssignedAmount;
+							amountToPay = PurchaseAmount - AssignedAmount;
 						}
 						else
 						{
-							num1 = Convert.ToDouble(PurchaseAmount) * Convert.ToDouble(AssignedAmount) / 100;
-							if (MaxDiscount < num1)
+							discountAmount = PurchaseAmount * AssignedAmount / 100;
+							if (MaxDiscount < discountAmount)
 							{
-								num1 = MaxDiscount;
+								discountAmount = MaxDiscount;
 							}
-							num = Convert.ToDouble(PurchaseAmount) - num1;
+							amountToPay = PurchaseAmount - discountAmount;
 						}
-						successResponseClass.AmountToPaid = Convert.ToDecimal(num);
-						successResponseClass.DiscountAmount = Convert.ToDecimal(num1);
+						successResponseClass.AmountToPaid = Convert.ToDecimal(amountToPay);
+						successResponseClass.DiscountAmount = Convert.ToDecimal(discountAmount);
 						successResponseClass.MaxDiscount = Convert.ToDecimal(MaxDiscount);
 						successResponseClass.Type = 3;
 						obj = CreateSuccessResponseGiftCard1(successResponseClass);
@@ -407,31 +396,29 @@ namespace GiftCardTransaction.Business
 			stringBuilder.Append("functionCode : ");
 			stringBuilder.Append(Environment.NewLine);
 			GenericHandler.CreateFunctionStartTrace(name, stringBuilder.ToString());
-			new SuccessResponseClass();
-			int num = 0;
+			int offerAvailable = 0;
 			try
 			{
 				using (GiftCardDataContextEntities giftCardDataContextEntity = new GiftCardDataContextEntities())
 				{
 					WriteLog("Call the Ups_GiftCardOfferCheckdemo2(OfferId) method");
-					if (giftCardDataContextEntity.Ups_GiftCardOfferCheckdemo2(new int?(OfferId)).FirstOrDefault<string>() != "1")
+					if (giftCardDataContextEntity.Ups_GiftCardOfferCheckdemo2(OfferId).FirstOrDefault<string>() != "1")
 					{
-						num = 0;
+						offerAvailable = 0;
 					}
 					else
 					{
-						num = 1;
+						offerAvailable = 1;
 					}
 				}
-				WriteLog(string.Concat("Response of the Ups_GiftCardOfferCheckdemo2(OfferId) method", num));
-				return num;
+				WriteLog(string.Concat("Response of the Ups_GiftCardOfferCheckdemo2(OfferId) method", offerAvailable));
+				return offerAvailable;
 			}
 			catch (Exception exception)
 			{
-				CreateErrorResponseGiftCard(GiftCardResource.NotAssociatedMerchant);
 				WriteLog(string.Concat("Error In GiftCard Offer Redeem Enquiry Method", exception));
 			}
-			return num;
+			return offerAvailable;
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace GiftCardTransaction.Business
                                             if (!object.Equals(objModel, null))
                                             {
                                                 WriteLog("Restore balance");
-                                                if (objTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                                if (objTransactionRequest.EncryptedPIN.Length > 0)
                                                 {
                                                     string cardNumberPin = GetCardNumber(objTransactionRequest.Track2Data, objTransactionRequest.EncryptedPIN, objTransactionRequest.IsBanktechMerchant, objModel.MID, objTransactionRequest.MerchantType, ref cvvnumber, ref isqrcode, objTransactionRequest.ISPFAC);// track2Section = card number,track1Section = cvv number
                                                     objTransactionRequest.CardNumber = (cardNumberPin.Length > 4) ? cardNumberPin.Trim() : string.Empty;
@@ -135,7 +135,7 @@ namespace GiftCardTransaction.Business
                                                                 var splitsaleId = spliteResData[4].Split('=');
                                                                 if (splitsaleId != null && splitsaleId.Length > 0)
                                                                 {
-                                                                    int.TryParse(splitsaleId[1].ToString(), out saleId);
+                                                                    int.TryParse(splitsaleId[1], out saleId);
                                                                 }
 
                                                                 if (saleId != 0)
@@ -192,7 +192,7 @@ namespace GiftCardTransaction.Business
                                             }
                                             if (!object.Equals(objModel, null))
                                             {
-                                                if (objTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                                if (objTransactionRequest.EncryptedPIN.Length > 0)
                                                 {
                                                     string cardNumberPin = GetCardNumber(objTransactionRequest.Track2Data, objTransactionRequest.EncryptedPIN, objTransactionRequest.IsBanktechMerchant, objModel.MID, objTransactionRequest.MerchantType, ref cvvnumber, ref isqrcode, objTransactionRequest.ISPFAC);
                                                     objTransactionRequest.CardNumber = (cardNumberPin.Length > 4) ? cardNumberPin.Trim() : string.Empty;
@@ -323,7 +323,6 @@ namespace GiftCardTransaction.Business
                                         decimal reducedTax = 0.00M;
                                         decimal serviceTax = 0.00M;
                                         decimal stateTaxPercent = 0.000M;
-                                        decimal reducedTaxPercenatage = 0.000M;
                                         decimal taxableMunicipalTaxAmount = 0.000M;
                                         decimal serviceTaxPercent = 0.000M;
                                         decimal taxableReducedTax = 0.00M;
@@ -360,8 +359,6 @@ namespace GiftCardTransaction.Business
                                                         objTransactionRequest.CalculatedSaleTax = objTransactionRequest.StateTax;
                                                         objTransactionRequest.CalculatedMunicipalTax = Convert.ToDecimal(objTransactionRequest.MunicipalTax);
 
-                                                        objTransactionRequest.TransactionAmount = objTransactionRequest.TransactionAmount;
-                                                        objTransactionRequest.ReducedStateTax = objTransactionRequest.ReducedStateTax;
                                                         objTransactionRequest.TotalAmount = Math.Round((Convert.ToDecimal(objTransactionRequest.TransactionAmount) + objTransactionRequest.StateTax + Convert.ToDecimal(objTransactionRequest.MunicipalTax) + objTransactionRequest.ServiceTax + objTransactionRequest.ReducedStateTax), 2, MidpointRounding.AwayFromZero);
                                                         if (objTransactionRequest.IsTip)
                                                         {
@@ -399,7 +396,6 @@ namespace GiftCardTransaction.Business
 
                                                                 var obj = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objTransactionRequest, objModel);
                                                                 reducedTax = objTransactionRequest.ReducedStateTax = Math.Round(Convert.ToDecimal(obj.reducedTaxAmount), 2, MidpointRounding.AwayFromZero);
-                                                                reducedTaxPercenatage = Convert.ToDecimal(obj.reducedTaxPercentage);
 
 
                                                                 objTransactionRequest.AllowLotoGeneration = true;
@@ -506,7 +502,7 @@ namespace GiftCardTransaction.Business
                                                 }
 
                                                 objTransactionRequest.MID = objModel.MID;
-                                                if (objTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                                if (objTransactionRequest.EncryptedPIN.Length > 0)
                                                 {
                                                     string cardNumberPin = GetCardNumber(objTransactionRequest.Track2Data, objTransactionRequest.EncryptedPIN, objTransactionRequest.IsBanktechMerchant, objModel.MID, objTransactionRequest.MerchantType, ref cvvnumber, ref isqrcode, objTransactionRequest.ISPFAC);// track2Section = card number,track1Section = cvv number
                                                     objTransactionRequest.CardNumber = (cardNumberPin.Length > 4) ? cardNumberPin.Trim() : string.Empty;
@@ -566,7 +562,7 @@ namespace GiftCardTransaction.Business
                                                                 var splitsaleId = spliteResData[4].Split('=');
                                                                 if (splitsaleId != null && splitsaleId.Length > 0)
                                                                 {
-                                                                    int.TryParse(splitsaleId[1].ToString(), out saleId);
+                                                                    int.TryParse(splitsaleId[1], out saleId);
                                                                 }
 
                                                                 if (saleId != 0)
@@ -619,7 +615,7 @@ namespace GiftCardTransaction.Business
                                             {
                                                 objTransactionRequest.UserID = objModel.userid;
                                                 objTransactionRequest.MID = objModel.MID;
-                                                if (objTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                                if (objTransactionRequest.EncryptedPIN.Length > 0)
                                                 {
                                                     string cardNumberPin = GetCardNumber(objTransactionRequest.Track2Data, objTransactionRequest.EncryptedPIN, objTransactionRequest.IsBanktechMerchant, objModel.MID, objTransactionRequest.MerchantType, ref cvvnumber, ref isqrcode, objTransactionRequest.ISPFAC);// track2Section = card number,track1Section = cvv number
                                                     objTransactionRequest.CardNumber = (cardNumberPin.Length > 4) ? cardNumberPin.Trim() : string.Empty;

@@ -72,7 +72,7 @@ namespace GiftCardTransaction.Business
                                     else
                                     {
                                         WriteLog("Restore balance");
-                                        if (objTransactionRequest0.EncryptedPIN.ToString().Length > 0)
+                                        if (objTransactionRequest0.EncryptedPIN.Length > 0)
                                         {
                                             string CardNumber = GetCardNumber(objTransactionRequest0.Track2Data, objTransactionRequest0.EncryptedPIN, objTransactionRequest0.IsBelviriaMerchant, tokens.MID, objTransactionRequest0.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest0.ISPFAC);
                                             objTransactionRequest0.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
@@ -147,7 +147,7 @@ namespace GiftCardTransaction.Business
                                                         var transactionId = arrResponse[4].Split('=');
                                                         if (transactionId != null && transactionId.Length > 0)
                                                         {
-                                                            int.TryParse(transactionId[1].ToString(), out giftCardSaleId);
+                                                            int.TryParse(transactionId[1], out giftCardSaleId);
                                                         }
                                                        
 
@@ -201,7 +201,7 @@ namespace GiftCardTransaction.Business
                                     }
                                     else
                                     {
-                                        if (objTransactionRequest1.EncryptedPIN.ToString().Length > 0)
+                                        if (objTransactionRequest1.EncryptedPIN.Length > 0)
                                         {
 
                                             string CardNumber = GetCardNumber(objTransactionRequest1.Track2Data, objTransactionRequest1.EncryptedPIN, objTransactionRequest1.IsBelviriaMerchant, tokens.MID, objTransactionRequest1.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest1.ISPFAC);
@@ -270,8 +270,6 @@ namespace GiftCardTransaction.Business
                                                     objCTransactionRequest.CalculatedServiceTax = objCTransactionRequest.ServiceTax;
                                                     objCTransactionRequest.CalculatedSaleTax = objCTransactionRequest.StateTax;
                                                     objCTransactionRequest.CalculatedMunicipalTax = Convert.ToDecimal(objCTransactionRequest.MunicipalTax);
-                                                    objCTransactionRequest.TransactionAmount = objCTransactionRequest.TransactionAmount;
-                                                    objCTransactionRequest.ReducedStateTax = objCTransactionRequest.ReducedStateTax;
                                                     objCTransactionRequest.TotalAmount = Math.Round(Convert.ToDecimal(objCTransactionRequest.TransactionAmount) + objCTransactionRequest.StateTax + Convert.ToDecimal(objCTransactionRequest.MunicipalTax) + (objCTransactionRequest.ServiceTax) + objCTransactionRequest.ReducedStateTax,2,MidpointRounding.AwayFromZero);
                                                     if (objCTransactionRequest.IsTip)
                                                     {
@@ -312,7 +310,6 @@ namespace GiftCardTransaction.Business
                                                             }
                                                             var reduceTax = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objCTransactionRequest, tokens);
                                                             ReducedStateTaxAmount = objCTransactionRequest.ReducedStateTax = Math.Round(Convert.ToDecimal(reduceTax.reducedTaxAmount), 2, MidpointRounding.AwayFromZero);
-                                                            var reducedTaxPercentages = Convert.ToDecimal(reduceTax.reducedTaxPercentage);
                                                             objCTransactionRequest.AllowLotoGeneration = true;
                                                             if (objCTransactionRequest.AllowLotoGeneration != null && !objCTransactionRequest.AllowLotoGeneration)
                                                             {
@@ -408,7 +405,7 @@ namespace GiftCardTransaction.Business
                                                     }
                                                 }
                                                 objCTransactionRequest.MID = tokens.MID;
-                                                if (objCTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                                if (objCTransactionRequest.EncryptedPIN.Length > 0)
                                                 {
                                                     string CardNumber = GetCardNumber(objCTransactionRequest.Track2Data, objCTransactionRequest.EncryptedPIN, objCTransactionRequest.IsBelviriaMerchant, tokens.MID, objCTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objCTransactionRequest.ISPFAC);
                                                     objCTransactionRequest.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
@@ -465,7 +462,7 @@ namespace GiftCardTransaction.Business
                                                                     var transactionId = arrResponse[4].Split('=');
                                                                     if (transactionId != null && transactionId.Length > 0)
                                                                     {
-                                                                        int.TryParse(transactionId[1].ToString(), out giftCardSaleId);
+                                                                        int.TryParse(transactionId[1], out giftCardSaleId);
                                                                     }
                                                                
                                                                     if (giftCardSaleId != 0)
@@ -518,7 +515,7 @@ namespace GiftCardTransaction.Business
                                     {
                                         objRTransactionRequest.UserID = tokens.userid;
                                         objRTransactionRequest.MID = tokens.MID;
-                                        if (objRTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                        if (objRTransactionRequest.EncryptedPIN.Length > 0)
                                         {
                                             string CardNumber = GetCardNumber(objRTransactionRequest.Track2Data, objRTransactionRequest.EncryptedPIN, objRTransactionRequest.IsBelviriaMerchant, tokens.MID, objRTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objRTransactionRequest.ISPFAC);
                                             objRTransactionRequest.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;

@@ -84,7 +84,7 @@ namespace GiftCardTransaction.Business
                                         return FormatErrorMessageData("Invalid User");
                                     }
                                     WriteLog("Restore balance");
-                                    if (objTransactionRequest.EncryptedPIN.ToString().Length > 0)
+                                    if (objTransactionRequest.EncryptedPIN.Length > 0)
                                     {
 
                                         objTransactionRequest.CardNumber = GetCardNumber(objTransactionRequest.Track2Data, objTransactionRequest.EncryptedPIN, objTransactionRequest.IsBelviriaMerchant, userDetails.MID, objTransactionRequest.MerchantType, ref cvv, ref isQRCode,objTransactionRequest.ISPFAC);
@@ -153,7 +153,7 @@ namespace GiftCardTransaction.Business
                                                         string[] gettransactionId = GetArrayResponseCode[4].Split('=');
                                                         if (gettransactionId != null && gettransactionId.Length > 0)
                                                         {
-                                                            int.TryParse(gettransactionId[1].ToString(), out mobiledigitalGiftCardtransactionId);
+                                                            int.TryParse(gettransactionId[1], out mobiledigitalGiftCardtransactionId);
                                                         }
                                                         if (mobiledigitalGiftCardtransactionId != 0)
                                                         {
@@ -203,7 +203,7 @@ namespace GiftCardTransaction.Business
                                     }
 
 
-                                    if (objTransactionRequest1.EncryptedPIN.ToString().Length > 0)
+                                    if (objTransactionRequest1.EncryptedPIN.Length > 0)
                                     {
 
                                         objTransactionRequest1.CardNumber = GetCardNumber(objTransactionRequest1.Track2Data, objTransactionRequest1.EncryptedPIN, objTransactionRequest1.IsBelviriaMerchant, userDetails.MID, objTransactionRequest1.MerchantType, ref cvv, ref isQRCode,objTransactionRequest1.ISPFAC);
@@ -271,8 +271,6 @@ namespace GiftCardTransaction.Business
                                             objTransactionRequest2.CalculatedServiceTax = objTransactionRequest2.ServiceTax;
                                             objTransactionRequest2.CalculatedSaleTax = objTransactionRequest2.StateTax;
                                             objTransactionRequest2.CalculatedMunicipalTax = Convert.ToDecimal(objTransactionRequest2.MunicipalTax);
-                                            objTransactionRequest2.TransactionAmount = objTransactionRequest2.TransactionAmount;
-                                            objTransactionRequest2.ReducedStateTax = objTransactionRequest2.ReducedStateTax;
                                             objTransactionRequest2.TotalAmount = Math.Round(Convert.ToDecimal(objTransactionRequest2.TransactionAmount) + objTransactionRequest2.StateTax + Convert.ToDecimal(objTransactionRequest2.MunicipalTax) + objTransactionRequest2.ServiceTax  + objTransactionRequest2.ReducedStateTax, 2, MidpointRounding.AwayFromZero);
                                             if (objTransactionRequest2.IsTip)
                                             {
@@ -325,7 +323,6 @@ namespace GiftCardTransaction.Business
 
                                                         WCFParadigmGateway.Utility.ReduceTaxModel getReduceTaxDetails = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objTransactionRequest2, userDetails);
                                                         reducedTax = objTransactionRequest2.ReducedStateTax= Math.Round(Convert.ToDecimal(getReduceTaxDetails.reducedTaxAmount), 2, MidpointRounding.AwayFromZero);
-                                                        decimal reducedStateTaxPercen = Convert.ToDecimal(getReduceTaxDetails.reducedTaxPercentage);
 
                                                         objTransactionRequest2.AllowLotoGeneration = true;
                                                         if (!object.Equals(objTransactionRequest2.AllowLotoGeneration, null) && !objTransactionRequest2.AllowLotoGeneration)
@@ -420,7 +417,7 @@ namespace GiftCardTransaction.Business
                                             }
                                         }
                                         objTransactionRequest2.MID = userDetails.MID;
-                                        if (objTransactionRequest2.EncryptedPIN.ToString().Length > 0)
+                                        if (objTransactionRequest2.EncryptedPIN.Length > 0)
                                         {
                                             objTransactionRequest2.CardNumber = GetCardNumber(objTransactionRequest2.Track2Data, objTransactionRequest2.EncryptedPIN, objTransactionRequest2.IsBelviriaMerchant, userDetails.MID, objTransactionRequest2.MerchantType, ref cvv, ref isQRCode,objTransactionRequest2.ISPFAC);
                                             objTransactionRequest2.CardNumber = objTransactionRequest2.CardNumber.Length > 4 ? objTransactionRequest2.CardNumber.Trim() : string.Empty;
@@ -477,7 +474,7 @@ namespace GiftCardTransaction.Business
                                                             string[] gettransactionId = GetArrayResponseCode[4].Split('=');
                                                             if (gettransactionId != null && gettransactionId.Length > 0)
                                                             {
-                                                                int.TryParse(gettransactionId[1].ToString(), out mobiledigitalGiftCardtransactionId);
+                                                                int.TryParse(gettransactionId[1], out mobiledigitalGiftCardtransactionId);
                                                             }
                                                             if (mobiledigitalGiftCardtransactionId != 0)
                                                             {
@@ -520,7 +517,7 @@ namespace GiftCardTransaction.Business
                                     }
                                     objTransactionRequest3.UserID = userDetails.userid;
                                     objTransactionRequest3.MID = userDetails.MID;
-                                    if (objTransactionRequest3.EncryptedPIN.ToString().Length > 0)
+                                    if (objTransactionRequest3.EncryptedPIN.Length > 0)
                                     {
 
                                         objTransactionRequest3.CardNumber = GetCardNumber(objTransactionRequest3.Track2Data, objTransactionRequest3.EncryptedPIN, objTransactionRequest3.IsBelviriaMerchant, userDetails.MID, objTransactionRequest3.MerchantType, ref cvv, ref isQRCode,objTransactionRequest3.ISPFAC);
@@ -674,7 +671,7 @@ namespace GiftCardTransaction.Business
                                                     if (GiftCardBalanceEnquiry2(objTransactionRequest5.OrderAmount, objTransactionRequest5.PurchaseAmount, objTransactionRequest5.IsPercentage, Convert.ToDouble(findoffer.AssignedAmount), Convert.ToInt32(objTransactionRequest5.OfferId)) > 0)
                                                     {
 
-                                                        var updateoffer = dc.Ups_GiftCardOfferRedeemrequest(objTransactionRequest5.OfferId, find.GiftCardNumber, objTransactionRequest5.MerchantID, discountedAmount, objTransactionRequest5.DeviceType).FirstOrDefault();
+                                                        dc.Ups_GiftCardOfferRedeemrequest(objTransactionRequest5.OfferId, find.GiftCardNumber, objTransactionRequest5.MerchantID, discountedAmount, objTransactionRequest5.DeviceType).FirstOrDefault();
 
                                                         successmsg1.AmountToPaid = Convert.ToDecimal(UpdatePurchaseAmount);
                                                         successmsg1.DiscountAmount = Convert.ToDecimal(discountedAmount);

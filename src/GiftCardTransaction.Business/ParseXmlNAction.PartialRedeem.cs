@@ -278,8 +278,6 @@ namespace GiftCardTransaction.Business
 
                                     calMunicipalTax = Math.Round(Convert.ToDecimal(objUser.MunicipalTaxs) * transactionamount / 100, 2);
                                     calServiceTax = Math.Round(Convert.ToDecimal(calStateTax) * transactionamount / 100, 2);
-                                    var taxSaleTax = Convert.ToDecimal(objUser.SaleTax);
-                                    var taxMunicipal = Convert.ToDecimal(objUser.MunicipalTaxs);
 
                                     // omit the food transaction amount from calculation
                                     var newFoodTransactionAmount = Math.Round(objTransactionRequest.FoodTransactionAmount / ((objUser.ReducedStateTax / 100) + 1), 2, MidpointRounding.AwayFromZero);

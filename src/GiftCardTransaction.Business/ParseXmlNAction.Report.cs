@@ -109,7 +109,7 @@ namespace GiftCardTransaction.Business
                         if (!object.Equals(objgiftCardBal, null))
                         {
                             sbMainXML.Append(ParadigmStaticValue.ResponseTag0);
-                            sbMainXML.Append(Convert.ToString("00"));
+                            sbMainXML.Append("00");
                             sbMainXML.Append(ParadigmStaticValue.splitand);
                             sbMainXML.Append(ParadigmStaticValue.ResponseTag1);
                             sbMainXML.Append(ParadigmStaticValue.ReportQuerySucceed);
@@ -147,7 +147,6 @@ namespace GiftCardTransaction.Business
                                 sbMainXML.Append(obj.CardNumber);
                                 sbMainXML.Append(ParadigmStaticValue.ReportColumnSeperatorPipe);
                                 sbMainXML.Append(String.Format("{0:0.00}", obj.Amount));
-                                sbMainXML.Append("");
                                 sbMainXML.Append(ParadigmStaticValue.ReportColumnSeperatorPipe);
                                 sbMainXML.Append(String.Format("{0:0.00}", obj.Balance));
                                 sbMainXML.Append(ParadigmStaticValue.ReportColumnSeperatorPipe);

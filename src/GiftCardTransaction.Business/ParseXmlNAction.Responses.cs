@@ -22,11 +22,11 @@ namespace GiftCardTransaction.Business
                 
                 if (successResponse.RemainingPaidAmount != Decimal.Zero)
                 {
-                    createResponseMessage.Append(Convert.ToString("10"));
+                    createResponseMessage.Append("10");
                 }
                 else
                 {
-                    createResponseMessage.Append(Convert.ToString("00"));
+                    createResponseMessage.Append("00");
                 }
 
                 createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
@@ -206,7 +206,7 @@ namespace GiftCardTransaction.Business
                     break;
                 case (int)enumDataType.Offer_Apply:
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag0);
-                    createResponseMessage.Append(Convert.ToString(ParadigmStaticValue.OfferRedeemedSuccessCode));
+                    createResponseMessage.Append(ParadigmStaticValue.OfferRedeemedSuccessCode);
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
 
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag1);
@@ -244,11 +244,11 @@ namespace GiftCardTransaction.Business
             createResponseMessage.Append(ParadigmStaticValue.ResponseTag0);
             if (successResponse.AmountToPaid != Decimal.Zero)
             {
-                createResponseMessage.Append(Convert.ToString("00"));
+                createResponseMessage.Append("00");
             }
             else
             {
-                createResponseMessage.Append(Convert.ToString("00"));
+                createResponseMessage.Append("00");
             }            
             createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
             switch (successResponse.Type)
@@ -273,7 +273,7 @@ namespace GiftCardTransaction.Business
                     break;
                 case (int)enumDataType.Offer_NoBalanceEvaluate:
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag1);
-                    Convert.ToString(createResponseMessage.Append(successResponse.StrgMsg));
+                    createResponseMessage.Append(successResponse.StrgMsg);
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
                     
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag2);
@@ -290,7 +290,7 @@ namespace GiftCardTransaction.Business
                     break;
                 case 3:
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag1);
-                    Convert.ToString(createResponseMessage.Append(ParadigmStaticValue.ReportQueryOfferAvailable));
+                    createResponseMessage.Append(ParadigmStaticValue.ReportQueryOfferAvailable);
                     createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
 
                     createResponseMessage.Append(ParadigmStaticValue.ResponseTag2);
@@ -330,7 +330,7 @@ namespace GiftCardTransaction.Business
         {
             StringBuilder createResponseMessage = new StringBuilder();
             createResponseMessage.Append(ParadigmStaticValue.ResponseTag0);
-            createResponseMessage.Append(Convert.ToString("03"));
+            createResponseMessage.Append("03");
             createResponseMessage.Append(ParadigmStaticValue.splitand.ToString());
             createResponseMessage.Append(ParadigmStaticValue.ResponseTag1);
             createResponseMessage.Append(responseMessage);
@@ -531,7 +531,7 @@ namespace GiftCardTransaction.Business
                     {
                         cardNumber = strDecoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
 
-                        if (strDecoded.ToString().Length == cardNumber.ToString().Length)
+                        if (strDecoded.Length == cardNumber.Length)
                         {
                             cardNumber = strDecoded.Substring(strDecoded.Length - 16);
                         }
@@ -546,7 +546,7 @@ namespace GiftCardTransaction.Business
                                 merchantName = objDLTransaction.getMerchantNameFromCard(PrimaryMerchantId, isBanktechMerchant, merchantType, 0,IsPFAC);
                                 cardNumber = strDecoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
 
-                                if (strDecoded.ToString().Length == cardNumber.ToString().Length)
+                                if (strDecoded.Length == cardNumber.Length)
                                 {
                                     merchantName = objDLTransaction.getMerchantNameFromCard(merchantId, isBanktechMerchant, merchantType, 1,IsPFAC);
                                     cardNumber = strDecoded.Replace(" ", string.Empty).Replace(merchantName, string.Empty);
@@ -561,19 +561,19 @@ namespace GiftCardTransaction.Business
                 if (!isQRCode)
                 {
                     decodedData = Convert.FromBase64String(encodedData);
-                    cardandpin = Encoding.UTF8.GetString(decodedData).Replace("%", "").Replace("B", "").ToString().Split(new Char[] { '^' });
+                    cardandpin = Encoding.UTF8.GetString(decodedData).Replace("%", "").Replace("B", "").Split(new Char[] { '^' });
                     if (cardandpin.Length == 3)
                     {
                         if (encodedPin.Length == 0)
                         {
                             cardNumber = cardandpin[0];
-                            if (cardandpin[2].ToString().Length > 8)
+                            if (cardandpin[2].Length > 8)
                             {
                                 isTrack1Data = false;
                             }
                             else
                             {
-                                pinNumber = Convert.ToInt32(Convert.ToString(cardandpin[2]).Substring(3, 5));
+                                pinNumber = Convert.ToInt32(cardandpin[2].Substring(3, 5));
                                 isTrack1Data = true;
                             }
                         }
@@ -582,19 +582,19 @@ namespace GiftCardTransaction.Business
                 if (!isTrack1Data && !isQRCode)
                 {
                     decodedData = Convert.FromBase64String(encodedData);
-                    cardandpin = Encoding.UTF8.GetString(decodedData).ToString().Split(new Char[] { '=' });
+                    cardandpin = Encoding.UTF8.GetString(decodedData).Split(new Char[] { '=' });
                     if (cardandpin.Length == 2)
                     {
                         if (encodedPin.Length == 0)
                         {
                             cardNumber = cardandpin[0];
-                            if (cardandpin[1].ToString().Trim().Length > 8)
+                            if (cardandpin[1].Trim().Length > 8)
                             {
                                 String track2Pin = cardandpin[1].Substring(7, 4);
-                                pinNumber = Convert.ToInt32(Convert.ToString(track2Pin));
+                                pinNumber = Convert.ToInt32(track2Pin);
                             }
                             else
-                                pinNumber = Convert.ToInt32(Convert.ToString(cardandpin[1]).Substring(3, 5));
+                                pinNumber = Convert.ToInt32(cardandpin[1].Substring(3, 5));
                             isTrack2CardNumber = IsExistCardNumber(cardNumber);
                         }
                     }
@@ -611,19 +611,19 @@ namespace GiftCardTransaction.Business
                     else
                     {
                         decodedData = Convert.FromBase64String(encodedData);
-                        cardandpin = Encoding.UTF8.GetString(decodedData).Replace("%", "").Replace("B", "").ToString().Split(new Char[] { '^' });
+                        cardandpin = Encoding.UTF8.GetString(decodedData).Replace("%", "").Replace("B", "").Split(new Char[] { '^' });
 
                         if (cardandpin.Length > 1)
                         {
                             cardNumber = cardandpin[0];
-                            paraminfo = Convert.ToString(cardandpin[2]).Split(new Char[] { '=' });
-                            if (paraminfo[1].ToString().Trim().Length > 8)
+                            paraminfo = cardandpin[2].Split(new Char[] { '=' });
+                            if (paraminfo[1].Trim().Length > 8)
                             {
                                 String track2Pin = paraminfo[1].Substring(7, 4);
-                                pinNumber = Convert.ToInt32(Convert.ToString(track2Pin));
+                                pinNumber = Convert.ToInt32(track2Pin);
                             }
                             else
-                                pinNumber = Convert.ToInt32(Convert.ToString(paraminfo[1]).Substring(3, 5));
+                                pinNumber = Convert.ToInt32(paraminfo[1].Substring(3, 5));
                         }
                         else
                         {

@@ -31,8 +31,7 @@ namespace GiftCardTransaction.Business
 
             if (DAL.DLTransaction.IsValidUser(tokenRequest, encryptToken))
             {
-                var tokenRequestLog = new GiftCardUserCredentials();
-                tokenRequestLog = tokenRequest;
+                var tokenRequestLog = tokenRequest;
                 tokenRequestLog.Password = string.Empty;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;

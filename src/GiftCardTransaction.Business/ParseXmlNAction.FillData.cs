@@ -152,8 +152,8 @@ namespace GiftCardTransaction.Business
                             // To Get EncryptedPIN
                             if (requestToParse.Length > 8 && requestToParse[8].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[8]).Trim();
-                                transactionRequestForCheckBalance.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[8]).Trim();
+                                transactionRequestForCheckBalance.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -312,8 +312,8 @@ namespace GiftCardTransaction.Business
                             // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                transactionRequestForActivateAndLoad.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                transactionRequestForActivateAndLoad.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -443,8 +443,8 @@ namespace GiftCardTransaction.Business
                             // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                transactionRequest.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                transactionRequest.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -481,8 +481,8 @@ namespace GiftCardTransaction.Business
                             if (requestToParse != null && requestToParse.Length > 0 && !string.IsNullOrEmpty(requestToParse[0]))
                             {
                                 //To get FunctionCode
-                                string functionCode1 = Convert.ToString(requestToParse[0]).Trim();
-                                objRequest.FunctionCode = functionCode1.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCode1.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                string functionCodeRequest = Convert.ToString(requestToParse[0]).Trim();
+                                objRequest.FunctionCode = functionCodeRequest.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeRequest.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -571,11 +571,11 @@ namespace GiftCardTransaction.Business
                             {
                                 objRequest.IsBelviriaMerchant = false;
                             }
-                            // To Get Trans_Detail
+                            // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                objRequest.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                objRequest.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -611,8 +611,8 @@ namespace GiftCardTransaction.Business
                             if (requestToParse != null && requestToParse.Length > 0 && !string.IsNullOrEmpty(requestToParse[0]))
                             {
                                 //To get FunctionCode
-                                string functionCode1 = Convert.ToString(requestToParse[0]).Trim();
-                                objRequestCBContinueEmv.FunctionCode = functionCode1.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCode1.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                string functionCodeRequest = Convert.ToString(requestToParse[0]).Trim();
+                                objRequestCBContinueEmv.FunctionCode = functionCodeRequest.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeRequest.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -701,11 +701,11 @@ namespace GiftCardTransaction.Business
                             {
                                 objRequestCBContinueEmv.IsBelviriaMerchant = false;
                             }
-                            // To Get Trans_Detail
+                            // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                objRequestCBContinueEmv.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                objRequestCBContinueEmv.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -741,8 +741,8 @@ namespace GiftCardTransaction.Business
                             if (requestToParse != null && requestToParse.Length > 0 && !string.IsNullOrEmpty(requestToParse[0]))
                             {
                                 //To get FunctionCode
-                                string functionCode1 = Convert.ToString(requestToParse[0]).Trim();
-                                objRequestCBCompVerifone.FunctionCode = functionCode1.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCode1.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                string functionCodeRequest = Convert.ToString(requestToParse[0]).Trim();
+                                objRequestCBCompVerifone.FunctionCode = functionCodeRequest.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeRequest.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -834,11 +834,11 @@ namespace GiftCardTransaction.Business
                             {
                                 objRequestCBCompVerifone.IsBelviriaMerchant = false;
                             }
-                            // To Get Trans_Detail
+                            // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                objRequestCBCompVerifone.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                objRequestCBCompVerifone.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -875,8 +875,8 @@ namespace GiftCardTransaction.Business
                             if (requestToParse != null && requestToParse.Length > 0 && !string.IsNullOrEmpty(requestToParse[0]))
                             {
                                 //To get FunctionCode
-                                string functionCode1 = Convert.ToString(requestToParse[0]).Trim();
-                                objRequestPartialAuthBalanceEmv.FunctionCode = functionCode1.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCode1.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
+                                string functionCodeRequest = Convert.ToString(requestToParse[0]).Trim();
+                                objRequestPartialAuthBalanceEmv.FunctionCode = functionCodeRequest.Length > ParadigmStaticValue.TagLength ? Convert.ToInt32(functionCodeRequest.Substring(ParadigmStaticValue.TagLength).Trim()) : 0;
                             }
                             else
                             {
@@ -965,11 +965,11 @@ namespace GiftCardTransaction.Business
                             {
                                 objRequestPartialAuthBalanceEmv.IsBelviriaMerchant = false;
                             }
-                            // To Get Trans_Detail
+                            // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                objRequestPartialAuthBalanceEmv.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                objRequestPartialAuthBalanceEmv.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -1128,8 +1128,8 @@ namespace GiftCardTransaction.Business
                             // To Get EncryptedPIN
                             if (requestToParse.Length > 9 && requestToParse[9].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[9]).Trim();
-                                transactionRequestForLoadValueEmV.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[9]).Trim();
+                                transactionRequestForLoadValueEmV.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -1280,8 +1280,8 @@ namespace GiftCardTransaction.Business
                             // To Get EncryptedPIN
                             if (requestToParse.Length > 7 && requestToParse[7].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[7]).Trim();
-                                transactionRequestForActivateEmV.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[7]).Trim();
+                                transactionRequestForActivateEmV.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {
@@ -1420,8 +1420,8 @@ namespace GiftCardTransaction.Business
                             // To Get EncryptedPIN
                             if (requestToParse.Length > 8 && requestToParse[8].Trim().Length > ParadigmStaticValue.TagLength)
                             {
-                                string transDetail = Convert.ToString(requestToParse[8]).Trim();
-                                transactionRequestForCheckBalanceEmV.EncryptedPIN = transDetail.Length > ParadigmStaticValue.TagLength ? transDetail.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
+                                string encryptedPin = Convert.ToString(requestToParse[8]).Trim();
+                                transactionRequestForCheckBalanceEmV.EncryptedPIN = encryptedPin.Length > ParadigmStaticValue.TagLength ? encryptedPin.Substring(ParadigmStaticValue.TagLength).Trim() : string.Empty;
                             }
                             else
                             {

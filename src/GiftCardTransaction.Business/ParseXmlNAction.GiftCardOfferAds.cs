@@ -27,9 +27,9 @@ namespace GiftCardTransaction.Business
                 giftCardOfferAdsResponse.Status = "unsuccess";
                 if (!string.IsNullOrEmpty(Request.MerchantID))
                 {
-                    using (GiftCardDataContextEntities giftCard = new GiftCardDataContextEntities())
+                    using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
                     {
-                        var user = giftCard.User.Where(x => x.UserId == Request.UserID).FirstOrDefault();
+                        var user = context.User.Where(x => x.UserId == Request.UserID).FirstOrDefault();
                         if (user != null)
                         {
                             if (user.IsPFACId == true)
@@ -42,7 +42,7 @@ namespace GiftCardTransaction.Business
                             {
                                 IsBanktech = true;
                             }
-                            giftCard.usp_AddBelviriaMerchantInsertIntoGiftCardUser(Request.MerchantID, user.IsPFACId);
+                            context.usp_AddBelviriaMerchantInsertIntoGiftCardUser(Request.MerchantID, user.IsPFACId);
                             #region Check for Valid UserID
                             if (checkUserExist(IsBanktech, Request.MerchantID, Request.MerchantType, Request.UserID, user.IsPFACId) == null)
                             {                           
@@ -54,7 +54,7 @@ namespace GiftCardTransaction.Business
                             {
                                 var Giftcard = new GiftCard();
 
-                                Giftcard = giftCard.GiftCard.Where(x => x.GiftCardNumber == Request.CardNumber).FirstOrDefault();
+                                Giftcard = context.GiftCard.Where(x => x.GiftCardNumber == Request.CardNumber).FirstOrDefault();
 
                                 if (Giftcard != null)
                                 {
@@ -81,11 +81,11 @@ namespace GiftCardTransaction.Business
                                             // one merchant must have one account
                                             // one account may be associated multiple merchants
                                             // one gift card must be associated with one account
-                                            var giftcardmerchants = giftCard.GiftCardMerchants
+                                            var giftcardmerchants = context.GiftCardMerchants
                                                                         .Where(x => x.MerchantId == Request.MerchantID)
                                                                         .Select(x => x.AccountId).ToList(); // from the merchant table
                                             var cardAccountId = Giftcard.AccountId;
-                                            var merchantAccountNumber = giftCard.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();// from the gift card merchant account table
+                                            var merchantAccountNumber = context.GiftCardMerchantAccount.Where(x => x.AccountId == cardAccountId).Select(x => x.AccountNumber).ToList();// from the gift card merchant account table
 
                                             bool isValidMerchant = giftcardmerchants.Any(x => x.Equals(cardAccountId));
                                             decimal newBalanceAmount = 0;
@@ -165,8 +165,8 @@ namespace GiftCardTransaction.Business
                                                 EmployeeId = Request.EmployeeId == null ? 0 : (int)(Request.EmployeeId),
                                             };
 
-                                            giftCard.GiftCardTransactionInfo.Add(giftCardInfo);
-                                            giftCard.SaveChanges();
+                                            context.GiftCardTransactionInfo.Add(giftCardInfo);
+                                            context.SaveChanges();
 
 
                                             giftCardOfferAdsResponse.Code = "00";

@@ -242,14 +242,14 @@ namespace GiftCardTransaction.Business
                                         using (var context = new GiftCardTransaction.Entities.GiftCardDataContextEntities())
                                         {
                                             objTransactionRequest.ApprovedOrDeclinedMessage = string.Empty;
-                                            var transactionData = context.GiftCard.Where(x => x.GiftCardNumber == cardNumber).FirstOrDefault();
-                                            if (!object.Equals(transactionData, null))
+                                            var cardData = context.GiftCard.Where(x => x.GiftCardNumber == cardNumber).FirstOrDefault();
+                                            if (!object.Equals(cardData, null))
                                             {
-                                                if (transactionData.OfferId > 0)
+                                                if (cardData.OfferId > 0)
                                                 {
                                                     offerFind = 1;
-                                                    objTransactionRequest.OfferId = Convert.ToInt32(transactionData.OfferId);
-                                                    objTransactionRequest.IsUsedCard = transactionData.IsUsedCard;
+                                                    objTransactionRequest.OfferId = Convert.ToInt32(cardData.OfferId);
+                                                    objTransactionRequest.IsUsedCard = cardData.IsUsedCard;
                                                     objTransactionRequest.GiftCardNumber = cardNumber;
                                                     var offerData = context.GiftCardOfferAd.Where(x => x.ID == objTransactionRequest.OfferId).FirstOrDefault();
                                                     objTransactionRequest.AssignedAmount = Convert.ToDouble(offerData.AssignedAmount);
@@ -323,9 +323,9 @@ namespace GiftCardTransaction.Business
                                         decimal reducedTax = 0.00M;
                                         decimal serviceTax = 0.00M;
                                         decimal stateTaxPercent = 0.000M;
-                                        decimal taxableMunicipalTaxAmount = 0.000M;
+                                        decimal municipalTaxPercent = 0.000M;
                                         decimal serviceTaxPercent = 0.000M;
-                                        decimal taxableReducedTax = 0.00M;
+                                        decimal transactionAmountAfterTax = 0.00M;
 
                                         if (!string.IsNullOrEmpty(objTransactionRequest.MID))
                                         {
@@ -367,7 +367,7 @@ namespace GiftCardTransaction.Business
                                                     }
                                                     else  if (!objTransactionRequest.IsSplitGiftCard)
                                                     {
-                                                        taxableReducedTax = Convert.ToDecimal(objTransactionRequest.TransactionAmount);
+                                                        transactionAmountAfterTax = Convert.ToDecimal(objTransactionRequest.TransactionAmount);
                                                         if (objTransactionRequest.IsBanktechMerchant)
                                                         {
                                                             if (objTransactionRequest.IsTaxesEnabled)
@@ -384,14 +384,14 @@ namespace GiftCardTransaction.Business
                                                                     else
                                                                     {
                                                                         municipalTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), (Convert.ToDecimal(objTransactionRequest.MunicipalTax)));
-                                                                        taxableMunicipalTaxAmount = Convert.ToDecimal(objTransactionRequest.MunicipalTax);
+                                                                        municipalTaxPercent = Convert.ToDecimal(objTransactionRequest.MunicipalTax);
                                                                     }
                                                                 }
                                                                 else if (objModel.IsTaxesEnables)
                                                                 {
                                                                     objTransactionRequest.ManualTaxType = "P";
                                                                     municipalTax = CalculateTaxes(Convert.ToDecimal(objTransactionRequest.TransactionAmount), Convert.ToDecimal(objModel.MunicipalTaxs));
-                                                                    taxableMunicipalTaxAmount = Convert.ToDecimal(objModel.MunicipalTaxs);
+                                                                    municipalTaxPercent = Convert.ToDecimal(objModel.MunicipalTaxs);
                                                                 }
 
                                                                 var obj = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objTransactionRequest, objModel);
@@ -470,7 +470,7 @@ namespace GiftCardTransaction.Business
                                                             municipalTax = Convert.ToDecimal(amounts[1]);
                                                             serviceTax = Convert.ToDecimal(amounts[2]);
                                                             reducedTax = (amounts[3] == 0) ? 0 : Convert.ToDecimal(amounts[3]);
-                                                            taxableReducedTax = Math.Round(objTransactionRequest.TotalAmount - (saleTax + municipalTax + serviceTax + reducedTax), 2, MidpointRounding.AwayFromZero);
+                                                            transactionAmountAfterTax = Math.Round(objTransactionRequest.TotalAmount - (saleTax + municipalTax + serviceTax + reducedTax), 2, MidpointRounding.AwayFromZero);
                                                         }
                                                     }
 
@@ -489,11 +489,11 @@ namespace GiftCardTransaction.Business
 
                                                         objTransactionRequest.ServiceTaxPercent = serviceTaxPercent;
                                                         objTransactionRequest.StateTaxPercent = stateTaxPercent;
-                                                        objTransactionRequest.MunicipalTaxPercent = taxableMunicipalTaxAmount;
+                                                        objTransactionRequest.MunicipalTaxPercent = municipalTaxPercent;
                                                         
 
-                                                        objTransactionRequest.TransactionAmount = Convert.ToDouble(taxableReducedTax);
-                                                        objTransactionRequest.TotalAmount = Math.Round((Convert.ToDecimal(taxableReducedTax) + saleTax + municipalTax + serviceTax + reducedTax), 2, MidpointRounding.AwayFromZero);
+                                                        objTransactionRequest.TransactionAmount = Convert.ToDouble(transactionAmountAfterTax);
+                                                        objTransactionRequest.TotalAmount = Math.Round((Convert.ToDecimal(transactionAmountAfterTax) + saleTax + municipalTax + serviceTax + reducedTax), 2, MidpointRounding.AwayFromZero);
                                                         if (objTransactionRequest.IsTip)
                                                         {
                                                             objTransactionRequest.TotalAmount = objTransactionRequest.TotalAmount + objTransactionRequest.TipAmount;
@@ -806,10 +806,10 @@ namespace GiftCardTransaction.Business
                                     }
                                     return objRes;
                                 }
-                                catch (System.Exception exGiftCardBalanceEnquiry)
+                                catch (System.Exception exOfferRedeem)
                                 {
-                                    WriteLog("Error into gift card Offer Redeem enquiry: " + exGiftCardBalanceEnquiry);
-                                    PelbeTo.Utility.ErrorLogging.LogError(exGiftCardBalanceEnquiry);
+                                    WriteLog("Error into gift card Offer Redeem enquiry: " + exOfferRedeem);
+                                    PelbeTo.Utility.ErrorLogging.LogError(exOfferRedeem);
                                     objRes = ErrorFormatResponse("05", PelbeTo.Utility.GenericHandler.GetResourceValue(GiftCardResource.ErrorResponseMsg));
                                     return objRes;
                                 }

@@ -55,16 +55,16 @@ namespace GiftCardTransaction.Business
                                     WriteLog("Execute usp_AddBelviriaMerchantInsertIntoGiftCardUser " + objTransactionRequest0.MID);
                                     entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest0.MID, objTransactionRequest0.ISPFAC);
                                     WriteLog("Executed usp_AddBelviriaMerchantInsertIntoGiftCardUser ");
-                                    UserDetailsModel tokens = new UserDetailsModel();
-                                    tokens = checkUserExist(objTransactionRequest0.IsBelviriaMerchant, objTransactionRequest0.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.UserID, objTransactionRequest0.ISPFAC);
+                                    UserDetailsModel userDetails = new UserDetailsModel();
+                                    userDetails = checkUserExist(objTransactionRequest0.IsBelviriaMerchant, objTransactionRequest0.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.UserID, objTransactionRequest0.ISPFAC);
                                     
                                     var lstUserData = entity.usp_UserLoginByEmailId(objUser.EmailId).FirstOrDefault();
 
                                     if (!object.Equals(lstUserData, null))
                                         language = GetUserLanguage(Convert.ToInt32(lstUserData.UserId), Convert.ToBoolean(lstUserData.IsSubUser));
                                     
-                                    WriteLog("User information : " + tokens);
-                                    if (object.Equals(tokens, null))
+                                    WriteLog("User information : " + userDetails);
+                                    if (object.Equals(userDetails, null))
                                     {
                                         WriteLog("user not here");
                                         return FormatErrorMessageData("Invalid User");
@@ -74,14 +74,14 @@ namespace GiftCardTransaction.Business
                                         WriteLog("Restore balance");
                                         if (objTransactionRequest0.EncryptedPIN.Length > 0)
                                         {
-                                            string CardNumber = GetCardNumber(objTransactionRequest0.Track2Data, objTransactionRequest0.EncryptedPIN, objTransactionRequest0.IsBelviriaMerchant, tokens.MID, objTransactionRequest0.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest0.ISPFAC);
+                                            string CardNumber = GetCardNumber(objTransactionRequest0.Track2Data, objTransactionRequest0.EncryptedPIN, objTransactionRequest0.IsBelviriaMerchant, userDetails.MID, objTransactionRequest0.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest0.ISPFAC);
                                             objTransactionRequest0.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                             objTransactionRequest0.CardCVV = cardCVV;
                                             objTransactionRequest0.IsQRCode = isQRCode;
                                         }
                                         else
                                         {
-                                            string CardNumber = GetCardNumber(objTransactionRequest0.Track2Data, string.Empty, objTransactionRequest0.IsBelviriaMerchant, tokens.MID, objTransactionRequest0.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest0.ISPFAC);
+                                            string CardNumber = GetCardNumber(objTransactionRequest0.Track2Data, string.Empty, objTransactionRequest0.IsBelviriaMerchant, userDetails.MID, objTransactionRequest0.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest0.ISPFAC);
                                             objTransactionRequest0.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                             objTransactionRequest0.CardCVV = cardCVV;
                                             objTransactionRequest0.IsQRCode = isQRCode;
@@ -97,18 +97,18 @@ namespace GiftCardTransaction.Business
                                                 //For Gift Card
                                                 case (int)GiftCardType.GiftCard:
                                                     {
-                                                        WriteLog("Enter in  GiftCardLoadBalance: " + tokens);
-                                                        response = GiftCardLoadBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, tokens.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, tokens.userid,objTransactionRequest0.EmployeeId,language);
+                                                        WriteLog("Enter in  GiftCardLoadBalance: " + userDetails);
+                                                        response = GiftCardLoadBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, userDetails.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, userDetails.userid,objTransactionRequest0.EmployeeId,language);
                                                         break;
                                                     }
                                                 case (int)GiftCardType.ReturnGift:
                                                     {
-                                                        response = GiftCardRefundBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, tokens.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, tokens.userid,objTransactionRequest0.EmployeeId,language);
+                                                        response = GiftCardRefundBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, userDetails.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, userDetails.userid,objTransactionRequest0.EmployeeId,language);
                                                         break;
                                                     }
                                                 case (int)GiftCardType.PromotionalGift:
                                                     {
-                                                        response = GiftCardPromotionalBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, tokens.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, tokens.userid,objTransactionRequest0.EmployeeId,language);
+                                                        response = GiftCardPromotionalBalance(objTransactionRequest0.DeviceType, objTransactionRequest0.CardNumber, objTransactionRequest0.CardCVV, objTransactionRequest0.TransactionAmount, objTransactionRequest0.TID, userDetails.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.IsQRCode, userDetails.userid,objTransactionRequest0.EmployeeId,language);
                                                         break;
                                                     }
                                             }
@@ -186,8 +186,8 @@ namespace GiftCardTransaction.Business
 
                                     entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objTransactionRequest1.MID, objTransactionRequest1.ISPFAC);
 
-                                    UserDetailsModel tokens = new UserDetailsModel();
-                                    tokens = checkUserExist(objTransactionRequest1.IsBelviriaMerchant, objTransactionRequest1.MID, objTransactionRequest1.MerchantType, objTransactionRequest1.UserID, objTransactionRequest1.ISPFAC);
+                                    UserDetailsModel userDetails = new UserDetailsModel();
+                                    userDetails = checkUserExist(objTransactionRequest1.IsBelviriaMerchant, objTransactionRequest1.MID, objTransactionRequest1.MerchantType, objTransactionRequest1.UserID, objTransactionRequest1.ISPFAC);
                                    
                                     var lstUserData = entity.usp_UserLoginByEmailId(objUser.EmailId).FirstOrDefault();
 
@@ -195,7 +195,7 @@ namespace GiftCardTransaction.Business
                                         language = GetUserLanguage(Convert.ToInt32(lstUserData.UserId), Convert.ToBoolean(lstUserData.IsSubUser));
 
 
-                                    if (object.Equals(tokens, null))
+                                    if (object.Equals(userDetails, null))
                                     {
                                         return FormatErrorMessageData("Invalid User");
                                     }
@@ -204,19 +204,19 @@ namespace GiftCardTransaction.Business
                                         if (objTransactionRequest1.EncryptedPIN.Length > 0)
                                         {
 
-                                            string CardNumber = GetCardNumber(objTransactionRequest1.Track2Data, objTransactionRequest1.EncryptedPIN, objTransactionRequest1.IsBelviriaMerchant, tokens.MID, objTransactionRequest1.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest1.ISPFAC);
+                                            string CardNumber = GetCardNumber(objTransactionRequest1.Track2Data, objTransactionRequest1.EncryptedPIN, objTransactionRequest1.IsBelviriaMerchant, userDetails.MID, objTransactionRequest1.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest1.ISPFAC);
                                             objTransactionRequest1.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                             objTransactionRequest1.CardCVV = cardCVV;
                                             objTransactionRequest1.IsQRCode = isQRCode;
                                         }
                                         else
                                         {
-                                            string CardNumber = GetCardNumber(objTransactionRequest1.Track2Data, string.Empty, objTransactionRequest1.IsBelviriaMerchant, tokens.MID, objTransactionRequest1.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest1.ISPFAC);
+                                            string CardNumber = GetCardNumber(objTransactionRequest1.Track2Data, string.Empty, objTransactionRequest1.IsBelviriaMerchant, userDetails.MID, objTransactionRequest1.MerchantType, ref cardCVV, ref isQRCode, objTransactionRequest1.ISPFAC);
                                             objTransactionRequest1.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                             objTransactionRequest1.CardCVV = cardCVV;
                                             objTransactionRequest1.IsQRCode = isQRCode;
                                         }
-                                        response = GiftCardBalanceEnquiry(objTransactionRequest1.CardNumber, tokens.MID, objTransactionRequest1.MerchantType,language);
+                                        response = GiftCardBalanceEnquiry(objTransactionRequest1.CardNumber, userDetails.MID, objTransactionRequest1.MerchantType,language);
                                     }
                                 }
                             }
@@ -226,7 +226,7 @@ namespace GiftCardTransaction.Business
                                 var objCTransactionRequest = (TransactionRequest)FillData1(Requestdata, FunctionCode);
                                 if (objCTransactionRequest != null)
                                 {
-                                    decimal servicetax = 0.00M;
+                                    decimal saleTax = 0.00M;
                                     decimal municipaltax = 0.00M;
                                     decimal StateTaxPercent = 0.000M;
                                     decimal municipalTaxPercent = 0.000M;
@@ -255,10 +255,10 @@ namespace GiftCardTransaction.Business
 
                                             entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objCTransactionRequest.MID, objCTransactionRequest.ISPFAC);
 
-                                            UserDetailsModel tokens = new UserDetailsModel();
-                                            tokens = checkUserExist(objCTransactionRequest.IsBelviriaMerchant, objCTransactionRequest.MID, objCTransactionRequest.MerchantType, objCTransactionRequest.UserID, objCTransactionRequest.ISPFAC);
+                                            UserDetailsModel userDetails = new UserDetailsModel();
+                                            userDetails = checkUserExist(objCTransactionRequest.IsBelviriaMerchant, objCTransactionRequest.MID, objCTransactionRequest.MerchantType, objCTransactionRequest.UserID, objCTransactionRequest.ISPFAC);
 
-                                            if (object.Equals(tokens, null))
+                                            if (object.Equals(userDetails, null))
                                             {
                                                 string resMessage = "Invalid User";
                                                 response = FormatErrorMessageData(resMessage);
@@ -284,8 +284,8 @@ namespace GiftCardTransaction.Business
                                                     {
                                                         if (objCTransactionRequest.IsTaxesEnabled)
                                                         {
-                                                            var stateTax = WCFParadigmGateway.Utility.ReturnTax.GetStateTax(objCTransactionRequest, tokens, objCTransactionRequest.TransactionAmount);
-                                                            servicetax = Convert.ToDecimal(stateTax.salesTaxAmount);
+                                                            var stateTax = WCFParadigmGateway.Utility.ReturnTax.GetStateTax(objCTransactionRequest, userDetails, objCTransactionRequest.TransactionAmount);
+                                                            saleTax = Convert.ToDecimal(stateTax.salesTaxAmount);
                                                             StateTaxPercent = stateTax.stateTaxPercent;
                                                             if (objCTransactionRequest.MunicipalTax > 0)
                                                             {
@@ -301,14 +301,14 @@ namespace GiftCardTransaction.Business
                                                             }
                                                             else
                                                             {
-                                                                if (tokens.IsTaxesEnables)
+                                                                if (userDetails.IsTaxesEnables)
                                                                 {
                                                                     objCTransactionRequest.ManualTaxType = "P";
-                                                                    municipaltax = CalculateTaxes(Convert.ToDecimal(objCTransactionRequest.TransactionAmount), Convert.ToDecimal(tokens.MunicipalTaxs));
-                                                                    municipalTaxPercent = Convert.ToDecimal(tokens.MunicipalTaxs);
+                                                                    municipaltax = CalculateTaxes(Convert.ToDecimal(objCTransactionRequest.TransactionAmount), Convert.ToDecimal(userDetails.MunicipalTaxs));
+                                                                    municipalTaxPercent = Convert.ToDecimal(userDetails.MunicipalTaxs);
                                                                 }
                                                             }
-                                                            var reduceTax = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objCTransactionRequest, tokens);
+                                                            var reduceTax = WCFParadigmGateway.Utility.ReturnTax.GetReduceTax(objCTransactionRequest, userDetails);
                                                             ReducedStateTaxAmount = objCTransactionRequest.ReducedStateTax = Math.Round(Convert.ToDecimal(reduceTax.reducedTaxAmount), 2, MidpointRounding.AwayFromZero);
                                                             objCTransactionRequest.AllowLotoGeneration = true;
                                                             if (objCTransactionRequest.AllowLotoGeneration != null && !objCTransactionRequest.AllowLotoGeneration)
@@ -328,54 +328,54 @@ namespace GiftCardTransaction.Business
                                                             }
                                                             else
                                                             {
-                                                                if (tokens.IsServiceTax)
+                                                                if (userDetails.IsServiceTax)
                                                                 {
-                                                                    ServiceTaxAmount = CalculateTaxes(Convert.ToDecimal(objCTransactionRequest.TransactionAmount), Convert.ToDecimal(tokens.ServiceTax));
-                                                                    ServiceTaxPercent = Convert.ToDecimal(tokens.ServiceTax);
+                                                                    ServiceTaxAmount = CalculateTaxes(Convert.ToDecimal(objCTransactionRequest.TransactionAmount), Convert.ToDecimal(userDetails.ServiceTax));
+                                                                    ServiceTaxPercent = Convert.ToDecimal(userDetails.ServiceTax);
                                                                 }
                                                             }
                                                         }
                                                     }
-                                                    if (Convert.ToBoolean(tokens.IsTaxAutoCalculate ?? false) && objCTransactionRequest.IsTaxesEnabled)
+                                                    if (Convert.ToBoolean(userDetails.IsTaxAutoCalculate ?? false) && objCTransactionRequest.IsTaxesEnabled)
                                                     {
                                                         objCTransactionRequest.TotalAmount = Convert.ToDecimal(objCTransactionRequest.TransactionAmount);
                                                         double[] arrTaxes = new double[6];
-                                                        if (!tokens.IsServiceTax)
+                                                        if (!userDetails.IsServiceTax)
                                                         {
                                                             if (objCTransactionRequest.FoodTransactionAmount == 0)
                                                             {
-                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxServiceTaxDisabledForNonFoodAmount(0.00, Convert.ToDouble(tokens.MunicipalTaxs), Convert.ToDouble(tokens.SaleTax), objCTransactionRequest.TransactionAmount);
+                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxServiceTaxDisabledForNonFoodAmount(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objCTransactionRequest.TransactionAmount);
                                                             }
                                                             else if ((objCTransactionRequest.TransactionAmount - Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount)) == 0)
                                                             {
-                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForFoodAmount(0.00, Convert.ToDouble(tokens.MunicipalTaxs), Convert.ToDouble(tokens.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
+                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForFoodAmount(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
                                                             }
                                                             else
                                                             {
-                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForNonFoodAndFoodAmountI(0.00, Convert.ToDouble(tokens.MunicipalTaxs), Convert.ToDouble(tokens.SaleTax), objCTransactionRequest.TransactionAmount, Convert.ToDouble(tokens.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
+                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxIsServiceTaxDisabledForNonFoodAndFoodAmountI(0.00, Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objCTransactionRequest.TransactionAmount, Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
                                                             }
                                                         }
                                                         else
                                                         {
                                                             if (objCTransactionRequest.FoodTransactionAmount == 0)
                                                             {
-                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAmount(Convert.ToDouble(tokens.ServiceTax), Convert.ToDouble(tokens.MunicipalTaxs), Convert.ToDouble(tokens.SaleTax), objCTransactionRequest.TransactionAmount);
+                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objCTransactionRequest.TransactionAmount);
                                                             }
                                                             else if ((objCTransactionRequest.TransactionAmount - Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount)) == 0)
                                                             {
-                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForFoodAmount(Convert.ToDouble(tokens.ServiceTax), Convert.ToDouble(tokens.MunicipalTaxs), Convert.ToDouble(tokens.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
+                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
                                                             }
                                                             else
                                                             {
-                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAndFoodAmount(Convert.ToDouble(tokens.ServiceTax), Convert.ToDouble(tokens.MunicipalTaxs), Convert.ToDouble(tokens.SaleTax), objCTransactionRequest.TransactionAmount, Convert.ToDouble(tokens.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
+                                                                arrTaxes = WCFParadigmGateway.Utility.CalculateTaxes.calculateTaxForNonFoodAndFoodAmount(Convert.ToDouble(userDetails.ServiceTax), Convert.ToDouble(userDetails.MunicipalTaxs), Convert.ToDouble(userDetails.SaleTax), objCTransactionRequest.TransactionAmount, Convert.ToDouble(userDetails.ReducedStateTax), Convert.ToDouble(objCTransactionRequest.FoodTransactionAmount));
                                                             }
                                                         }
 
-                                                        servicetax = Convert.ToDecimal(arrTaxes[0]);
+                                                        saleTax = Convert.ToDecimal(arrTaxes[0]);
                                                         municipaltax = Convert.ToDecimal(arrTaxes[1]);
                                                         ServiceTaxAmount = Convert.ToDecimal(arrTaxes[2]);
                                                         ReducedStateTaxAmount = (arrTaxes[3] == 0) ? 0 : Convert.ToDecimal(arrTaxes[3]);
-                                                        transactionAmountAfterTax = Math.Round(objCTransactionRequest.TotalAmount - (servicetax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount), 2, MidpointRounding.AwayFromZero);
+                                                        transactionAmountAfterTax = Math.Round(objCTransactionRequest.TotalAmount - (saleTax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount), 2, MidpointRounding.AwayFromZero);
 
                                                     }
                                                 }
@@ -391,41 +391,41 @@ namespace GiftCardTransaction.Business
                                                 if (!objCTransactionRequest.IsVeriFoneRequest && !objCTransactionRequest.IsSplitGiftCard)
                                                 {
                                                     objCTransactionRequest.CalculatedServiceTax = ServiceTaxAmount;
-                                                    objCTransactionRequest.CalculatedSaleTax = servicetax;
+                                                    objCTransactionRequest.CalculatedSaleTax = saleTax;
                                                     objCTransactionRequest.CalculatedMunicipalTax = municipaltax;
                                                     objCTransactionRequest.ReducedStateTax = ReducedStateTaxAmount;
                                                     objCTransactionRequest.ServiceTaxPercent = ServiceTaxPercent;
                                                     objCTransactionRequest.StateTaxPercent = StateTaxPercent;
                                                     objCTransactionRequest.MunicipalTaxPercent = municipalTaxPercent;
                                                     objCTransactionRequest.TransactionAmount = Convert.ToDouble(transactionAmountAfterTax);
-                                                    objCTransactionRequest.TotalAmount = Math.Round(Convert.ToDecimal(transactionAmountAfterTax) + servicetax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount, 2, MidpointRounding.AwayFromZero);
+                                                    objCTransactionRequest.TotalAmount = Math.Round(Convert.ToDecimal(transactionAmountAfterTax) + saleTax + municipaltax + ServiceTaxAmount + ReducedStateTaxAmount, 2, MidpointRounding.AwayFromZero);
                                                     if (objCTransactionRequest.IsTip)
                                                     {
                                                         objCTransactionRequest.TotalAmount = objCTransactionRequest.TotalAmount + objCTransactionRequest.TipAmount;
                                                     }
                                                 }
-                                                objCTransactionRequest.MID = tokens.MID;
+                                                objCTransactionRequest.MID = userDetails.MID;
                                                 if (objCTransactionRequest.EncryptedPIN.Length > 0)
                                                 {
-                                                    string CardNumber = GetCardNumber(objCTransactionRequest.Track2Data, objCTransactionRequest.EncryptedPIN, objCTransactionRequest.IsBelviriaMerchant, tokens.MID, objCTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objCTransactionRequest.ISPFAC);
+                                                    string CardNumber = GetCardNumber(objCTransactionRequest.Track2Data, objCTransactionRequest.EncryptedPIN, objCTransactionRequest.IsBelviriaMerchant, userDetails.MID, objCTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objCTransactionRequest.ISPFAC);
                                                     objCTransactionRequest.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                                     objCTransactionRequest.CardCVV = cardCVV;
                                                     objCTransactionRequest.IsQRCode = isQRCode;
                                                 }
                                                 else
                                                 {
-                                                    string CardNumber = GetCardNumber(objCTransactionRequest.Track2Data, string.Empty, objCTransactionRequest.IsBelviriaMerchant, tokens.MID, objCTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objCTransactionRequest.ISPFAC);
+                                                    string CardNumber = GetCardNumber(objCTransactionRequest.Track2Data, string.Empty, objCTransactionRequest.IsBelviriaMerchant, userDetails.MID, objCTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objCTransactionRequest.ISPFAC);
                                                     objCTransactionRequest.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                                     objCTransactionRequest.CardCVV = cardCVV;
                                                     objCTransactionRequest.IsQRCode = isQRCode;
                                                 }
                                                 if (objCTransactionRequest.UserID == 0)
                                                 {
-                                                    objCTransactionRequest.UserID = tokens.userid;
+                                                    objCTransactionRequest.UserID = userDetails.userid;
                                                 }
                                                 if (objCTransactionRequest.IsSplitGiftCard)
                                                 {
-                                                    response = RedeemGiftCardBalancePartially(objCTransactionRequest, tokens);
+                                                    response = RedeemGiftCardBalancePartially(objCTransactionRequest, userDetails);
                                                 }
                                                 else
                                                 {
@@ -503,28 +503,28 @@ namespace GiftCardTransaction.Business
                                     }
                                     entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(objRTransactionRequest.MID, objRTransactionRequest.ISPFAC);
 
-                                    UserDetailsModel tokens = new UserDetailsModel();
-                                    tokens = checkUserExist(objRTransactionRequest.IsBelviriaMerchant, objRTransactionRequest.MID, objRTransactionRequest.MerchantType, objRTransactionRequest.UserID, objRTransactionRequest.ISPFAC);
+                                    UserDetailsModel userDetails = new UserDetailsModel();
+                                    userDetails = checkUserExist(objRTransactionRequest.IsBelviriaMerchant, objRTransactionRequest.MID, objRTransactionRequest.MerchantType, objRTransactionRequest.UserID, objRTransactionRequest.ISPFAC);
 
-                                    if (object.Equals(tokens, null))
+                                    if (object.Equals(userDetails, null))
                                     {
                                         string resMessage = "Invalid User";
                                         response = FormatErrorMessageData(resMessage);
                                     }
                                     else
                                     {
-                                        objRTransactionRequest.UserID = tokens.userid;
-                                        objRTransactionRequest.MID = tokens.MID;
+                                        objRTransactionRequest.UserID = userDetails.userid;
+                                        objRTransactionRequest.MID = userDetails.MID;
                                         if (objRTransactionRequest.EncryptedPIN.Length > 0)
                                         {
-                                            string CardNumber = GetCardNumber(objRTransactionRequest.Track2Data, objRTransactionRequest.EncryptedPIN, objRTransactionRequest.IsBelviriaMerchant, tokens.MID, objRTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objRTransactionRequest.ISPFAC);
+                                            string CardNumber = GetCardNumber(objRTransactionRequest.Track2Data, objRTransactionRequest.EncryptedPIN, objRTransactionRequest.IsBelviriaMerchant, userDetails.MID, objRTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objRTransactionRequest.ISPFAC);
                                             objRTransactionRequest.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                             objRTransactionRequest.CardCVV = cardCVV;
                                             objRTransactionRequest.IsQRCode = isQRCode;
                                         }
                                         else
                                         {
-                                            string CardNumber = GetCardNumber(objRTransactionRequest.Track2Data, string.Empty, objRTransactionRequest.IsBelviriaMerchant, tokens.MID, objRTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objRTransactionRequest.ISPFAC);
+                                            string CardNumber = GetCardNumber(objRTransactionRequest.Track2Data, string.Empty, objRTransactionRequest.IsBelviriaMerchant, userDetails.MID, objRTransactionRequest.MerchantType, ref cardCVV, ref isQRCode, objRTransactionRequest.ISPFAC);
                                             objRTransactionRequest.CardNumber = (CardNumber.Length > 4) ? CardNumber.Trim() : string.Empty;
                                             objRTransactionRequest.CardCVV = cardCVV;
                                             objRTransactionRequest.IsQRCode = isQRCode;
@@ -558,18 +558,18 @@ namespace GiftCardTransaction.Business
 
                                     entity.usp_AddBelviriaMerchantInsertIntoGiftCardUser(ObjGiftCardReportDetails.MID, ObjGiftCardReportDetails.ISPFAC);
 
-                                    UserDetailsModel tokens = new UserDetailsModel();
-                                    tokens = checkUserExist(ObjGiftCardReportDetails.IsBelviriaMerchant, ObjGiftCardReportDetails.MID, ObjGiftCardReportDetails.MerchantType, ObjGiftCardReportDetails.UserId, ObjGiftCardReportDetails.ISPFAC);
+                                    UserDetailsModel userDetails = new UserDetailsModel();
+                                    userDetails = checkUserExist(ObjGiftCardReportDetails.IsBelviriaMerchant, ObjGiftCardReportDetails.MID, ObjGiftCardReportDetails.MerchantType, ObjGiftCardReportDetails.UserId, ObjGiftCardReportDetails.ISPFAC);
 
-                                    if (object.Equals(tokens, null))
+                                    if (object.Equals(userDetails, null))
                                     {
                                         string resMessage = "Invalid User";
                                         response = FormatErrorMessageData(resMessage);
                                     }
                                     else
                                     {
-                                        ObjGiftCardReportDetails.UserId = tokens.userid;
-                                        ObjGiftCardReportDetails.MID = tokens.MID;
+                                        ObjGiftCardReportDetails.UserId = userDetails.userid;
+                                        ObjGiftCardReportDetails.MID = userDetails.MID;
                                         response = GiftCardReport(ObjGiftCardReportDetails);
                                     }
                                 }

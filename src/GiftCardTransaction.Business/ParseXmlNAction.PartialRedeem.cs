@@ -161,7 +161,7 @@ namespace GiftCardTransaction.Business
             GenericHandler.CreateFunctionStartTrace(functionCode, sbInParameters.ToString());
 
             var objResultResponse = new SuccessResponseClass();
-            object objOMobileCardSampleResult = null;
+            object objResponse = null;
             decimal LeftBalance;
             try
             {
@@ -217,21 +217,21 @@ namespace GiftCardTransaction.Business
                             || objTransactionRequest.ApprovedOrDeclinedMessage == "Offer is Not Available."
                             || objTransactionRequest.ApprovedOrDeclinedMessage == "Invalid Gift Card.")
                         {
-                            objOMobileCardSampleResult = CreateErrorResponseGiftCard(objTransactionRequest.ApprovedOrDeclinedMessage);
+                            objResponse = CreateErrorResponseGiftCard(objTransactionRequest.ApprovedOrDeclinedMessage);
                         }
                         else if (flag)
                         {
                             if (Convert.ToBoolean(objGiftCard.IsRejected))
                             {
-                                objOMobileCardSampleResult = CreateErrorResponseGiftCard(GiftCardResource.CardRejectedMsg);
+                                objResponse = CreateErrorResponseGiftCard(GiftCardResource.CardRejectedMsg);
                             }
                             else if (!Convert.ToBoolean(objGiftCard.IsActive))
                             {
-                                objOMobileCardSampleResult = CreateErrorResponseGiftCard(GiftCardResource.CardNotActiveMsg);
+                                objResponse = CreateErrorResponseGiftCard(GiftCardResource.CardNotActiveMsg);
                             }
                             else if (Equals(objGiftCard.TransactionType, null))
                             {
-                                objOMobileCardSampleResult = CreateErrorResponseGiftCard(GiftCardResource.CardResetMessage);
+                                objResponse = CreateErrorResponseGiftCard(GiftCardResource.CardResetMessage);
                             }
                             else
                             {
@@ -260,7 +260,7 @@ namespace GiftCardTransaction.Business
                                 decimal calSaleTax = Convert.ToDecimal(0.00);
                                 decimal calMunicipalTax = Convert.ToDecimal(0.00);
                                 decimal calServiceTax = Convert.ToDecimal(0.00);
-                                decimal calStateTax = Convert.ToDecimal(0.000);
+                                decimal serviceTaxPercent = Convert.ToDecimal(0.000);
                                 decimal reducedStateTax = Convert.ToDecimal(0.00);
                                 decimal taxValue = Convert.ToDecimal(0.00);
 
@@ -273,11 +273,11 @@ namespace GiftCardTransaction.Business
                                 && objTransactionRequest.IsTaxesEnabled)
                                 {
                                     objTransactionRequest.TotalAmount = Convert.ToDecimal(objTransactionRequest.TransactionAmount);
-                                    calStateTax = Convert.ToDecimal(objUser.ServiceTax);
-                                    transactionamount = Convert.ToDecimal(Math.Round(Convert.ToDouble(objTransactionRequest.TotalAmount) / (((Convert.ToDouble(objUser.MunicipalTaxs) + Convert.ToDouble(calStateTax)) / 100) + 1), 2));
+                                    serviceTaxPercent = Convert.ToDecimal(objUser.ServiceTax);
+                                    transactionamount = Convert.ToDecimal(Math.Round(Convert.ToDouble(objTransactionRequest.TotalAmount) / (((Convert.ToDouble(objUser.MunicipalTaxs) + Convert.ToDouble(serviceTaxPercent)) / 100) + 1), 2));
 
                                     calMunicipalTax = Math.Round(Convert.ToDecimal(objUser.MunicipalTaxs) * transactionamount / 100, 2);
-                                    calServiceTax = Math.Round(Convert.ToDecimal(calStateTax) * transactionamount / 100, 2);
+                                    calServiceTax = Math.Round(Convert.ToDecimal(serviceTaxPercent) * transactionamount / 100, 2);
 
                                     // omit the food transaction amount from calculation
                                     var newFoodTransactionAmount = Math.Round(objTransactionRequest.FoodTransactionAmount / ((objUser.ReducedStateTax / 100) + 1), 2, MidpointRounding.AwayFromZero);
@@ -388,13 +388,13 @@ namespace GiftCardTransaction.Business
                                 objResultResponse.FoodTransactionAmount = objTransactionRequest.FoodTransactionAmount;
                                 objResultResponse.TransactionId = recordInserted;
 
-                                objOMobileCardSampleResult = CreateSuccessResponseGiftCard(objResultResponse);
+                                objResponse = CreateSuccessResponseGiftCard(objResultResponse);
 
                             }
                         }
                     }
                 }
-                return objOMobileCardSampleResult;
+                return objResponse;
             }
             catch (Exception ex)
             {

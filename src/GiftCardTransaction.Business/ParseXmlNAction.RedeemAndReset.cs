@@ -40,10 +40,10 @@ namespace GiftCardTransaction.Business
                 using (GiftCardDataContextEntities objEntity = new Entities.GiftCardDataContextEntities())
                 {
                     GiftCard objGiftCard = new GiftCard();
-                    var giftcardflag = true;
+                    var allowPartialRedeem = true;
                     if (objTransactionRequest.IsVeriFone)
                     {
-                        giftcardflag = false;
+                        allowPartialRedeem = false;
                     }
                     var UserId = objTransactionRequest.UserID;
                     int terminalTraceNumber = 0;
@@ -91,19 +91,19 @@ namespace GiftCardTransaction.Business
                             {
                                 if (((objGiftCard.AssignedAmount < (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount))) || (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount)) < 0))
                                 {
-                                    if (giftcardflag == false || (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount)) < 0)
+                                    if (allowPartialRedeem == false || (objTransactionRequest.TotalAmount + Convert.ToDecimal(objTransactionRequest.TipAmount)) < 0)
                                     {
                                         objCreditCardDetailsResponse = CreateErrorResponseGiftCard(GiftCardResource.InsufficientBalanceAvailable + objGiftCard.AssignedAmount);
                                         return objCreditCardDetailsResponse;
                                     }
                                 }
-                                if (((objGiftCard.AssignedAmount < objTransactionRequest.TotalAmount) && ((giftcardflag == true) && (Convert.ToDecimal(objGiftCard.AssignedAmount) != 0))))
+                                if (((objGiftCard.AssignedAmount < objTransactionRequest.TotalAmount) && ((allowPartialRedeem == true) && (Convert.ToDecimal(objGiftCard.AssignedAmount) != 0))))
                                 {
                                     deductableBalance = 0;
                                     response.RemainingPaidAmount = Convert.ToDecimal(objTransactionRequest.TotalAmount) - Convert.ToDecimal(objGiftCard.AssignedAmount);
                                     response.ApprovedAmount = Convert.ToDecimal(objGiftCard.AssignedAmount);
                                 }
-                                else if ((objGiftCard.AssignedAmount < objTransactionRequest.TotalAmount) && ((giftcardflag == true) && (Convert.ToDecimal(objGiftCard.AssignedAmount) == 0)))
+                                else if ((objGiftCard.AssignedAmount < objTransactionRequest.TotalAmount) && ((allowPartialRedeem == true) && (Convert.ToDecimal(objGiftCard.AssignedAmount) == 0)))
                                 {
                                     objCreditCardDetailsResponse = CreateErrorResponseGiftCard(GiftCardResource.InsufficientBalanceAvailable + objGiftCard.AssignedAmount);
                                     return objCreditCardDetailsResponse;

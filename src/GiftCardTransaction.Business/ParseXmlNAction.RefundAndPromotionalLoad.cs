@@ -66,17 +66,17 @@ namespace GiftCardTransaction.Business
                         }
 
                         object syncRoot = new object();
-                        List<GetGiftCradUserDetails_Result> detail = null;
+                        List<GetGiftCradUserDetails_Result> userDetailsList = null;
                         lock (syncRoot)
                         {
-                            detail = gf.GetGiftCradUserDetails(merchantId).ToList();
+                            userDetailsList = gf.GetGiftCradUserDetails(merchantId).ToList();
 
 
                         }
-                        GetGiftCradUserDetails_Result details = detail.FirstOrDefault();
+                        GetGiftCradUserDetails_Result userDetails = userDetailsList.FirstOrDefault();
 
                         int systemTrace = 0;
-                        systemTrace = details.SystemTrace;
+                        systemTrace = userDetails.SystemTrace;
                        
                         if (isValidAccount)
                         {

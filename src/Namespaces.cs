@@ -1,4 +1,4 @@
-// Namespaces that the first commit's files import and that hold nothing the code uses.
+// Namespaces that the code's using directives name and that hold nothing the code uses.
 namespace Decryption { }
 namespace DigitalGiftCard.Entities { }
 namespace DigitalGiftCard.GalaxyPOS { }

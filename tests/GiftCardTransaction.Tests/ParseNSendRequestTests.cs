@@ -10,10 +10,10 @@ using Xunit;
 namespace GiftCardTransaction.Tests
 {
     /// <summary>
-    /// The jobs 700-706 through ParseNSendRequest, as the example calls it, on the merchant of
+    /// Function codes 700-706 through ParseNSendRequest, as the example calls it, on the merchant of
     /// example/seed.sql (MID M1001, user 1, waiter sub-user 50, one offer); each test makes its own cards.
     /// </summary>
-    public class GatewayJobTests
+    public class ParseNSendRequestTests
     {
         private static readonly string Pin = Base64("1234");
 

@@ -63,14 +63,14 @@ namespace PelbeTo.Utility
         /// Splits a TAG=value request on the separator; a piece that does not start with
         /// a tag (as the regex says) belongs to the value before it.
         /// </summary>
-        public static string[] SplitTagOnSeperator(string request, string seperator, string regex)
+        public static string[] SplitTagOnSeperator(string request, string separator, string regex)
         {
             List<string> pieces = new List<string>();
-            foreach (string piece in request.Split(new[] { seperator }, StringSplitOptions.None))
+            foreach (string piece in request.Split(new[] { separator }, StringSplitOptions.None))
             {
                 if (pieces.Count > 0 && !Regex.IsMatch(piece, regex))
                 {
-                    pieces[pieces.Count - 1] += seperator + piece;
+                    pieces[pieces.Count - 1] += separator + piece;
                 }
                 else
                 {

@@ -732,7 +732,7 @@ namespace GiftCardTransaction.Business
                                 objReportRequest.UserId = 0;
                             }
 
-                            if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]) && Convert.ToString(transactionTaggedValue[2]).Length > ParadigmStaticValue.TagLength)
+                            if (transactionTaggedValue.Length > 2 && !string.IsNullOrEmpty(transactionTaggedValue[2]) && Convert.ToString(transactionTaggedValue[2]).Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 var startDate = Convert.ToString(transactionTaggedValue[2]).Trim();
                                 objReportRequest.StartDateTime = Convert.ToDateTime(startDate.Substring(ParadigmStaticValue.TagLength).Trim());
@@ -742,7 +742,7 @@ namespace GiftCardTransaction.Business
                                 objReportRequest.StartDateTime = null;
                             }
 
-                            if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]) && Convert.ToString(transactionTaggedValue[3]).Length > ParadigmStaticValue.TagLength)
+                            if (transactionTaggedValue.Length > 3 && !string.IsNullOrEmpty(transactionTaggedValue[3]) && Convert.ToString(transactionTaggedValue[3]).Trim().Length > ParadigmStaticValue.TagLength)
                             {
                                 var endDate = Convert.ToString(transactionTaggedValue[3]).Trim();
                                 objReportRequest.EndDateTime = Convert.ToDateTime(endDate.Substring(ParadigmStaticValue.TagLength).Trim());

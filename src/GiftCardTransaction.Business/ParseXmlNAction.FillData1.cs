@@ -585,11 +585,11 @@ namespace GiftCardTransaction.Business
                             {
                                 objGetTransactionRequest.UserId = 0;
                             }
-                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]) && Convert.ToString(dataFromXml[2]).Length > ParadigmStaticValue.TagLength)
+                            if (dataFromXml.Length > 2 && !string.IsNullOrEmpty(dataFromXml[2]) && Convert.ToString(dataFromXml[2]).Trim().Length > ParadigmStaticValue.TagLength)
                                 objGetTransactionRequest.StartDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[2]).Trim().Substring(ParadigmStaticValue.TagLength).Trim());
                             else
                                 objGetTransactionRequest.StartDateTime = null;
-                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]) && Convert.ToString(dataFromXml[3]).Length > ParadigmStaticValue.TagLength)
+                            if (dataFromXml.Length > 3 && !string.IsNullOrEmpty(dataFromXml[3]) && Convert.ToString(dataFromXml[3]).Trim().Length > ParadigmStaticValue.TagLength)
                                 objGetTransactionRequest.EndDateTime = Convert.ToDateTime(Convert.ToString(dataFromXml[3]).Trim().Substring(ParadigmStaticValue.TagLength).Trim());
                             else
                                 objGetTransactionRequest.EndDateTime = null;

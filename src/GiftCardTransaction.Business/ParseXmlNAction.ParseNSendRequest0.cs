@@ -58,7 +58,7 @@ namespace GiftCardTransaction.Business
                                     UserDetailsModel userDetails = new UserDetailsModel();
                                     userDetails = checkUserExist(objTransactionRequest0.IsBelviriaMerchant, objTransactionRequest0.MID, objTransactionRequest0.MerchantType, objTransactionRequest0.UserID, objTransactionRequest0.ISPFAC);
                                     
-                                    var lstUserData = entity.usp_UserLoginByEmailId(objUser.EmailId).FirstOrDefault();
+                                    var lstUserData = object.Equals(objUser, null) ? null : entity.usp_UserLoginByEmailId(objUser.EmailId).FirstOrDefault();
 
                                     if (!object.Equals(lstUserData, null))
                                         language = GetUserLanguage(Convert.ToInt32(lstUserData.UserId), Convert.ToBoolean(lstUserData.IsSubUser));
@@ -189,7 +189,7 @@ namespace GiftCardTransaction.Business
                                     UserDetailsModel userDetails = new UserDetailsModel();
                                     userDetails = checkUserExist(objTransactionRequest1.IsBelviriaMerchant, objTransactionRequest1.MID, objTransactionRequest1.MerchantType, objTransactionRequest1.UserID, objTransactionRequest1.ISPFAC);
                                    
-                                    var lstUserData = entity.usp_UserLoginByEmailId(objUser.EmailId).FirstOrDefault();
+                                    var lstUserData = object.Equals(objUser, null) ? null : entity.usp_UserLoginByEmailId(objUser.EmailId).FirstOrDefault();
 
                                     if (!object.Equals(lstUserData, null))
                                         language = GetUserLanguage(Convert.ToInt32(lstUserData.UserId), Convert.ToBoolean(lstUserData.IsSubUser));

@@ -138,7 +138,7 @@ namespace GiftCardTransaction.Business
                     return false;
                 }
             }
-            catch { return false; }
+            catch { throw; }
 
         }
 

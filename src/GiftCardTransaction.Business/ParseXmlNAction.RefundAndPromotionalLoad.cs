@@ -14,6 +14,8 @@ namespace GiftCardTransaction.Business
 {
     public partial class ParseXmlNAction
     {
+        private static readonly object syncRoot = new object();
+
          private static object GiftCardRefundBalance(string deviceType,string cardNumber, int? pinNumber, double Amount, string TID, string merchantId, string merchantType, bool isQRCode, int UserId, int? EmployeeId, string language = "")
         {
             string methodName = System.Reflection.MethodBase.GetCurrentMethod().Name;
@@ -65,7 +67,6 @@ namespace GiftCardTransaction.Business
                             }
                         }
 
-                        object syncRoot = new object();
                         List<GetGiftCradUserDetails_Result> userDetailsList = null;
                         lock (syncRoot)
                         {

@@ -588,7 +588,7 @@ namespace GiftCardTransaction.Business
                         if (encodedPin.Length == 0)
                         {
                             cardNumber = cardandpin[0];
-                            if (cardandpin[1].Trim().Length > 8)
+                            if (cardandpin[1].Trim().Length > 10)
                             {
                                 String track2Pin = cardandpin[1].Substring(7, 4);
                                 pinNumber = Convert.ToInt32(track2Pin);
@@ -613,11 +613,11 @@ namespace GiftCardTransaction.Business
                         decodedData = Convert.FromBase64String(encodedData);
                         cardandpin = Encoding.UTF8.GetString(decodedData).Replace("%", "").Replace("B", "").Split(new Char[] { '^' });
 
-                        if (cardandpin.Length > 1)
+                        if (cardandpin.Length > 2)
                         {
                             cardNumber = cardandpin[0];
                             paraminfo = cardandpin[2].Split(new Char[] { '=' });
-                            if (paraminfo[1].Trim().Length > 8)
+                            if (paraminfo[1].Trim().Length > 10)
                             {
                                 String track2Pin = paraminfo[1].Substring(7, 4);
                                 pinNumber = Convert.ToInt32(track2Pin);

@@ -27,10 +27,12 @@ namespace GiftCardTransaction.Business
                     {
                         System.IO.Directory.CreateDirectory(LogDirectory);
                     }
-                    StreamWriter oFSW = new StreamWriter(LogDirectory + "\\" + DateTime.Now.ToString("MM-dd-yyyy") + ".log", true);
-                    oFSW.WriteLine("[" + DateTime.Now.ToString() + "] " + "\n " + message);
-                    oFSW.Flush();
-                    oFSW.Close();
+                    using (StreamWriter oFSW = new StreamWriter(LogDirectory + "\\" + DateTime.Now.ToString("MM-dd-yyyy") + ".log", true))
+                    {
+                        oFSW.WriteLine("[" + DateTime.Now.ToString() + "] " + "\n " + message);
+                        oFSW.Flush();
+                        oFSW.Close();
+                    }
                 }
             }
         }

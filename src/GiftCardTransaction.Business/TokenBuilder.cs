@@ -31,7 +31,7 @@ namespace GiftCardTransaction.Business
 
             if (DAL.DLTransaction.IsValidUser(tokenRequest, encryptToken))
             {
-                var tokenRequestLog = tokenRequest;
+                var tokenRequestLog = new GiftCardUserCredentials { UserName = tokenRequest.UserName, UserId = tokenRequest.UserId, MerchantId = tokenRequest.MerchantId, Category = tokenRequest.Category };
                 tokenRequestLog.Password = string.Empty;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
@@ -63,12 +63,19 @@ namespace GiftCardTransaction.Business
         {
             bool result = false;
 
-            string apiKey = getDecodedBase64String(headersAPIKey);
-            string apiSecret = getDecodedBase64String(headerAPISecret);
-
-            if (apiKey == configAPIKey && apiSecret == configAPI_Secret)
+            try
             {
-                result = true;
+                string apiKey = getDecodedBase64String(headersAPIKey);
+                string apiSecret = getDecodedBase64String(headerAPISecret);
+
+                if (apiKey == configAPIKey && apiSecret == configAPI_Secret)
+                {
+                    result = true;
+                }
+            }
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentNullException)
+            {
+                result = false;
             }
 
             return result;

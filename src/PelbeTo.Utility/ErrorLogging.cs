@@ -19,7 +19,6 @@ namespace PelbeTo.Utility
 
         public static void LogTrace(string trace)
         {
-            GenericHandler.IsTraceEnabled = true;
             if (GenericHandler.IsTraceEnabled)
             {
                 lock (LogLock)
@@ -42,16 +41,18 @@ namespace PelbeTo.Utility
             sb.AppendLine(System.DateTime.Now.ToString());
             sb.AppendLine(message);
 
-            using (StreamWriter writer = new StreamWriter(file, true))
+            lock (LogLock)
             {
-                writer.Write(sb.ToString());
-                writer.Flush();
+                using (StreamWriter writer = new StreamWriter(file, true))
+                {
+                    writer.Write(sb.ToString());
+                    writer.Flush();
+                }
             }
         }
 
         public static void LogInfo(string infoToLog)
         {
-            GenericHandler.IsTransactionInfoLogEnabled = true;
             if (GenericHandler.IsTransactionInfoLogEnabled)
             {
                 lock (LogLock)
@@ -69,7 +70,7 @@ namespace PelbeTo.Utility
             {
                 ConfigureWithFile("TransactionErrorLog", Level.Error);
                 StackTrace trace = new StackTrace(ex, true);
-                StackFrame frame = trace.GetFrame(trace.FrameCount - 1);
+                StackFrame frame = trace.GetFrame(0);
                 var method = frame.GetMethod();
                 string methodName = method.Name;
                 Type declaringType = method.DeclaringType;

@@ -18,7 +18,7 @@ namespace PelbeTo.Utility
 
         public static bool IsTraceEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTraceEnabled"]);
 
-        public static bool IsTransactionInfoLogEnabled;
+        public static bool IsTransactionInfoLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsTransactionInfoLogEnabled"]);
 
         public static StringBuilder TraceLog = new StringBuilder();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using PelbeTo.Utility;
 using Xunit;
@@ -17,7 +18,7 @@ namespace GiftCardTransaction.Tests
             string date = DateTime.Now.ToString("dd-MM-yyyy");
             try
             {
-                throw new InvalidOperationException("card service down");
+                CallCardService();
             }
             catch (InvalidOperationException ex)
             {
@@ -30,11 +31,37 @@ namespace GiftCardTransaction.Tests
 
             Assert.Contains("ERROR - #Exception name:", Log("TransactionErrorLog" + date + ".txt"));
             Assert.Contains("=> InvalidOperationException", Log("TransactionErrorLog" + date + ".txt"));
+            string errorLog = Log("TransactionErrorLog" + date + ".txt");
+            Assert.Contains("#Exception in function: " + new string(' ', 41) + "=> CallCardService", errorLog.Substring(errorLog.LastIndexOf("#Exception name:")));
             Assert.Contains("INFO  - info line", Log("TransactionLog" + date + ".txt"));
             Assert.Contains("DEBUG - trace line", Log("TransactionTraceLog" + date + ".txt"));
             string offerLog = File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["GiftCardOfferLog"], "GiftCardOfferLog_" + DateTime.Now.ToString("ddMMyyyy") + ".log"));
             Assert.Contains("----------------------------------------" + Environment.NewLine, offerLog);
             Assert.Contains("offer line", offerLog);
+        }
+
+        [Fact]
+        public void TraceAndInfoAreLoggedOnlyWhenEnabled()
+        {
+            string date = DateTime.Now.ToString("dd-MM-yyyy");
+            string marker = Guid.NewGuid().ToString("N");
+            try
+            {
+                GenericHandler.IsTraceEnabled = GenericHandler.IsTransactionInfoLogEnabled = false;
+                ErrorLogging.LogTrace("off " + marker);
+                ErrorLogging.LogInfo("off " + marker);
+            }
+            finally
+            {
+                GenericHandler.IsTraceEnabled = GenericHandler.IsTransactionInfoLogEnabled = true;
+            }
+            ErrorLogging.LogTrace("on " + marker);
+            ErrorLogging.LogInfo("on " + marker);
+
+            Assert.DoesNotContain("off " + marker, Log("TransactionTraceLog" + date + ".txt"));
+            Assert.DoesNotContain("off " + marker, Log("TransactionLog" + date + ".txt"));
+            Assert.Contains("on " + marker, Log("TransactionTraceLog" + date + ".txt"));
+            Assert.Contains("on " + marker, Log("TransactionLog" + date + ".txt"));
         }
 
         [Fact]
@@ -53,10 +80,18 @@ namespace GiftCardTransaction.Tests
                     ErrorLogging.LogError(ex);
                 }
                 ErrorLogging.LogInfo("info " + marker);
+                ErrorLogging.GiftCardOfferLog("offer " + marker);
             });
 
             Assert.DoesNotContain("error " + marker, Log("TransactionLog" + date + ".txt"));
             Assert.DoesNotContain("info " + marker, Log("TransactionErrorLog" + date + ".txt"));
+            Assert.Equal(200, File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["GiftCardOfferLog"], "GiftCardOfferLog_" + DateTime.Now.ToString("ddMMyyyy") + ".log")).Split(new[] { "offer " + marker }, StringSplitOptions.None).Length - 1);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CallCardService()
+        {
+            throw new InvalidOperationException("card service down");
         }
 
         private static string Log(string fileName)

@@ -76,6 +76,8 @@ namespace GiftCardTransaction.Tests
 
             Assert.Equal("R00=00&R01=Available Balance&R02=42.50&R03=0", response);
             Assert.DoesNotContain(Base64(card), GenericHandler.TraceLog.ToString());
+            Assert.Equal("42.50", Field(Send(BalanceEnquiry(card + "=251012340")), "R02"));
+            Assert.Equal("Invalid Card Details", Field(Send(BalanceEnquiry(card + "^HOLDER")), "R01"));
         }
 
         [Fact]
@@ -187,6 +189,7 @@ namespace GiftCardTransaction.Tests
             Assert.Equal("Report Succeed", Field(response, "R01"));
             Assert.Contains("Load|Credit|" + card + "|50.00|50.00|Yes,", response);
             Assert.Contains("Redeem|Credit|" + card + "|5.00|45.00|Yes,", response);
+            Assert.Equal("Report Succeed", Field(Send("FNC=703&UID=1&SDT= &EDT= &MID=M1001&TID=T1001&ROW=100000&PKT=0&MTY=Restaurant"), "R01"));
         }
 
         [Fact]
@@ -229,11 +232,14 @@ namespace GiftCardTransaction.Tests
         public void AMerchantWithoutAUserIsRefused()
         {
             string card = TestData.NewCard(10, "Credit");
+            string request = "FNC=701&UID=999&AMT=0&TRK=" + Base64(card) + "&MID=M9999&TID=T9999&MTY=Restaurant&PIN=" + Pin;
 
-            string response = Send("FNC=701&UID=999&AMT=0&TRK=" + Base64(card) + "&MID=M9999&TID=T9999&MTY=Restaurant&PIN=" + Pin);
+            string response = Send(request);
 
             Assert.Equal("03", Field(response, "R00"));
             Assert.Equal("Invalid User", Field(response, "R01"));
+            Assert.Equal("Invalid User", Field(new ParseXmlNAction().ParseNSendRequest0(Load(1, card, "1.00", string.Empty).Replace("UID=1&", "UID=999&").Replace("M1001", "M9999")).ToString(), "R01"));
+            Assert.Equal("Invalid User", Field(new ParseXmlNAction().ParseNSendRequest0(request).ToString(), "R01"));
         }
 
         [Fact]
@@ -309,6 +315,11 @@ namespace GiftCardTransaction.Tests
             return "FNC=702&UID=" + uid + "&AMT=" + amount + "&TRK=" + Base64(card) + "&MID=M1001&TID=" + tid + "&MTY=Restaurant&PIN=" + Pin
                 + "&AST=0&SVT=0&TXE=" + taxesEnabled + "&MUT=0&STT=0&MTT=&TIP=" + tip + "&TPA=" + tipAmount + "&SRV=5&RST=0&FDA=0&TPP=0&VFR=0&INV="
                 + (verifone ? "&XXX=&DVT=VeriFone&EMP=7" : string.Empty);
+        }
+
+        private static string BalanceEnquiry(string swipe)
+        {
+            return "FNC=701&UID=1&AMT=0&TRK=" + Base64(swipe) + "&MID=M1001&TID=T1001&MTY=Restaurant&PIN=";
         }
 
         private static string Reset(string card)

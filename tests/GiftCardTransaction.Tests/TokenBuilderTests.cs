@@ -16,9 +16,12 @@ namespace GiftCardTransaction.Tests
         {
             GiftCardUser user = TestData.NewUser();
 
-            GiftCardTokenResponse response = new TokenBuilder().Build(Credentials(user, TestData.Password));
+            GiftCardUserCredentials credentials = Credentials(user, TestData.Password);
+
+            GiftCardTokenResponse response = new TokenBuilder().Build(credentials);
 
             Assert.Equal("00", response.StatusCode);
+            Assert.Equal(TestData.Password, credentials.Password);
             Assert.Equal("Active", response.TokenStatus);
             using (GiftCardDataContextEntities context = new GiftCardDataContextEntities())
             {
@@ -45,6 +48,8 @@ namespace GiftCardTransaction.Tests
 
             Assert.True(new TokenBuilder().IsValidAPIKey(key, secret, "gateway-key", "gateway-secret"));
             Assert.False(new TokenBuilder().IsValidAPIKey(key, secret, "gateway-key", "other-secret"));
+            Assert.False(new TokenBuilder().IsValidAPIKey(null, secret, "gateway-key", "gateway-secret"));
+            Assert.False(new TokenBuilder().IsValidAPIKey(key, "gateway-secret", "gateway-key", "gateway-secret"));
         }
 
         [Fact]

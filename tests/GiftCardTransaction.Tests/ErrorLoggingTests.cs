@@ -29,13 +29,13 @@ namespace GiftCardTransaction.Tests
             Directory.CreateDirectory(ConfigurationManager.AppSettings["GiftCardOfferLog"]);
             ErrorLogging.GiftCardOfferLog("offer line");
 
-            Assert.Contains("ERROR - #Exception name:", Log("TransactionErrorLog" + date + ".txt"));
-            Assert.Contains("=> InvalidOperationException", Log("TransactionErrorLog" + date + ".txt"));
             string errorLog = Log("TransactionErrorLog" + date + ".txt");
+            Assert.Contains("ERROR - #Exception name:", errorLog);
+            Assert.Contains("=> InvalidOperationException", errorLog);
             Assert.Contains("#Exception in function: " + new string(' ', 41) + "=> CallCardService", errorLog.Substring(errorLog.LastIndexOf("#Exception name:")));
             Assert.Contains("INFO  - info line", Log("TransactionLog" + date + ".txt"));
             Assert.Contains("DEBUG - trace line", Log("TransactionTraceLog" + date + ".txt"));
-            string offerLog = File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["GiftCardOfferLog"], "GiftCardOfferLog_" + DateTime.Now.ToString("ddMMyyyy") + ".log"));
+            string offerLog = OfferLog();
             Assert.Contains("----------------------------------------" + Environment.NewLine, offerLog);
             Assert.Contains("offer line", offerLog);
         }
@@ -85,13 +85,18 @@ namespace GiftCardTransaction.Tests
 
             Assert.DoesNotContain("error " + marker, Log("TransactionLog" + date + ".txt"));
             Assert.DoesNotContain("info " + marker, Log("TransactionErrorLog" + date + ".txt"));
-            Assert.Equal(200, File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["GiftCardOfferLog"], "GiftCardOfferLog_" + DateTime.Now.ToString("ddMMyyyy") + ".log")).Split(new[] { "offer " + marker }, StringSplitOptions.None).Length - 1);
+            Assert.Equal(200, OfferLog().Split(new[] { "offer " + marker }, StringSplitOptions.None).Length - 1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CallCardService()
         {
             throw new InvalidOperationException("card service down");
+        }
+
+        private static string OfferLog()
+        {
+            return File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["GiftCardOfferLog"], "GiftCardOfferLog_" + DateTime.Now.ToString("ddMMyyyy") + ".log"));
         }
 
         private static string Log(string fileName)
